@@ -389,7 +389,7 @@ public class CameraGO : MonoBehaviour {
                         if (Turns.currPlayer.ListOfUnits[u].CurrMP != 0 && (!Turns.currPlayer.ListOfUnits[u].HasMoved || Turns.currPlayer.ListOfUnits[u].IsRecon) || !Turns.currPlayer.ListOfUnits[u].HasAttacked) {
                             // Only awake units with a unit object on a tile outside the fog of war
                             // are faded.
-                            if (Turns.currPlayer.ListOfUnits[u].AsleepState == UnitAsleepState.Awake && Turns.currPlayer.ListOfUnits[u].unitGO != null && Turns.currPlayer.ListOfUnits[u].unitGO.tileGO != null &&
+                            if (Turns.currPlayer.ListOfUnits[u].AsleepState == AsleepStates.NONE && Turns.currPlayer.ListOfUnits[u].unitGO != null && Turns.currPlayer.ListOfUnits[u].unitGO.tileGO != null &&
                                 Turns.currPlayer.ListOfUnits[u].unitGO.tileGO.isInFogOfWar == false) {
                                 if (!isCRrunning) {
                                     yield break;
@@ -415,7 +415,7 @@ public class CameraGO : MonoBehaviour {
                 for (int u = 0; u < Turns.currPlayer.ListOfUnits.Count; u++) {
                     if (!(Turns.currPlayer.ListOfUnits[u].ActionPoints == 0 || Turns.currPlayer.ListOfUnits[u].NumberOfTimesTheUnitMoved != 0 || Turns.currPlayer.ListOfUnits[u].IsMine || Turns.currPlayer.ListOfUnits[u].IsArmourObstacle)) {
                         if (Turns.currPlayer.ListOfUnits[u].CurrMP != 0 && (!Turns.currPlayer.ListOfUnits[u].HasMoved || Turns.currPlayer.ListOfUnits[u].IsRecon) || !Turns.currPlayer.ListOfUnits[u].HasAttacked) {
-                            if (Turns.currPlayer.ListOfUnits[u].AsleepState == UnitAsleepState.Awake && Turns.currPlayer.ListOfUnits[u].unitGO != null && Turns.currPlayer.ListOfUnits[u].unitGO.tileGO != null &&
+                            if (Turns.currPlayer.ListOfUnits[u].AsleepState == AsleepStates.NONE && Turns.currPlayer.ListOfUnits[u].unitGO != null && Turns.currPlayer.ListOfUnits[u].unitGO.tileGO != null &&
                                 Turns.currPlayer.ListOfUnits[u].unitGO.tileGO.isInFogOfWar == false) {
                                 if (!isCRrunning) {
                                     yield break;

@@ -412,7 +412,7 @@ public class GameData
         gameSettings.noAAsupportDuringAirFight = PlayerSettings.GetInstance().NoAAsupportDuringAirFight;
     }
 
-    public void Save(string p_fileName, FileInfo p_fileInfo)
+    public void Save(string p_fileName, FileInfo p_fileInfo = null)
     {
         if (map.Events == null)
         {

@@ -86,7 +86,7 @@ public class InGameSaveLoadGO : MonoBehaviour
             saveToCloudButton.SetActive(SteamManager.IsSteamReady);
             // Rename appears only when a file is selected and the typed name differs from that
             // file's current name.
-            renameButton.SetActive(_selectedFileInfo != null && _selectedFileInfo.GetFileNameWithoutExtension() != inputField.text);
+            renameButton.SetActive(_selectedFileInfo != null && StaticClass.GetFileNameWithoutExtension(_selectedFileInfo) != inputField.text);
         }
 
         loadButton.SetActive(_selectedFileInfo != null);
@@ -170,12 +170,12 @@ public class InGameSaveLoadGO : MonoBehaviour
             }
 
             var fileSlot = Instantiate(saveSlot_Prefab, parent);
-            fileSlot.GetComponentInChildren<TextMeshProUGUI>().text = fileInfo.GetFileNameWithoutExtension();
+            fileSlot.GetComponentInChildren<TextMeshProUGUI>().text = StaticClass.GetFileNameWithoutExtension(fileInfo);
             fileSlot.GetComponentInChildren<Button>().onClick.AddListener(() => SetSaveChoice(fileInfo));
             fileSlot.transform.localScale = Vector3.one;
 
             // The cloud icon marks only Steam Cloud folder files that Steam also reports.
-            if (fileInfo.Directory.Name == "Steam Cloud" && steamCloudFiles.Contains(fileInfo.GetFileNameWithoutExtension()))
+            if (fileInfo.Directory.Name == "Steam Cloud" && steamCloudFiles.Contains(StaticClass.GetFileNameWithoutExtension(fileInfo)))
             {
                 fileSlot.transform.Find("Cloud").gameObject.SetActive(true);
             }
@@ -195,7 +195,7 @@ public class InGameSaveLoadGO : MonoBehaviour
         SoundManager.instance.UI_Source.PlayOneShot(StaticClass.GetUISound("Click"));
 
         _selectedFileInfo = p_fileInfo;
-        inputField.text = p_fileInfo.GetFileNameWithoutExtension();
+        inputField.text = StaticClass.GetFileNameWithoutExtension(p_fileInfo);
 
         loadButton.SetActive(true);
         renameButton.SetActive(true);
@@ -280,7 +280,7 @@ public class InGameSaveLoadGO : MonoBehaviour
 
         if (_selectedFileInfo.Directory.Name == "Steam Cloud")
         {
-            SteamManager.instance.DeleteSteamCloudFile(_selectedFileInfo.GetFileNameWithoutExtension());
+            SteamManager.instance.DeleteSteamCloudFile(StaticClass.GetFileNameWithoutExtension(_selectedFileInfo));
         }
 
         _selectedFileInfo = null;
@@ -303,7 +303,7 @@ public class InGameSaveLoadGO : MonoBehaviour
         // name already exists.
         if (_selectedFileInfo.Directory.Name == "Steam Cloud")
         {
-            SteamManager.instance.RenameSteamCloudFile(_selectedFileInfo.GetFileNameWithoutExtension(), inputField.text);
+            SteamManager.instance.RenameSteamCloudFile(StaticClass.GetFileNameWithoutExtension(_selectedFileInfo), inputField.text);
         }
 
         var dir = new DirectoryInfo(_selectedFileInfo.Directory.FullName);
@@ -327,7 +327,7 @@ public class InGameSaveLoadGO : MonoBehaviour
         while (true)
         {
             var saveFiles = Directory.GetFiles(_savesPath, "*", SearchOption.AllDirectories);
-            var checkSum = saveFiles.ConvertObjectToByteArray();
+            var checkSum = StaticClass.ConvertObjectToByteArray(saveFiles);
             if (checkSum.Length != _filesCheckSum.Length)
             {
                 _filesCheckSum = checkSum;

@@ -1,4 +1,3 @@
-using MapCreator;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -4615,9 +4615,9 @@ public class MapEditorGO : MonoBehaviour
                     if (board[i, j].Type == "Airport" || board[i, j].Type == "Factory" || board[i, j].Type == "Refinery")
                     {
                         int AAncount = 0;
-                        foreach (Unit u in coreListOfUnitsPerTurn)
+                        foreach (Unit candidate in coreListOfUnitsPerTurn)
                         {
-                            if (u.FilterType == "FilterAA")
+                            if (candidate.FilterType == "FilterAA")
                             {
                                 AAncount += 1;
                             }

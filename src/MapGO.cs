@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using System.Diagnostics;
+using Debug = UnityEngine.Debug;
 using System.IO;
 using System.Linq;
 using TMPro;

@@ -21,7 +21,7 @@ using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 public class MultiplayerMenu : MonoBehaviourPunCallbacks
 {
-    public const string SERVER_IP = "http://203.0.113.10:5000/";
+    public static readonly string SERVER_IP = Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://203.0.113.10:5000/";
     public const string PLAYER_PLAYING_FIRST = "PlrPlgFrst";
     public const string PLAYER_READY = "PlrRdy";
     public const string PLAYER_COUNTRY = "PlyrCtry";
@@ -1871,7 +1871,7 @@ public class MultiplayerMenu : MonoBehaviourPunCallbacks
     public void KickPlayer_Button(Photon.Realtime.Player p_player)
     {
         SoundManager.instance.UI_Source.PlayOneShot(StaticClass.GetUISound("Click"));
-        PhotonView.Get(this).RPC("RPC_KickPlayer", p_player, new object[] { string.Empty, false });
+        PhotonView.Get(this).RPC("RPC_KickPlayer", p_player, new object[] { new object[] { string.Empty, false } });
     }
 
     [PunRPC]

@@ -6,7 +6,7 @@ public class Notification
 {
 
     // Constructor for notifications.
-    public Notification(NotificationTypes p_notificationType, string p_targetPlayerName, float p_PosX, float p_PosY, string p_Description, Boolean p_isImportant)
+    public Notification(NotificationTypes p_notificationType, string p_targetPlayerName, float p_PosX = 0, float p_PosY = 0, string p_Description = "", Boolean p_isImportant = true)
     {
         Type = p_notificationType;
         HasBeenShown = false;

@@ -320,7 +320,7 @@ public class OrderOfBattleGO : MonoBehaviour
         _ignoreHighlightUnit = false;
     }
 
-    public void DisbandUnit(Unit p_unit, GameObject p_unitSlotToDestroy)
+    public void DisbandUnit(Unit p_unit, GameObject p_unitSlotToDestroy = null)
     {
         SoundManager.instance.UI_Source.PlayOneShot(StaticClass.GetUISound("Click"));
 

@@ -797,7 +797,7 @@ public class Player
         return (int)(maxManpower * percentage * ratio);
     }
 
-    public void AddManpower(int p_amount, bool p_sendRPC)
+    public void AddManpower(int p_amount, bool p_sendRPC = true)
     {
         if (p_amount == 0)
             return;
@@ -850,7 +850,7 @@ public class Player
             }
     }
 
-    public void AddMoney(int p_amount, bool p_sendRPC)
+    public void AddMoney(int p_amount, bool p_sendRPC = true)
     {
         // Money never drops below 0. The earned statistics add p_amount as given, so a negative
         // amount lowers them. Statistics, UI refresh and sync are skipped in the editor.
@@ -869,7 +869,7 @@ public class Player
         }
     }
 
-    public void AddHQPoints(int p_amount, bool p_sendRPC)
+    public void AddHQPoints(int p_amount, bool p_sendRPC = true)
     {
         // Command points are capped at 100, or at 200 with Bigger_command_centers. The floor is
         // short.MinValue + 1.
@@ -899,7 +899,7 @@ public class Player
         }
     }
 
-    public void RemoveMoney(int amount, bool p_sendRPC)
+    public void RemoveMoney(int amount, bool p_sendRPC = true)
     {
         MoneyAmount -= amount;
 
@@ -920,7 +920,7 @@ public class Player
         }
     }
 
-    public void ChangeFaction(string p_newFactionName, bool p_getNewAllianceWars, bool p_sendRPC)
+    public void ChangeFaction(string p_newFactionName, bool p_getNewAllianceWars = true, bool p_sendRPC = true)
     {
         Faction = p_newFactionName;
 
@@ -1018,7 +1018,7 @@ public class Player
     }
 
     //if we didn't directly declare to each other
-    public void AddWarWith(Player p_player, bool p_actualDirectWarDeclaration, bool p_sendRPC)
+    public void AddWarWith(Player p_player, bool p_actualDirectWarDeclaration = true, bool p_sendRPC = true)
     {
         //sometimes when we invade a player with an axis it could call this method for itself
         if (p_player == this)
@@ -1100,7 +1100,7 @@ public class Player
         }
     }
 
-    public void RemoveWarWith(Player p_player, bool p_sendRPC)
+    public void RemoveWarWith(Player p_player, bool p_sendRPC = true)
     {
         // Removes the war in both directions. A war that does not exist leaves both sets
         // unchanged.
@@ -1127,7 +1127,7 @@ public class Player
         return AlliedPlayers.Contains(p_player.Name);
     }
 
-    public void AddAllianceWith(Player p_player, bool p_sendRPC)
+    public void AddAllianceWith(Player p_player, bool p_sendRPC = true)
     {
         if (!IsAlliedWith(p_player))
         {
@@ -1161,7 +1161,7 @@ public class Player
         }
     }
 
-    public void RemoveAllianceWith(Player p_player, bool p_sendRPC)
+    public void RemoveAllianceWith(Player p_player, bool p_sendRPC = true)
     {
         AlliedPlayers.Remove(p_player.Name);
         p_player.AlliedPlayers.Remove(Name);
@@ -1182,7 +1182,7 @@ public class Player
         return Truces.ContainsKey(p_player.Name);
     }
 
-    public void AddTruceWith(Player p_player, bool p_sendRPC)
+    public void AddTruceWith(Player p_player, bool p_sendRPC = true)
     {
         int m_turnMax = 30;
 
@@ -1228,7 +1228,7 @@ public class Player
         }
     }
 
-    public void AddUnit(Unit p_unit, bool p_sendRPC)
+    public void AddUnit(Unit p_unit, bool p_sendRPC = true)
     {
         p_unit.OwnerName = Name;
         // The owner is set before the category ID and custom name are assigned, and the unit joins
@@ -1269,7 +1269,7 @@ public class Player
         p_unit.CategoryID = 0;
     }
 
-    public void RemoveUnit(Unit p_unit, bool p_sendRPC)
+    public void RemoveUnit(Unit p_unit, bool p_sendRPC = true)
     {
         // Only the first match is removed. Its category ID is freed before the unit leaves the
         // list.

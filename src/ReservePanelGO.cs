@@ -386,7 +386,7 @@ public class ReservePanelGO : MonoBehaviour
 
             // Manpower is scaled by HP but never halved, unlike the money refund.
             Turns.currPlayer.AddManpower((int)Math.Round(p_unit.manpowerCost * percentageOfEquipmentLeft, MidpointRounding.AwayFromZero));
-            Turns.currPlayer.AddMoney(returnOnMoney, refreshUI: true);
+            Turns.currPlayer.AddMoney(returnOnMoney, true);
         }
 
         if (Turns.currPlayer.PurchasedUnits.ContainsKey(p_unit.Name))

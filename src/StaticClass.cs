@@ -1210,7 +1210,7 @@ public class StaticClass : MonoBehaviour
     {
         CultureInfo dateTimeFormatInfo = null;
 
-        if (PlayerSettings.GetInstance().Language == GameLanguages.ENG)
+        if (PlayerSettings.GetInstance().Language == GameLanguages.EN)
         {
             dateTimeFormatInfo = new CultureInfo("en-US");
         }
@@ -1878,7 +1878,7 @@ public class StaticClass : MonoBehaviour
         return null;
     }
 
-    public static Sprite GetUnitBackground(Unit unit, string notOriginalCountry)
+    public static Sprite GetUnitBackground(Unit unit, string notOriginalCountry = null)
     {
         string path = "Units/";
         string file = "Counter ground";
@@ -2757,7 +2757,7 @@ public class StaticClass : MonoBehaviour
     }
 
 
-    public static void UpdateTileProperties(Tile p_targetTile, Tile p_sourceTile, bool p_nonDestructive)
+    public static void UpdateTileProperties(Tile p_targetTile, Tile p_sourceTile, bool p_nonDestructive = true)
     {
         p_targetTile.Type = p_sourceTile.Type;
         p_targetTile.FilterType = p_sourceTile.FilterType;

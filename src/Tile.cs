@@ -5,43 +5,43 @@ using UnityEngine;
 [Serializable]
 public class Tile
 {
-	[field: NonSerialized] public string Name { get; set; }
-	[field: NonSerialized] public string Type { get; set; }
-	[field: NonSerialized] public string FilterType { get; set; }
-	[field: NonSerialized] public string Season { get; set; }
-	[field: NonSerialized] public string OwnerName { get; set; }
-	[field: NonSerialized] public string OriginalCountryOwner { get; set; }
-	[field: NonSerialized] public string CityName { get; set; }
-	[field: NonSerialized] public byte MPCost { get; set; }
-	[field: NonSerialized] public byte NumberOfTurnsAtLowProd { get; set; }
-	[field: NonSerialized] public short DamageModificator { get; set; }
-	[field: NonSerialized] public short MoneyReward { get; set; }
-	[field: NonSerialized] public short MoneyProductionPerTurn { get; set; }
-	[field: NonSerialized] public short OccupiedMoneyProductionPerTurn { get; set; }
-	[field: NonSerialized] public byte NumberOfTurnsSinceVPGotCaptured { get; set; }
-	[field: NonSerialized] public int EditorOverwrite_manpower { get; set; }
-	[field: NonSerialized] public short EditorOverwrite_income { get; set; }
-	[field: NonSerialized] public int Manpower { get; set; }
-	[field: NonSerialized] public int OccupiedManpower { get; set; }
-	[field: NonSerialized] public bool IsVictoryPoint { get; set; }
-	[field: NonSerialized] public bool PrimaryObjective { get; set; }
-	[field: NonSerialized] public bool SecondaryObjective { get; set; }
-	[field: NonSerialized] public bool IsBridgeDestroyed { get; set; }
-	[field: NonSerialized] public bool IsOfficial { get; set; }
-	[field: NonSerialized] public bool IsReinforcementTile { get; set; }
-	[field: NonSerialized] public bool Bridge { get; set; }
-	[field: NonSerialized] public bool Railroad { get; set; }
-	[field: NonSerialized] public bool Capturable { get; set; }
-	[field: NonSerialized] public bool CanFreezeInWinter { get; set; }
-	[field: NonSerialized] public bool SeasonNeverChanges { get; set; }
-	[field: NonSerialized] public Unit GroundUnit { get; set; }
-	[field: NonSerialized] public Unit AirUnit { get; set; }
+	public string Name { get; set; }
+	public string Type { get; set; }
+	public string FilterType { get; set; }
+	public string Season { get; set; }
+	public string OwnerName { get; set; }
+	public string OriginalCountryOwner { get; set; }
+	public string CityName { get; set; }
+	public byte MPCost { get; set; }
+	public byte NumberOfTurnsAtLowProd { get; set; }
+	public short DamageModificator { get; set; }
+	public short MoneyReward { get; set; }
+	public short MoneyProductionPerTurn { get; set; }
+	public short OccupiedMoneyProductionPerTurn { get; set; }
+	public byte NumberOfTurnsSinceVPGotCaptured { get; set; }
+	public int EditorOverwrite_manpower { get; set; }
+	public short EditorOverwrite_income { get; set; }
+	public int Manpower { get; set; }
+	public int OccupiedManpower { get; set; }
+	public bool IsVictoryPoint { get; set; }
+	public bool PrimaryObjective { get; set; }
+	public bool SecondaryObjective { get; set; }
+	public bool IsBridgeDestroyed { get; set; }
+	public bool IsOfficial { get; set; }
+	public bool IsReinforcementTile { get; set; }
+	public bool Bridge { get; set; }
+	public bool Railroad { get; set; }
+	public bool Capturable { get; set; }
+	public bool CanFreezeInWinter { get; set; }
+	public bool SeasonNeverChanges { get; set; }
+	public Unit GroundUnit { get; set; }
+	public Unit AirUnit { get; set; }
 
 	[NonSerialized] public short? landAreaIndex;
 	[NonSerialized] public short? seaAreaIndex;
 	[NonSerialized] public short? riverAreaIndex;
-	[NonSerialized] public short PosX;
-	[NonSerialized] public short PosY;
+	public short PosX;
+	public short PosY;
 	[NonSerialized] public bool isFrozen;
 	[NonSerialized] public bool isBorderHex;
 	[NonSerialized] public List<Tile> neighbours;

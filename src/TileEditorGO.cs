@@ -89,7 +89,7 @@ public class TileEditorGO : MonoBehaviour
 
             // In TILE_SPRITE mode nothing is painted without a template. The other modes (freeze,
             // season, removal) need no template.
-            if (MapEditorGO.selectedTileGO != null || MapEditorGO.paintMode != PaintMode.TILE_SPRITE)
+            if (MapEditorGO.selectedTileGO != null || MapEditorGO.paintMode != PaintMode.TILE_PLACING)
             {
                 // These filters ask for auto-joining. SetTile then chooses road, railroad, river
                 // or coast by the template's GameObject name.
@@ -597,7 +597,7 @@ public class TileEditorGO : MonoBehaviour
         foreach (TileEditorGO go in _listOfNeighbours)
         {
             Tile tile = go.tile;
-            if (MapEditorGO.paintMode == PaintMode.TILE_SPRITE)                // change tile sprite mode
+            if (MapEditorGO.paintMode == PaintMode.TILE_PLACING)                // change tile sprite mode
             {
                 // string.Contains is case-sensitive, so "Railroad" does not match "Road" and
                 // reaches its own branch.

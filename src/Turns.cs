@@ -341,7 +341,7 @@ public class Turns : MonoBehaviourPunCallbacks
         StartCoroutine(CR_MoveUnitsWaypoints());
     }
 
-    public void NextTurn(bool sendRPC)
+    public void NextTurn(bool sendRPC = true)
     {
         if (sendRPC)
         {
@@ -2328,7 +2328,7 @@ public class Turns : MonoBehaviourPunCallbacks
             Execute_RPC("RPC_SyncMap", newPlayer.NickName, new object[] { GameData.GetInstance(), false });
         }
     }
-    public void Execute_RPC(string p_RPCName, string p_target, object[] objects)
+    public void Execute_RPC(string p_RPCName, string p_target, params object[] objects)
     {
         //Script will not use any Photon RPCs if game is not multiplayer
         if (!_isRealtimeMultiplayer)

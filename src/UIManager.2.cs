@@ -8,7 +8,6 @@ using UnityEngine.Playables;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using static CountryData;
 
 public partial class UIManager : MonoBehaviour
 {

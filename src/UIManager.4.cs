@@ -64,7 +64,7 @@ public partial class UIManager : MonoBehaviour {
 				}
 			}
 
-			if (MapGO.HasReachedTurnLimit ()) {
+			if (MapGO.HasReachedTurnLimit () != GameStates.NOT_SETUP) {
 				// The limit is shown one higher than stored. A NumberOfTurnsToWin of 20 reads
 				// "before turn 21".
 				objectiveScenarioDescription_Text.text += LocalizationManager.Translate ("txt-do either before turn") + (GameData.GetInstance ().map.NumberOfTurnsToWin + 1) + "\n";
@@ -109,7 +109,7 @@ public partial class UIManager : MonoBehaviour {
 				}
 			}
 
-			if (MapGO.CheckEndOfScenarioHoldingVPs ()) {
+			if (MapGO.CheckEndOfScenarioHoldingVPs () != GameStates.NOT_SETUP) {
 
 				// The first entry's faction alone decides between defend and capture wording. All
 				// entries are read as sharing that faction.
@@ -132,7 +132,7 @@ public partial class UIManager : MonoBehaviour {
 
 			// The all-major-VPs goal takes priority. The all-VPs text appears only when the major
 			// check fails.
-			if (MapGO.CheckEndOfScenarioHoldingAllMajorVPs ()) {
+			if (MapGO.CheckEndOfScenarioHoldingAllMajorVPs () != GameStates.NOT_SETUP) {
 				// The LINQ character count adds the "or" separator only when earlier text exists.
 				if (objectiveScenarioDescription_Text.text.Count () > 0) {
 					objectiveScenarioDescription_Text.text += "\n\n" + LocalizationManager.Translate ("txt-or");
@@ -140,7 +140,7 @@ public partial class UIManager : MonoBehaviour {
 				} else {
 					objectiveScenarioDescription_Text.text += LocalizationManager.Translate ("txt-capture all major vps");
 				}
-			} else if (MapGO.CheckEndOfScenarioHoldingAllVPs ()) {
+			} else if (MapGO.CheckEndOfScenarioHoldingAllVPs () != GameStates.NOT_SETUP) {
 				if (objectiveScenarioDescription_Text.text.Count () > 0) {
 					objectiveScenarioDescription_Text.text += "\n\n" + LocalizationManager.Translate ("txt-or");
 					objectiveScenarioDescription_Text.text += "\n\n" + LocalizationManager.Translate ("txt-capture all vps");
@@ -149,7 +149,7 @@ public partial class UIManager : MonoBehaviour {
 				}
 			}
 
-			if (MapGO.CheckEndOfScenarioTargetsUnits ()) {
+			if (MapGO.CheckEndOfScenarioTargetsUnits () != GameStates.NOT_SETUP) {
 
 
 				bool mixedFactions = false;

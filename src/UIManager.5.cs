@@ -266,7 +266,7 @@ public partial class UIManager : MonoBehaviour
         }
         //end of the scenario
 
-        if (matchResult == EndGameResults.Victory)
+        if (matchResult == EndGameResults.VICTORY)
         {
             Player origPlayer;
             GameData.GetInstance().FindPlayerByCountry(GameData.GetInstance().map.OriginalCampaignCountry, out origPlayer);
@@ -493,7 +493,7 @@ public partial class UIManager : MonoBehaviour
         //achievement, we completed the map
         string mapName = GameData.GetInstance().map.FileName;
         // Only human wins on maps with a file name are recorded. AI-only matches never count.
-        if (!MapGO.IsAIOnly && matchResult == EndGameResults.Victory && Turns.humanPlayer != null && !string.IsNullOrEmpty(mapName))
+        if (!MapGO.IsAIOnly && matchResult == EndGameResults.VICTORY && Turns.humanPlayer != null && !string.IsNullOrEmpty(mapName))
         {
             // The value is a string of faction tags appended once each, so it can be "Axis",
             // "Allies", or both joined together. Communists are recorded under "Allies", and other
@@ -540,7 +540,7 @@ public partial class UIManager : MonoBehaviour
             return;
         }
 
-        if (matchResult == EndGameResults.Victory)
+        if (matchResult == EndGameResults.VICTORY)
         {
             if (!string.IsNullOrWhiteSpace(GameData.GetInstance().map.NextMap))
             {

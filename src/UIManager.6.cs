@@ -144,7 +144,7 @@ public partial class UIManager : MonoBehaviour {
                 {new ByteArrayContent(bytes, 0, bytes.Length), "file", GameData.GetInstance().map.ID+".sav" }
             };
 
-            var response = await MainMenu.client.PostAsync("http://203.0.113.10:5000/upload", form);
+            var response = await MainMenu.client.PostAsync(MultiplayerMenu.SERVER_IP + "upload", form);
             Debug.Log(response);
 
             if (response.IsSuccessStatusCode) {
@@ -193,7 +193,7 @@ public partial class UIManager : MonoBehaviour {
 
             var content = new FormUrlEncodedContent(values);
 
-            var response = await MainMenu.client.PostAsync("http://203.0.113.10:5000/endturn", content);
+            var response = await MainMenu.client.PostAsync(MultiplayerMenu.SERVER_IP + "endturn", content);
 
             if (response.IsSuccessStatusCode) {
                 ShowMessage(LocalizationManager.Translate("info-end turn pbem 2"), 2);
@@ -277,7 +277,7 @@ public partial class UIManager : MonoBehaviour {
 
                 var content = new FormUrlEncodedContent(values);
 
-                var response = await MainMenu.client.PostAsync("http://203.0.113.10:5000/endgame", content);
+                var response = await MainMenu.client.PostAsync(MultiplayerMenu.SERVER_IP + "endgame", content);
                 Debug.Log(response);
 
                 if (!response.IsSuccessStatusCode) {
@@ -356,7 +356,7 @@ public partial class UIManager : MonoBehaviour {
 
             var content = new FormUrlEncodedContent(values);
 
-            var response = await MainMenu.client.PostAsync("http://203.0.113.10:5000/endgame", content);
+            var response = await MainMenu.client.PostAsync(MultiplayerMenu.SERVER_IP + "endgame", content);
             Debug.Log(response);
 
             if (response.IsSuccessStatusCode) {
@@ -588,7 +588,7 @@ public partial class UIManager : MonoBehaviour {
         List<Unit> unitsCanAct = new List<Unit>();
         foreach (Unit u in Turns.currPlayer.ListOfUnits) {
             // Allowed to move
-            if (!u.IsReserve && u.AsleepState == Unit.UnitSleepState.Awake && u.ActionPoints != 0 && !u.HasMoved && !u.IsMine && !u.IsSupplyDepot && !u.IsArmourObstacle) {
+            if (!u.IsReserve && u.AsleepState == AsleepStates.NONE && u.ActionPoints != 0 && !u.HasMoved && !u.IsMine && !u.IsSupplyDepot && !u.IsArmourObstacle) {
 
                 if (OrderOfBattleGO.instance.OOBPanel.activeSelf && OrderOfBattleGO.instance.filterType != "All") {
                     if (u.FilterType == OrderOfBattleGO.instance.filterType) {
@@ -665,7 +665,7 @@ public partial class UIManager : MonoBehaviour {
         List<Unit> unitsCanAct = new List<Unit>();
         foreach (Unit u in Turns.currPlayer.ListOfUnits) {
             // Allowed to move
-            if (!u.IsReserve && u.AsleepState == Unit.UnitSleepState.Awake && u.ActionPoints != 0 && !u.HasMoved && !u.IsMine && !u.IsSupplyDepot && !u.IsArmourObstacle) {
+            if (!u.IsReserve && u.AsleepState == AsleepStates.NONE && u.ActionPoints != 0 && !u.HasMoved && !u.IsMine && !u.IsSupplyDepot && !u.IsArmourObstacle) {
 
                 if(OrderOfBattleGO.instance.OOBPanel.activeSelf && OrderOfBattleGO.instance.filterType != "All") {
                     if (u.FilterType == OrderOfBattleGO.instance.filterType) {

@@ -239,7 +239,7 @@ public partial class UIManager : MonoBehaviour
 
         // For official scenarios in a language other than English, a translated warning and a
         // separator line are put before the description.
-        if (GameData.GetInstance().map.IsOfficial && PlayerSettings.GetInstance().Language != Language.English)
+        if (GameData.GetInstance().map.IsOfficial && PlayerSettings.GetInstance().Language != GameLanguages.EN)
         {
             string txt = LocalizationManager.Translate("txt-warning scenario description") + "\n\n-------------------------------------------------------------------------------------------------------------------------------------------------------------------------------------------\n\n";
 

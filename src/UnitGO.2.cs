@@ -8,7 +8,7 @@ using Photon.Pun;
 
 public partial class UnitGO : MonoBehaviour
 {
-    public void CalculateSupplyRoute(bool p_drawSupplyLine)
+    public void CalculateSupplyRoute(bool p_drawSupplyLine = true)
     {
         // This branch covers planes, trains and the simple supply mode. Trains under complex
         // supplies always get 0.

@@ -380,7 +380,7 @@ public partial class UnitGO : MonoBehaviour
         }
     }
 
-    public void AttackUnit(bool p_isRetaliationPossible, bool p_isSupportPossible, bool p_isAmbush)
+    public void AttackUnit(bool p_isRetaliationPossible = true, bool p_isSupportPossible = true, bool p_isAmbush = false)
     {
         // Needs both a target and a selected unit, since MapGO.selectedUnitGO is read below.
         if (targetedUnitGO == null || MapGO.selectedUnitGO == null)

@@ -268,7 +268,7 @@ public partial class UnitGO : MonoBehaviour
 			Turns.instance.Execute_RPC("RPC_EmbarkDisembark", "O", unit.ID, unit.OwnerName, "Ship");
 		}
 	}
-	public void DropParachutist(bool sendRPC)
+	public void DropParachutist(bool sendRPC = true)
     {
 		if (!unit.IsParatrooper || !unit.IsDropable)
         {

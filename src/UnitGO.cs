@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
-using TacticalPathFinder;
 using UnityEngine;
 using Newtonsoft.Json;
 using UnityEngine.UI;
 using TMPro;
-using Utils;
 using System.Linq;
 
 public partial class UnitGO : MonoBehaviour

@@ -98,7 +98,7 @@ public class WeatherTooltipGO : MonoBehaviour, IPointerEnterHandler, IPointerExi
             // The current turn is built from live state and placed first with 100% accuracy.
             WeatherPredictionData firstSlot = new WeatherPredictionData();
             firstSlot.turnNumber = GameData.GetInstance().map.turnCount;
-            firstSlot.actualWeather = Turns.isRaining ? WeatherType.RAIN : WeatherType.CLEAR;
+            firstSlot.actualWeather = Turns.isRaining ? WeatherType.BAD : WeatherType.CLEAR;
             firstSlot.predictedWeather = firstSlot.actualWeather;
             firstSlot.date = GameData.GetInstance().map.Date;
             firstSlot.predictionAccuracy = 100;

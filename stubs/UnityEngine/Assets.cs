@@ -1,0 +1,231 @@
+// Stand-in for the Unity engine (UnityEngine.Sprite, Texture, Texture2D, RenderTexture, Material, Shader, Font, AudioClip, TextAsset): assets that keep their values.
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Text;
+
+namespace UnityEngine
+{
+    public class Texture : Object
+    {
+        internal int w = 2, h = 2;
+        public virtual int width { get => w; set => w = value; }
+        public virtual int height { get => h; set => h = value; }
+        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
+        public TextureWrapMode wrapMode { get; set; }
+        public int anisoLevel { get; set; } = 1;
+        public float mipMapBias { get; set; }
+    }
+
+    public sealed class Texture2D : Texture
+    {
+        Color[] px;
+        public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
+        public int mipmapCount => 1;
+        public bool isReadable => true;
+        Texture2D() { }
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) { w = width; h = height; format = textureFormat; }
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear) : this(width, height, textureFormat, mipChain) { }
+        public static Texture2D whiteTexture => new Texture2D(4, 4) { px = Fill(16, Color.white) };
+        public static Texture2D blackTexture => new Texture2D(4, 4) { px = Fill(16, Color.black) };
+        static Color[] Fill(int n, Color c) { var a = new Color[n]; Array.Fill(a, c); return a; }
+        Color[] Pixels => px ??= new Color[w * h];
+
+        public Color GetPixel(int x, int y) => Pixels[Math.Clamp(y, 0, h - 1) * w + Math.Clamp(x, 0, w - 1)];
+        public Color GetPixelBilinear(float u, float v) => GetPixel((int)(u * w), (int)(v * h));
+        public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < w && y < h) Pixels[y * w + x] = c; }
+        public Color[] GetPixels() => (Color[])Pixels.Clone();
+        public Color[] GetPixels(int x, int y, int bw, int bh) { var r = new Color[bw * bh]; for (int j = 0; j < bh; j++) for (int i = 0; i < bw; i++) r[j * bw + i] = GetPixel(x + i, y + j); return r; }
+        public void SetPixels(Color[] colors) { Array.Copy(colors, Pixels, Math.Min(colors.Length, Pixels.Length)); }
+        public void SetPixels(int x, int y, int bw, int bh, Color[] colors) { for (int j = 0; j < bh; j++) for (int i = 0; i < bw; i++) SetPixel(x + i, y + j, colors[j * bw + i]); }
+        public Color32[] GetPixels32() => Array.ConvertAll(Pixels, c => (Color32)c);
+        public void SetPixels32(Color32[] colors) => SetPixels(Array.ConvertAll(colors, c => (Color)c));
+        public void Compress(bool highQuality) { }
+        public void Apply() { }
+        public void Apply(bool updateMipmaps) { }
+        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
+        public bool Reinitialize(int width, int height) { w = width; h = height; px = null; return true; }
+        public bool Resize(int width, int height) => Reinitialize(width, height);
+
+        // Reads the size from a PNG (IHDR) or JPEG (SOF) header; the pixels stay blank.
+        public bool LoadImage(byte[] data) => LoadImage(data, false);
+        public bool LoadImage(byte[] data, bool markNonReadable)
+        {
+            if (data == null || data.Length < 24) return false;
+            if (data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
+            {
+                Reinitialize(BE(data, 16), BE(data, 20));
+                format = TextureFormat.RGBA32;
+                return true;
+            }
+            if (data[0] == 0xFF && data[1] == 0xD8)
+            {
+                for (int i = 2; i + 9 < data.Length;)
+                {
+                    if (data[i] != 0xFF) { i++; continue; }
+                    int m = data[i + 1], len = data[i + 2] << 8 | data[i + 3];
+                    if (m >= 0xC0 && m <= 0xCF && m != 0xC4 && m != 0xC8 && m != 0xCC)
+                    {
+                        Reinitialize(data[i + 7] << 8 | data[i + 8], data[i + 5] << 8 | data[i + 6]);
+                        format = TextureFormat.RGB24;
+                        return true;
+                    }
+                    i += 2 + len;
+                }
+            }
+            return false;
+        }
+        static int BE(byte[] d, int o) => d[o] << 24 | d[o + 1] << 16 | d[o + 2] << 8 | d[o + 3];
+
+        public byte[] EncodeToPNG()
+        {
+            var raw = new MemoryStream();
+            var p = Pixels;
+            for (int y = h - 1; y >= 0; y--)
+            {
+                raw.WriteByte(0);
+                for (int x = 0; x < w; x++) { Color32 c = p[y * w + x]; raw.WriteByte(c.r); raw.WriteByte(c.g); raw.WriteByte(c.b); raw.WriteByte(c.a); }
+            }
+            return Png.Encode(w, h, raw.ToArray());
+        }
+        public byte[] EncodeToJPG() => EncodeToPNG();
+        public byte[] EncodeToJPG(int quality) => EncodeToPNG();
+    }
+
+    internal static class Png
+    {
+        static uint[] table;
+        static uint Crc(byte[] b, int off, int len, uint c = 0xFFFFFFFF)
+        {
+            if (table == null)
+            {
+                table = new uint[256];
+                for (uint n = 0; n < 256; n++) { uint k = n; for (int i = 0; i < 8; i++) k = (k & 1) != 0 ? 0xEDB88320 ^ (k >> 1) : k >> 1; table[n] = k; }
+            }
+            for (int i = off; i < off + len; i++) c = table[(c ^ b[i]) & 0xFF] ^ (c >> 8);
+            return c;
+        }
+        static void Chunk(Stream s, string type, byte[] data)
+        {
+            var buf = new byte[4 + data.Length];
+            Encoding.ASCII.GetBytes(type, 0, 4, buf, 0);
+            Array.Copy(data, 0, buf, 4, data.Length);
+            Int(s, data.Length); s.Write(buf, 0, buf.Length); Int(s, (int)~Crc(buf, 0, buf.Length));
+        }
+        static void Int(Stream s, int v) { s.WriteByte((byte)(v >> 24)); s.WriteByte((byte)(v >> 16)); s.WriteByte((byte)(v >> 8)); s.WriteByte((byte)v); }
+        // raw: filter byte 0 then RGBA bytes, per row from the top.
+        internal static byte[] Encode(int w, int h, byte[] raw)
+        {
+            var o = new MemoryStream();
+            o.Write(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A });
+            var hdr = new MemoryStream(); Int(hdr, w); Int(hdr, h); hdr.Write(new byte[] { 8, 6, 0, 0, 0 });
+            Chunk(o, "IHDR", hdr.ToArray());
+            var z = new MemoryStream();
+            using (var zs = new ZLibStream(z, CompressionLevel.Optimal, true)) zs.Write(raw);
+            Chunk(o, "IDAT", z.ToArray());
+            Chunk(o, "IEND", new byte[0]);
+            return o.ToArray();
+        }
+        internal static byte[] Blank(int w, int h) => Encode(w, h, new byte[(w * 4 + 1) * h]);
+    }
+
+    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7 }
+    public class RenderTexture : Texture
+    {
+        RenderTexture() { }
+        public RenderTexture(int width, int height, int depth) { w = width; h = height; }
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { }
+        public static RenderTexture active { get; set; }
+        public bool Create() => true;
+        public void Release() { }
+    }
+
+    public sealed class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+        public Rect textureRect => rect;
+        public Vector2 pivot { get; private set; }
+        public float pixelsPerUnit { get; private set; } = 100f;
+        public Vector4 border { get; private set; }
+        public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f));
+        Sprite() { texture = new Texture2D(2, 2); rect = new Rect(0, 0, 2, 2); pivot = new Vector2(1, 1); }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => Create(texture, rect, pivot, pixelsPerUnit, 0, SpriteMeshType.Tight, Vector4.zero);
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude) => Create(texture, rect, pivot, pixelsPerUnit, extrude, SpriteMeshType.Tight, Vector4.zero);
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType) => Create(texture, rect, pivot, pixelsPerUnit, extrude, meshType, Vector4.zero);
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border)
+        {
+            if (texture is null) throw new ArgumentNullException(nameof(texture));
+            return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, border = border, name = texture.name };
+        }
+    }
+
+    public sealed class Shader : Object
+    {
+        Shader() { }
+        public static Shader Find(string name) => new Shader { name = name };
+        public static int PropertyToID(string name) => name.GetHashCode();
+    }
+
+    public class Material : Object
+    {
+        readonly System.Collections.Generic.Dictionary<string, object> props = new System.Collections.Generic.Dictionary<string, object>();
+        Material() { shader = Shader.Find("Standard"); }
+        public Material(Shader shader) { this.shader = shader; name = shader?.name ?? ""; }
+        public Material(Material source) { shader = source.shader; name = source.name; foreach (var kv in source.props) props[kv.Key] = kv.Value; }
+        public Shader shader { get; set; }
+        public int renderQueue { get; set; } = 2000;
+        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
+        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
+        public Vector2 mainTextureOffset { get; set; }
+        public Vector2 mainTextureScale { get; set; } = Vector2.one;
+        T Get<T>(string n, T d) => props.TryGetValue(n, out var v) && v is T t ? t : d;
+        public bool HasProperty(string n) => props.ContainsKey(n);
+        public void SetColor(string n, Color c) => props[n] = c;
+        public Color GetColor(string n) => Get(n, Color.white);
+        public void SetFloat(string n, float v) => props[n] = v;
+        public float GetFloat(string n) => Get(n, 0f);
+        public void SetInt(string n, int v) => props[n] = v;
+        public int GetInt(string n) => Get(n, 0);
+        public void SetVector(string n, Vector4 v) => props[n] = v;
+        public Vector4 GetVector(string n) => Get(n, Vector4.zero);
+        public void SetTexture(string n, Texture t) => props[n] = t;
+        public Texture GetTexture(string n) => Get<Texture>(n, null);
+        public void EnableKeyword(string k) { }
+        public void DisableKeyword(string k) { }
+    }
+
+    public class Font : Object
+    {
+        public Font() { }
+        public Font(string name) { this.name = name; }
+        public int fontSize { get; set; } = 16;
+        public static string[] GetOSInstalledFontNames() => new string[0];
+        public static Font CreateDynamicFontFromOSFont(string fontname, int size) => new Font(fontname) { fontSize = size };
+    }
+
+    public sealed class AudioClip : Object
+    {
+        AudioClip() { }
+        public float length { get; internal set; }
+        public int samples { get; internal set; }
+        public int channels { get; internal set; } = 2;
+        public int frequency { get; internal set; } = 44100;
+        public bool LoadAudioData() => true;
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
+            new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, length = (float)lengthSamples / frequency };
+    }
+
+    public class TextAsset : Object
+    {
+        string t = "";
+        byte[] b;
+        public TextAsset() { }
+        public TextAsset(string text) { t = text ?? ""; }
+        public string text => b != null ? Encoding.UTF8.GetString(b) : t;
+        public byte[] bytes => b ?? Encoding.UTF8.GetBytes(t);
+        public override string ToString() => text;
+    }
+}

@@ -1,0 +1,81 @@
+// Stand-in for the Unity engine (UnityEngine.Coroutine, YieldInstruction, WaitForSeconds …, AsyncOperation): what coroutines yield.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class YieldInstruction { }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal MonoBehaviour owner;
+        internal IEnumerator Routine;
+        internal string Method;
+        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal bool done, atEndOfFrame;
+        internal int waitFrame = -1;
+        internal float waitTime = -1f, waitRealtime = -1f;
+        internal object waitFor;
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal float seconds;
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    }
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForFixedUpdate : YieldInstruction { }
+
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current => null;
+        public bool MoveNext() => keepWaiting;
+        public virtual void Reset() { }
+    }
+    public class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        float until = -1f;
+        public float waitTime { get; set; }
+        public WaitForSecondsRealtime(float time) { waitTime = time; }
+        public override bool keepWaiting
+        {
+            get
+            {
+                if (until < 0f) until = Time.realtimeSinceStartup + waitTime;
+                if (Time.realtimeSinceStartup < until) return true;
+                until = -1f;
+                return false;
+            }
+        }
+    }
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        readonly Func<bool> predicate;
+        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
+        public override bool keepWaiting => !predicate();
+    }
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        readonly Func<bool> predicate;
+        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
+        public override bool keepWaiting => predicate();
+    }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        internal bool _done;
+        internal float _progress;
+        public bool isDone => _done;
+        public float progress => _done ? 1f : _progress;
+        public bool allowSceneActivation { get; set; } = true;
+        public int priority { get; set; }
+        public event Action<AsyncOperation> completed;
+        internal void Complete()
+        {
+            _done = true; _progress = 1f;
+            try { completed?.Invoke(this); } catch (Exception e) { Debug.LogException(e); }
+        }
+    }
+}

@@ -1,0 +1,174 @@
+// Stand-in for the Unity engine (UnityEngine.GameObject): components, active state, tags, hierarchy look-ups.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.StandIn;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> comps = new List<Component>();
+        internal Transform tr;
+        internal bool active = true, dontDestroy, blank, asset;
+        public string tag { get; set; } = "Untagged";
+        public int layer { get; set; }
+
+        public GameObject() : this("New Game Object") { }
+        public GameObject(string name) : this(name, false, false) { }
+        public GameObject(string name, params Type[] components) : this(name, false, false)
+        {
+            foreach (var t in components) AddComponent(t);
+        }
+        internal GameObject(string name, bool asset, bool rect)
+        {
+            this.name = name;
+            this.asset = asset;
+            tr = rect ? new RectTransform() : new Transform();
+            tr.go = this;
+            comps.Add(tr);
+            if (!asset) Runtime.Register(this);
+        }
+
+        public Transform transform => tr;
+        public GameObject gameObject => this;
+        public bool activeSelf => active;
+        public bool activeInHierarchy => !asset && ActiveInTree;
+        // Active along the parent chain; a prefab asset is active in its own tree but never in the scene.
+        internal bool ActiveInTree => active && (tr._parent == null || tr._parent.go.ActiveInTree);
+        public bool isStatic { get; set; }
+        public SceneManagement.Scene scene => SceneManagement.SceneManager.GetActiveScene();
+        public bool CompareTag(string t) => tag == t;
+
+        public void SetActive(bool value)
+        {
+            if (active == value) return;
+            bool was = activeInHierarchy;
+            active = value;
+            bool now = activeInHierarchy;
+            if (!was && now) Runtime.Activate(this);
+            else if (was && !now) Runtime.Deactivate(this);
+        }
+
+        // Components
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+        public Component AddComponent(Type type) => AddComponent(type, false);
+        internal Component AddComponent(Type type, bool wire)
+        {
+            if (type == typeof(Transform)) return tr;
+            if (type == typeof(RectTransform)) return MakeRect();
+            foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
+                foreach (var rt in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+                    if (rt != null && !rt.IsAbstract && Find(rt) == null) AddComponent(rt);
+            var c = (Component)Activator.CreateInstance(type, true);
+            c.go = this;
+            comps.Add(c);
+            if (wire) Scenes.WireAdded(c);
+            if (!asset && activeInHierarchy) Runtime.ActivateComponent(c);
+            return c;
+        }
+        internal RectTransform MakeRect()
+        {
+            if (tr is RectTransform r) return r;
+            r = new RectTransform();
+            r.go = this;
+            r.TakeOver(tr);
+            comps[comps.IndexOf(tr)] = r;
+            tr = r;
+            return r;
+        }
+        internal Component Find(Type t)
+        {
+            foreach (var c in comps) if (t.IsInstanceOfType(c) && !c.destroyed) return c;
+            return null;
+        }
+        internal Component FindOrAdd(Type t)
+        {
+            var c = Find(t);
+            if (c == null && blank && !destroyed)
+            {
+                if (t == typeof(RectTransform)) return MakeRect();
+                if (!t.IsAbstract && !t.IsInterface && typeof(Component).IsAssignableFrom(t)) c = AddComponent(t, true);
+            }
+            return c;
+        }
+        public T GetComponent<T>() => (T)(object)FindOrAdd(typeof(T));
+        public Component GetComponent(Type type) => FindOrAdd(type);
+        public Component GetComponent(string type) => comps.FirstOrDefault(c => c.GetType().Name == type);
+        public bool TryGetComponent<T>(out T component) { component = (T)(object)Find(typeof(T)); return component != null; }
+        public bool TryGetComponent(Type type, out Component component) { component = Find(type); return component != null; }
+        public T[] GetComponents<T>() => comps.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
+        public Component[] GetComponents(Type type) => comps.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray();
+        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
+
+        internal IEnumerable<GameObject> Walk(bool includeInactive)
+        {
+            if (!includeInactive && !ActiveInTree) yield break;
+            yield return this;
+            foreach (var ch in tr.children.ToArray())
+                foreach (var g in ch.gameObject.Walk(includeInactive)) yield return g;
+        }
+        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
+        public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
+        public Component GetComponentInChildren(Type t) => GetComponentInChildren(t, false);
+        public Component GetComponentInChildren(Type t, bool includeInactive)
+        {
+            foreach (var g in Walk(includeInactive)) { var c = g.Find(t); if (c != null) return c; }
+            return blank ? FindOrAdd(t) : null;
+        }
+        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
+        public T[] GetComponentsInChildren<T>(bool includeInactive) => Walk(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
+        public Component[] GetComponentsInChildren(Type t, bool includeInactive = false) => Walk(includeInactive).SelectMany(g => g.GetComponents(t)).ToArray();
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
+        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
+        public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
+        public T GetComponentInParent<T>(bool includeInactive) => (T)(object)GetComponentInParent(typeof(T));
+        public Component GetComponentInParent(Type t)
+        {
+            for (var x = tr; x != null; x = x.parent) { var c = x.gameObject.Find(t); if (c != null) return c; }
+            return null;
+        }
+        public T[] GetComponentsInParent<T>(bool includeInactive = false)
+        {
+            var l = new List<T>();
+            for (var x = tr; x != null; x = x.parent) l.AddRange(x.gameObject.GetComponents<T>());
+            return l.ToArray();
+        }
+
+        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
+        public void SendMessage(string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            foreach (var c in comps.OfType<MonoBehaviour>().ToArray()) Runtime.CallMessage(c, methodName, value);
+        }
+        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            foreach (var g in Walk(false).ToArray()) g.SendMessage(methodName, value, options);
+        }
+
+        // Static look-ups
+        public static GameObject Find(string name)
+        {
+            if (name == null) return null;
+            if (name.Contains('/'))
+            {
+                string p = name.TrimStart('/');
+                int i = p.IndexOf('/');
+                string first = i < 0 ? p : p.Substring(0, i);
+                foreach (var g in Runtime.LiveObjects())
+                    if (g.tr.parent == null && g.name == first && g.activeInHierarchy)
+                    {
+                        if (i < 0) return g;
+                        var t = g.tr.Find(p.Substring(i + 1));
+                        if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+                    }
+                return null;
+            }
+            return Runtime.LiveObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+        }
+        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
+        public static GameObject FindGameObjectWithTag(string tag) => Runtime.LiveObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
+        public static GameObject[] FindGameObjectsWithTag(string tag) => Runtime.LiveObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
+    }
+
+    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
+}

@@ -1,0 +1,139 @@
+// Stand-in for the Unity engine (Resources, Physics2D, Collider2D, ScreenCapture, JsonUtility, RectTransformUtility): blank assets, no physics hits, JSON of serialized fields.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json;
+using System.Text.Json.Serialization.Metadata;
+using UnityEngine.StandIn;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        static readonly Dictionary<(string, Type), Object> cache = new Dictionary<(string, Type), Object>();
+        internal static void Reset() => cache.Clear();
+        static string Leaf(string path) => path.Substring(path.LastIndexOf('/') + 1);
+
+        public static Object Load(string path) => Load(path, typeof(GameObject));
+        public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
+        public static Object Load(string path, Type type)
+        {
+            if (cache.TryGetValue((path, type), out var o) && !o.destroyed) return o;
+            return cache[(path, type)] = Blank(Leaf(path), type);
+        }
+        internal static Object Blank(string name, Type type)
+        {
+            if (type == typeof(GameObject) || type == typeof(Object)) return Wiring.Blank(name, null, true);
+            if (typeof(Component).IsAssignableFrom(type))
+            {
+                var g = Wiring.Blank(name, null, true);
+                return g.GetComponent(type);
+            }
+            if (type.IsAbstract) return null;
+            var o = (Object)Activator.CreateInstance(type, true);
+            o.name = name;
+            return o;
+        }
+        public static T[] LoadAll<T>(string path) where T : Object => new T[0];
+        public static Object[] LoadAll(string path) => new Object[0];
+        public static Object[] LoadAll(string path, Type type) => new Object[0];
+        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(GameObject));
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
+        public static ResourceRequest LoadAsync(string path, Type type) { var r = new ResourceRequest { asset = Load(path, type) }; r.Complete(); return r; }
+        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
+        public static void UnloadAsset(Object assetToUnload) { }
+    }
+    public class ResourceRequest : AsyncOperation { public Object asset { get; internal set; } }
+
+    public class Collider2D : Behaviour
+    {
+        public bool isTrigger { get; set; }
+        public Vector2 offset { get; set; }
+        public Bounds bounds => new Bounds(transform.position, Vector3.zero);
+        public bool OverlapPoint(Vector2 point) => false;
+    }
+
+    public static class Physics2D
+    {
+        // No shapes are rebuilt: a collider counts as the point at its object's position.
+        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius) =>
+            Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled && Vector2.Distance(c.transform.position, point) <= radius).ToArray();
+        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask) => OverlapCircleAll(point, radius);
+        public static Collider2D OverlapCircle(Vector2 point, float radius) => OverlapCircleAll(point, radius).FirstOrDefault();
+        public static Collider2D OverlapPoint(Vector2 point) => null;
+    }
+
+    public static class ScreenCapture
+    {
+        public static void CaptureScreenshot(string filename) => CaptureScreenshot(filename, 1);
+        public static void CaptureScreenshot(string filename, int superSize)
+        {
+            try
+            {
+                var dir = Path.GetDirectoryName(filename);
+                if (!string.IsNullOrEmpty(dir) && !Directory.Exists(dir)) { Debug.LogError("Failed to store screen shot (" + filename + ")"); return; }
+                File.WriteAllBytes(filename, Png.Blank(Screen.width, Screen.height));
+            }
+            catch (Exception e) { Debug.LogException(e); }
+        }
+        public static Texture2D CaptureScreenshotAsTexture() => new Texture2D(Screen.width, Screen.height);
+        public static Texture2D CaptureScreenshotAsTexture(int superSize) => CaptureScreenshotAsTexture();
+    }
+
+    public static class RectTransformUtility
+    {
+        // Screen-space overlay: world units are screen pixels.
+        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint) => RectangleContainsScreenPoint(rect, screenPoint, null);
+        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
+        {
+            if (rect == null) return false;
+            Vector2 local = rect.InverseTransformPoint(screenPoint);
+            return rect.rect.Contains(local);
+        }
+        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
+        {
+            localPoint = rect.InverseTransformPoint(screenPoint);
+            return true;
+        }
+        public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
+        {
+            worldPoint = screenPoint;
+            return true;
+        }
+        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) => cam == null ? (Vector2)worldPoint : (Vector2)cam.WorldToScreenPoint(worldPoint);
+    }
+
+    // Public fields and [SerializeField] private fields, as the engine's JsonUtility; no properties.
+    public static class JsonUtility
+    {
+        static readonly JsonSerializerOptions opts = new JsonSerializerOptions
+        {
+            IncludeFields = true,
+            TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { Fields } }
+        };
+        static void Fields(JsonTypeInfo ti)
+        {
+            if (ti.Kind != JsonTypeInfoKind.Object) return;
+            ti.Properties.Clear();
+            foreach (var f in Wiring.Fields(ti.Type, null).Where(Wiring.Serialized).Reverse())
+            {
+                var p = ti.CreateJsonPropertyInfo(f.FieldType, f.Name);
+                var fi = f;
+                p.Get = o => fi.GetValue(o);
+                p.Set = (o, v) => fi.SetValue(o, v);
+                ti.Properties.Add(p);
+            }
+        }
+        public static string ToJson(object obj) => ToJson(obj, false);
+        public static string ToJson(object obj, bool prettyPrint) => obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? new JsonSerializerOptions(opts) { WriteIndented = true } : opts);
+        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
+        public static object FromJson(string json, Type type) => string.IsNullOrEmpty(json) ? null : JsonSerializer.Deserialize(json, type, opts);
+        public static void FromJsonOverwrite(string json, object objectToOverwrite)
+        {
+            var o = FromJson(json, objectToOverwrite.GetType());
+            foreach (var f in Wiring.Fields(o.GetType(), null).Where(Wiring.Serialized)) f.SetValue(objectToOverwrite, f.GetValue(o));
+        }
+    }
+}
