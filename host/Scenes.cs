@@ -1,4 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
 using UnityEngine.StandIn;
 
 namespace Host
@@ -37,8 +41,51 @@ namespace Host
             typeof(Settings), typeof(SceneTranslator),
         };
 
+        /// <summary>
+        /// The panels: the GameObject field that names a panel is the object that holds that
+        /// panel's behaviour, and the panel is closed when the scene starts (the button that
+        /// opens it runs its OnEnable).
+        /// </summary>
+        public static readonly (Type owner, string field, Type panel)[] Panels =
+        {
+            (typeof(MainMenu), "newCampaignPanel", typeof(CampaignGO)),
+            (typeof(MainMenu), "twoPlayers_Panel", typeof(TwoPlayers)),
+            (typeof(MainMenu), "multiplayer_Panel", typeof(MultiplayerMenu)),
+            (typeof(MainMenu), "modManager_Panel", typeof(ModManagerGO)),
+            (typeof(MainMenu), "mapEditor_Panel", typeof(MapEditorMenu)),
+            (typeof(MainMenu), "mapgGenerator_Panel", typeof(MapGeneratorGO)),
+            (typeof(MainMenu), "countryEditor_Panel", typeof(CountryEditor)),
+            (typeof(MainMenu), "tileEditor_Panel", typeof(TileEditor)),
+            (typeof(MainMenu), "heroesEditor_Panel", typeof(HeroesEditor)),
+            (typeof(MainMenu), "leaderboardGO_panel", typeof(LeaderboardGO)),
+            (typeof(MainMenu), "mods_Panel", typeof(ModPanelGO)),
+            (typeof(MainMenu), "saveLoad_Panel", typeof(LoadGO)),
+            (typeof(UIManager), "diplomacy_panel", typeof(DiplomacyGO)),
+            (typeof(UIManager), "store_Panel", typeof(StoreGO)),
+            (typeof(UIManager), "saveLoad_Panel", typeof(InGameSaveLoadGO)),
+            (typeof(UIManager), "techTree_panel", typeof(TechTreeGO)),
+            (typeof(UIManager), "reservePanel", typeof(ReservePanelGO)),
+            (typeof(UIManager), "OOB_panel", typeof(OrderOfBattleGO)),
+            (typeof(UIManager), "Policies_panel", typeof(PoliciesGO)),
+            (typeof(MapEditorGO), "store_Panel", typeof(StoreGO)),
+            (typeof(MapEditorGO), "reserve_Panel", typeof(ReservePanelGO)),
+        };
+
+        static void Wire(string scene, IReadOnlyList<MonoBehaviour> made, HashSet<GameObject> closed)
+        {
+            foreach (var (ownerType, fieldName, panelType) in Panels)
+            {
+                var owner = made.FirstOrDefault(b => b.GetType() == ownerType);
+                var panel = made.FirstOrDefault(b => b.GetType() == panelType);
+                if (owner == null || panel == null) continue;
+                ownerType.GetField(fieldName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(owner, panel.gameObject);
+                closed.Add(panel.gameObject);
+            }
+        }
+
         public static void Register()
         {
+            Engine.SceneWired = Wire;
             Engine.RegisterScene("MainMenu", 0, MainMenuScene);
             Engine.RegisterScene("Game", 1, GameScene);
             Engine.RegisterScene("MapEditor", 2, MapEditorScene);

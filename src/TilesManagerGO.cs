@@ -170,7 +170,6 @@ public class TilesManagerGO : MonoBehaviour
         tile.OwnerName = p_player.Name;
         tile.ownerPlayer = p_player;
         tile.terrainOwner = p_player;
-        p_tileGO.SetVPFlag();
 
         Vector3 pos = p_tileGO.transform.position;
         string coordinates = tile.PosX + ":" + tile.PosY;
@@ -194,6 +193,7 @@ public class TilesManagerGO : MonoBehaviour
         UIManager.instance.RefreshIncomePerTurnUI();
 
         Turns.instance.Execute_RPC("RPC_SyncTile", "O", new object[] { tile, tile.PosX, tile.PosY });
+        p_tileGO.SetVPFlag();
         MapGO.CheckIfEndOfScenario();
     }
 }

@@ -11,12 +11,6 @@ using UnityEngine;
 [Serializable]
 public class Unit
 {
-    /// <summary>The awake state under the name UIManager uses (AsleepStates.NONE).</summary>
-    public static class UnitSleepState
-    {
-        public const AsleepStates Awake = AsleepStates.NONE;
-    }
-
     public const byte MAX_LEVEL = 5;
     /// <summary>Total XP needed for levels 2 to 5.</summary>
     public static readonly int[] XP_PER_LEVEL = { 10, 25, 45, 70 };

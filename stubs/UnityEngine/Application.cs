@@ -45,40 +45,26 @@ namespace UnityEngine
             return null;
         }
         public static string dataPath => Path.Combine(Path.GetDirectoryName(streamingAssetsPath.TrimEnd('/', '\\')) ?? ".", "Data");
-        public static string temporaryCachePath => Path.GetTempPath();
         public static string version { get; set; } = Environment.GetEnvironmentVariable("GAME_VERSION") ?? "1.0";
-        public static string unityVersion => "2021.3.0f1";
-        public static string productName { get; set; } = "hexgame";
-        public static string companyName { get; set; } = "hexgame";
-        public static string identifier { get; set; } = "com.hexgame.game";
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
-        public static bool isPlaying => true;
         public static bool isEditor => false;
         public static bool isFocused => true;
-        public static bool isMobilePlatform => false;
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
         public static void Quit() => Engine.Quit();
-        public static void Quit(int exitCode) => Engine.Quit();
         public static void OpenURL(string url) => Console.WriteLine("[OpenURL] " + url);
     }
 
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, LinuxPlayer = 13 }
 
     public class UnityException : Exception
     {
-        public UnityException() { }
         public UnityException(string message) : base(message) { }
     }
 
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
 
     public static class Debug
     {
-        public static bool isDebugBuild => false;
         static void Write(string kind, object message) => Console.WriteLine("[" + kind + "] " + (message ?? "Null"));
         public static void Log(object message) => Write("Log", message);
         public static void Log(object message, Object context) => Write("Log", message);
@@ -91,15 +77,10 @@ namespace UnityEngine
         // The frames of the stand-in's own reflection calls are left out, as the engine's console does.
         static string Trim(Exception e) => e == null ? null : string.Join("\n", e.ToString().Split('\n').Where(l => !l.Contains(" System.Reflection.") && !l.Contains(" UnityEngine.StandIn.") && !l.Contains(" InvokeStub_")));
         public static void LogFormat(string format, params object[] args) => Write("Log", string.Format(format, args));
-        public static void LogWarningFormat(string format, params object[] args) => Write("Warning", string.Format(format, args));
-        public static void LogErrorFormat(string format, params object[] args) => Write("Error", string.Format(format, args));
         public static void Assert(bool condition) { if (!condition) Write("Assert", "Assertion failed"); }
         public static void Assert(bool condition, object message) { if (!condition) Write("Assert", message); }
         public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
-        public static void Break() { }
     }
 
     public enum FullScreenMode { ExclusiveFullScreen = 0, FullScreenWindow = 1, MaximizedWindow = 2, Windowed = 3 }
@@ -116,14 +97,12 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
-        public static float dpi => 96f;
         public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
         public static bool fullScreen { get => fullScreenMode != FullScreenMode.Windowed; set => fullScreenMode = value ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed; }
         public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
         public static Resolution[] resolutions => new[] { (1280, 720), (1600, 900), (1920, 1080) }.Select(r => new Resolution { width = r.Item1, height = r.Item2, refreshRate = 60 }).ToArray();
         public static void SetResolution(int w, int h, bool fullscreen) => SetResolution(w, h, fullscreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed);
         public static void SetResolution(int w, int h, FullScreenMode mode) { width = w; height = h; fullScreenMode = mode; }
-        public static void SetResolution(int w, int h, FullScreenMode mode, int refreshRate) => SetResolution(w, h, mode);
     }
 
     public static class QualitySettings
@@ -131,19 +110,11 @@ namespace UnityEngine
         public static int vSyncCount { get; set; } = 1;
         public static int antiAliasing { get; set; }
         public static int pixelLightCount { get; set; } = 4;
-        public static string[] names => new[] { "Low", "Medium", "High" };
-        static int level = 2;
-        public static int GetQualityLevel() => level;
-        public static void SetQualityLevel(int index) => level = index;
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) => level = index;
     }
 
     public enum CursorMode { Auto = 0, ForceSoftware = 1 }
-    public enum CursorLockMode { None = 0, Locked = 1, Confined = 2 }
     public static class Cursor
     {
-        public static bool visible { get; set; } = true;
-        public static CursorLockMode lockState { get; set; }
         public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { }
     }
 
@@ -151,7 +122,5 @@ namespace UnityEngine
     {
         static string id;
         public static string deviceUniqueIdentifier => id ??= Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName))).ToLowerInvariant();
-        public static string deviceName => Environment.MachineName;
-        public static string operatingSystem => Environment.OSVersion.ToString();
     }
 }

@@ -13,40 +13,27 @@ namespace UnityEngine
         public virtual int height { get => h; set => h = value; }
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
         public TextureWrapMode wrapMode { get; set; }
-        public int anisoLevel { get; set; } = 1;
-        public float mipMapBias { get; set; }
     }
 
     public sealed class Texture2D : Texture
     {
         Color[] px;
         public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
-        public int mipmapCount => 1;
-        public bool isReadable => true;
         Texture2D() { }
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) { w = width; h = height; format = textureFormat; }
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear) : this(width, height, textureFormat, mipChain) { }
-        public static Texture2D whiteTexture => new Texture2D(4, 4) { px = Fill(16, Color.white) };
-        public static Texture2D blackTexture => new Texture2D(4, 4) { px = Fill(16, Color.black) };
-        static Color[] Fill(int n, Color c) { var a = new Color[n]; Array.Fill(a, c); return a; }
         Color[] Pixels => px ??= new Color[w * h];
 
         public Color GetPixel(int x, int y) => Pixels[Math.Clamp(y, 0, h - 1) * w + Math.Clamp(x, 0, w - 1)];
-        public Color GetPixelBilinear(float u, float v) => GetPixel((int)(u * w), (int)(v * h));
         public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < w && y < h) Pixels[y * w + x] = c; }
         public Color[] GetPixels() => (Color[])Pixels.Clone();
         public Color[] GetPixels(int x, int y, int bw, int bh) { var r = new Color[bw * bh]; for (int j = 0; j < bh; j++) for (int i = 0; i < bw; i++) r[j * bw + i] = GetPixel(x + i, y + j); return r; }
         public void SetPixels(Color[] colors) { Array.Copy(colors, Pixels, Math.Min(colors.Length, Pixels.Length)); }
         public void SetPixels(int x, int y, int bw, int bh, Color[] colors) { for (int j = 0; j < bh; j++) for (int i = 0; i < bw; i++) SetPixel(x + i, y + j, colors[j * bw + i]); }
-        public Color32[] GetPixels32() => Array.ConvertAll(Pixels, c => (Color32)c);
-        public void SetPixels32(Color32[] colors) => SetPixels(Array.ConvertAll(colors, c => (Color)c));
         public void Compress(bool highQuality) { }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
         public bool Reinitialize(int width, int height) { w = width; h = height; px = null; return true; }
-        public bool Resize(int width, int height) => Reinitialize(width, height);
 
         // Reads the size from a PNG (IHDR) or JPEG (SOF) header; the pixels stay blank.
         public bool LoadImage(byte[] data) => LoadImage(data, false);
@@ -89,8 +76,6 @@ namespace UnityEngine
             }
             return Png.Encode(w, h, raw.ToArray());
         }
-        public byte[] EncodeToJPG() => EncodeToPNG();
-        public byte[] EncodeToJPG(int quality) => EncodeToPNG();
     }
 
     internal static class Png
@@ -130,35 +115,23 @@ namespace UnityEngine
         internal static byte[] Blank(int w, int h) => Encode(w, h, new byte[(w * 4 + 1) * h]);
     }
 
-    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7 }
     public class RenderTexture : Texture
     {
         RenderTexture() { }
-        public RenderTexture(int width, int height, int depth) { w = width; h = height; }
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { }
-        public static RenderTexture active { get; set; }
-        public bool Create() => true;
-        public void Release() { }
     }
 
     public sealed class Sprite : Object
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Rect textureRect => rect;
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100f;
-        public Vector4 border { get; private set; }
-        public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f));
         Sprite() { texture = new Texture2D(2, 2); rect = new Rect(0, 0, 2, 2); pivot = new Vector2(1, 1); }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => Create(texture, rect, pivot, pixelsPerUnit, 0, SpriteMeshType.Tight, Vector4.zero);
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude) => Create(texture, rect, pivot, pixelsPerUnit, extrude, SpriteMeshType.Tight, Vector4.zero);
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType) => Create(texture, rect, pivot, pixelsPerUnit, extrude, meshType, Vector4.zero);
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border)
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
             if (texture is null) throw new ArgumentNullException(nameof(texture));
-            return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, border = border, name = texture.name };
+            return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, name = texture.name };
         }
     }
 
@@ -166,7 +139,6 @@ namespace UnityEngine
     {
         Shader() { }
         public static Shader Find(string name) => new Shader { name = name };
-        public static int PropertyToID(string name) => name.GetHashCode();
     }
 
     public class Material : Object
@@ -176,34 +148,20 @@ namespace UnityEngine
         public Material(Shader shader) { this.shader = shader; name = shader?.name ?? ""; }
         public Material(Material source) { shader = source.shader; name = source.name; foreach (var kv in source.props) props[kv.Key] = kv.Value; }
         public Shader shader { get; set; }
-        public int renderQueue { get; set; } = 2000;
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-        public Vector2 mainTextureOffset { get; set; }
-        public Vector2 mainTextureScale { get; set; } = Vector2.one;
         T Get<T>(string n, T d) => props.TryGetValue(n, out var v) && v is T t ? t : d;
-        public bool HasProperty(string n) => props.ContainsKey(n);
         public void SetColor(string n, Color c) => props[n] = c;
         public Color GetColor(string n) => Get(n, Color.white);
         public void SetFloat(string n, float v) => props[n] = v;
         public float GetFloat(string n) => Get(n, 0f);
-        public void SetInt(string n, int v) => props[n] = v;
-        public int GetInt(string n) => Get(n, 0);
-        public void SetVector(string n, Vector4 v) => props[n] = v;
-        public Vector4 GetVector(string n) => Get(n, Vector4.zero);
         public void SetTexture(string n, Texture t) => props[n] = t;
         public Texture GetTexture(string n) => Get<Texture>(n, null);
-        public void EnableKeyword(string k) { }
-        public void DisableKeyword(string k) { }
     }
 
     public class Font : Object
     {
         public Font() { }
-        public Font(string name) { this.name = name; }
-        public int fontSize { get; set; } = 16;
-        public static string[] GetOSInstalledFontNames() => new string[0];
-        public static Font CreateDynamicFontFromOSFont(string fontname, int size) => new Font(fontname) { fontSize = size };
     }
 
     public sealed class AudioClip : Object
@@ -213,7 +171,6 @@ namespace UnityEngine
         public int samples { get; internal set; }
         public int channels { get; internal set; } = 2;
         public int frequency { get; internal set; } = 44100;
-        public bool LoadAudioData() => true;
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
             new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, length = (float)lengthSamples / frequency };
     }
@@ -221,11 +178,8 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         string t = "";
-        byte[] b;
         public TextAsset() { }
-        public TextAsset(string text) { t = text ?? ""; }
-        public string text => b != null ? Encoding.UTF8.GetString(b) : t;
-        public byte[] bytes => b ?? Encoding.UTF8.GetBytes(t);
+        public string text => t;
         public override string ToString() => text;
     }
 }

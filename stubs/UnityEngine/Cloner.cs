@@ -36,7 +36,7 @@ namespace UnityEngine.StandIn
                 parent.children.Add(root.tr);
             }
             if (pos.HasValue) { root.tr.position = pos.Value; root.tr.rotation = rot ?? Quaternion.identity; }
-            else if (parent != null && worldStays) { root.tr.position = st.position; root.tr.rotation = st.rotation; }
+            else if ((parent != null && worldStays) || (parent == null && st._parent != null)) { root.tr.position = st.position; root.tr.rotation = st.rotation; }
             root.name = src.name + "(Clone)";
             if (root.activeInHierarchy) Runtime.Activate(root);
             return c.map[original];
@@ -44,7 +44,7 @@ namespace UnityEngine.StandIn
 
         GameObject Copy(GameObject s, Transform parent)
         {
-            var g = new GameObject(s.name, false, s.tr is RectTransform) { active = s.active, tag = s.tag, layer = s.layer, blank = s.blank, isStatic = s.isStatic };
+            var g = new GameObject(s.name, false, s.tr is RectTransform) { active = s.active, tag = s.tag, layer = s.layer, blank = s.blank };
             map[s] = g;
             map[s.tr] = g.tr;
             g.tr.lpos = s.tr.lpos; g.tr.lrot = s.tr.lrot; g.tr.lscale = s.tr.lscale;
@@ -121,7 +121,8 @@ namespace UnityEngine.StandIn
                 result = n;
                 return true;
             }
-            return !project;
+            // Other objects are not serialized: a project field keeps its fresh value, as does a stand-in's collection.
+            return !project && !(v is IEnumerable);
         }
     }
 }

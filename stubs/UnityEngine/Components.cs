@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (Renderer, SpriteRenderer, LineRenderer, Camera, AudioSource, Animator, CanvasGroup, Collider2D, Light …): components that keep their values and render nothing.
+// Stand-in for the Unity engine (Renderer, SpriteRenderer, LineRenderer, Plane, Ray, Camera, AudioSource, Animator, CanvasGroup): components that keep their values and render nothing.
 using System;
 using System.Collections.Generic;
 
@@ -7,35 +7,22 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
-        Material[] mats;
-        public Material material { get => mats != null && mats.Length > 0 ? mats[0] : (material = new Material(Shader.Find("Sprites/Default"))); set => mats = new[] { value }; }
-        public Material sharedMaterial { get => material; set => material = value; }
-        public Material[] materials { get => mats ?? new[] { material }; set => mats = value; }
-        public Material[] sharedMaterials { get => materials; set => materials = value; }
+        Material mat;
+        public Material material { get => mat ??= new Material(Shader.Find("Sprites/Default")); set => mat = value; }
         public int sortingOrder { get; set; }
-        public int sortingLayerID { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
 
-    public enum SpriteDrawMode { Simple = 0, Sliced = 1, Tiled = 2 }
     public sealed class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
         public bool flipX { get; set; }
-        public bool flipY { get; set; }
         public Vector2 size { get; set; } = Vector2.one;
-        public SpriteDrawMode drawMode { get; set; }
     }
-    public class MeshRenderer : Renderer { }
-
     public sealed class LineRenderer : Renderer
     {
         Vector3[] pts = new Vector3[2];
         public int positionCount { get => pts.Length; set => Array.Resize(ref pts, Math.Max(0, value)); }
-        public int numPositions { get => positionCount; set => positionCount = value; }
         public void SetPosition(int index, Vector3 p)
         {
             if (index < 0 || index >= pts.Length) { Debug.LogError("LineRenderer.SetPosition index out of bounds!"); return; }
@@ -51,12 +38,8 @@ namespace UnityEngine
         public float widthMultiplier { get; set; } = 1f;
         public bool useWorldSpace { get; set; } = true;
         public bool loop { get; set; }
-        public int numCapVertices { get; set; }
-        public int numCornerVertices { get; set; }
-        public AnimationCurve widthCurve { get; set; } = new AnimationCurve();
     }
 
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
     public struct Ray
     {
         public Vector3 origin, direction;
@@ -94,22 +77,11 @@ namespace UnityEngine
                 return g.AddComponent<Camera>();
             }
         }
-        public static Camera current => main;
-        public static Camera[] allCameras => FindObjectsOfType<Camera>();
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
         public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
-        public float depth { get; set; }
-        public float aspect => (float)pixelWidth / pixelHeight;
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-        public int cullingMask { get; set; } = -1;
-        public RenderTexture targetTexture { get; set; }
-        public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
-        public int pixelWidth => targetTexture != null ? targetTexture.width : Screen.width;
-        public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height;
+        public int pixelWidth => Screen.width;
+        public int pixelHeight => Screen.height;
         float UnitsPerPixel => orthographicSize * 2f / pixelHeight;
 
         public Vector3 ScreenToWorldPoint(Vector3 p)
@@ -128,13 +100,6 @@ namespace UnityEngine
         public Vector3 ViewportToWorldPoint(Vector3 p) => ScreenToWorldPoint(ViewportToScreenPoint(p));
         public Ray ScreenPointToRay(Vector3 p) { var w = ScreenToWorldPoint(p); w.z = transform.position.z; return new Ray(w, Vector3.forward); }
         public Ray ViewportPointToRay(Vector3 p) => ScreenPointToRay(ViewportToScreenPoint(p));
-        public void Render() { }
-    }
-
-    public sealed class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 
     public sealed class AudioSource : Behaviour
@@ -142,75 +107,31 @@ namespace UnityEngine
         bool playing, paused;
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
-        public float spatialBlend { get; set; }
-        public int priority { get; set; } = 128;
         public float time { get; set; }
         public bool isPlaying => playing && !paused;
         public void Play() { playing = clip != null; paused = false; time = 0f; }
-        public void Play(ulong delay) => Play();
-        public void PlayDelayed(float delay) => Play();
         public void Pause() => paused = true;
         public void UnPause() => paused = false;
         public void Stop() { playing = false; paused = false; time = 0f; }
         public void PlayOneShot(AudioClip clip) { }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
     }
 
-    public class RuntimeAnimatorController : Object { }
-    public struct AnimatorStateInfo
-    {
-        internal int hash;
-        internal float time;
-        public bool IsName(string name) => hash == Animator.StringToHash(name);
-        public int shortNameHash => hash;
-        public int fullPathHash => hash;
-        public float normalizedTime => time;
-        public float length => 1f;
-    }
     public sealed class Animator : Behaviour
     {
-        readonly Dictionary<int, object> pars = new Dictionary<int, object>();
-        int state;
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public float speed { get; set; } = 1f;
+        readonly Dictionary<string, object> pars = new Dictionary<string, object>();
         public bool keepAnimatorStateOnDisable { get; set; }
-        public bool applyRootMotion { get; set; }
         public string lastPlayed { get; private set; }
-        public static int StringToHash(string name) { unchecked { int h = 17; foreach (char c in name ?? "") h = h * 31 + c; return h; } }
-        public void Play(string stateName) => Play(stateName, -1, 0f);
-        public void Play(string stateName, int layer) => Play(stateName, layer, 0f);
-        public void Play(string stateName, int layer, float normalizedTime) { lastPlayed = stateName; state = StringToHash(stateName); }
-        public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f) => state = stateNameHash;
-        public void SetTrigger(string name) => pars[StringToHash(name)] = true;
-        public void SetTrigger(int id) => pars[id] = true;
-        public void ResetTrigger(string name) => pars.Remove(StringToHash(name));
-        public void SetBool(string name, bool v) => pars[StringToHash(name)] = v;
-        public bool GetBool(string name) => pars.TryGetValue(StringToHash(name), out var v) && v is bool b && b;
-        public void SetInteger(string name, int v) => pars[StringToHash(name)] = v;
-        public int GetInteger(string name) => pars.TryGetValue(StringToHash(name), out var v) && v is int i ? i : 0;
-        public void SetFloat(string name, float v) => pars[StringToHash(name)] = v;
-        public float GetFloat(string name) => pars.TryGetValue(StringToHash(name), out var v) && v is float f ? f : 0f;
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { hash = state, time = 1f };
-        public void Rebind() { }
-        public void Update(float deltaTime) { }
-    }
-
-    public sealed class Animation : Behaviour
-    {
-        public bool isPlaying { get; private set; }
-        public bool playAutomatically { get; set; } = true;
-        public WrapMode wrapMode { get; set; }
-        public bool Play() { isPlaying = true; return true; }
-        public bool Play(string animation) { isPlaying = true; return true; }
-        public void Stop() => isPlaying = false;
-        public void Stop(string name) => isPlaying = false;
-        public bool IsPlaying(string name) => isPlaying;
+        public void Play(string stateName) => lastPlayed = stateName;
+        public void Play(string stateName, int layer) => lastPlayed = stateName;
+        public void Play(string stateName, int layer, float normalizedTime) => lastPlayed = stateName;
+        public void SetTrigger(string name) => pars[name] = true;
+        public void SetBool(string name, bool v) => pars[name] = v;
+        public bool GetBool(string name) => pars.TryGetValue(name, out var v) && v is bool b && b;
+        public void SetInteger(string name, int v) => pars[name] = v;
+        public void SetFloat(string name, float v) => pars[name] = v;
     }
 
     public sealed class CanvasGroup : Behaviour
@@ -218,23 +139,5 @@ namespace UnityEngine
         public float alpha { get; set; } = 1f;
         public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
-        public bool ignoreParentGroups { get; set; }
-    }
-
-    public sealed class CanvasRenderer : Component
-    {
-        public bool cull { get; set; }
-        public void SetAlpha(float a) { }
-        public float GetAlpha() => 1f;
-        public void SetColor(Color c) { }
-    }
-
-    public enum LightType { Spot = 0, Directional = 1, Point = 2 }
-    public sealed class Light : Behaviour
-    {
-        public LightType type { get; set; } = LightType.Point;
-        public Color color { get; set; } = Color.white;
-        public float intensity { get; set; } = 1f;
-        public float range { get; set; } = 10f;
     }
 }

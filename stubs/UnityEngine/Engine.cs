@@ -11,6 +11,8 @@ namespace UnityEngine.StandIn
     public static class Engine
     {
         public static event Action<Object, string> TextShown;
+        /// <summary>Raised when a scene's objects are made and wired, before Awake: the scene's name, its behaviours, and the set of objects that start inactive.</summary>
+        public static Action<string, IReadOnlyList<MonoBehaviour>, HashSet<GameObject>> SceneWired;
         public static bool QuitRequested { get; internal set; }
         public static Vector3 MousePosition { get => Input.mouse; set => Input.mouse = value; }
 
@@ -118,17 +120,26 @@ namespace UnityEngine.StandIn
             var roots = new List<GameObject>();
             foreach (var t in d.types)
             {
-                var g = new GameObject(t.Name, false, true) { active = false };
+                // Blank like the objects it is wired to: a component the scene would have given it is added when asked for.
+                var g = new GameObject(t.Name, false, true) { active = false, blank = true };
                 roots.Add(g);
                 made.Add((MonoBehaviour)g.AddComponent(t));
             }
             wiring = new Wiring(made);
             foreach (var b in made) wiring.WireBehaviour(b);
+            // What the scene file itself held beside the scripts' own fields (the objects that panel
+            // fields name, panels closed at start): the host gives it here, before Awake.
+            var closed = new HashSet<GameObject>();
+            Engine.SceneWired?.Invoke(d.name, made, closed);
             foreach (var g in roots) g.active = true;
             foreach (var b in made) if (!b.destroyed && !b.awoken) { b.awoken = true; Runtime.Call(b, "Awake"); }
+            // A closed panel has run Awake (its singleton is set) but not OnEnable: opening it does that.
+            foreach (var g in closed) g.active = false;
             foreach (var b in made) if (!b.destroyed && b._enabled && !b.enabledState && b.go.activeInHierarchy) Runtime.Enable(b);
             foreach (var g in roots) if (!g.destroyed && g.activeInHierarchy) Runtime.Activate(g);
             SceneManager.RaiseLoaded(active, LoadSceneMode.Single);
+            // Objects destroyed in Awake or OnEnable are gone before the first frame.
+            Runtime.FlushDestroys();
         }
     }
 

@@ -16,10 +16,6 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false, false) { }
-        public GameObject(string name, params Type[] components) : this(name, false, false)
-        {
-            foreach (var t in components) AddComponent(t);
-        }
         internal GameObject(string name, bool asset, bool rect)
         {
             this.name = name;
@@ -36,7 +32,6 @@ namespace UnityEngine
         public bool activeInHierarchy => !asset && ActiveInTree;
         // Active along the parent chain; a prefab asset is active in its own tree but never in the scene.
         internal bool ActiveInTree => active && (tr._parent == null || tr._parent.go.ActiveInTree);
-        public bool isStatic { get; set; }
         public SceneManagement.Scene scene => SceneManagement.SceneManager.GetActiveScene();
         public bool CompareTag(string t) => tag == t;
 
@@ -94,12 +89,10 @@ namespace UnityEngine
         }
         public T GetComponent<T>() => (T)(object)FindOrAdd(typeof(T));
         public Component GetComponent(Type type) => FindOrAdd(type);
-        public Component GetComponent(string type) => comps.FirstOrDefault(c => c.GetType().Name == type);
         public bool TryGetComponent<T>(out T component) { component = (T)(object)Find(typeof(T)); return component != null; }
         public bool TryGetComponent(Type type, out Component component) { component = Find(type); return component != null; }
         public T[] GetComponents<T>() => comps.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
         public Component[] GetComponents(Type type) => comps.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray();
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 
         internal IEnumerable<GameObject> Walk(bool includeInactive)
         {
@@ -119,8 +112,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => Walk(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
         public Component[] GetComponentsInChildren(Type t, bool includeInactive = false) => Walk(includeInactive).SelectMany(g => g.GetComponents(t)).ToArray();
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
         public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
         public T GetComponentInParent<T>(bool includeInactive) => (T)(object)GetComponentInParent(typeof(T));
         public Component GetComponentInParent(Type t)
@@ -128,22 +119,7 @@ namespace UnityEngine
             for (var x = tr; x != null; x = x.parent) { var c = x.gameObject.Find(t); if (c != null) return c; }
             return null;
         }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var l = new List<T>();
-            for (var x = tr; x != null; x = x.parent) l.AddRange(x.gameObject.GetComponents<T>());
-            return l.ToArray();
-        }
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var c in comps.OfType<MonoBehaviour>().ToArray()) Runtime.CallMessage(c, methodName, value);
-        }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var g in Walk(false).ToArray()) g.SendMessage(methodName, value, options);
-        }
 
         // Static look-ups
         public static GameObject Find(string name)
@@ -165,10 +141,8 @@ namespace UnityEngine
             }
             return Runtime.LiveObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag) => Runtime.LiveObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
+        public static GameObject FindWithTag(string tag) => Runtime.LiveObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
         public static GameObject[] FindGameObjectsWithTag(string tag) => Runtime.LiveObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
     }
 
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
 }

@@ -16,25 +16,16 @@ namespace UnityEngine
 
         public static Vector3 mousePosition => mouse;
         public static Vector2 mouseScrollDelta => Vector2.zero;
-        public static bool mousePresent => true;
         public static bool anyKey { get { return down.Count > 0; } }
         public static bool anyKeyDown { get { return down.Count > 0; } }
         public static string inputString => "";
-        public static int touchCount => 0;
         public static bool GetKey(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key) && !down.Contains(key); }
-        public static bool GetKey(string name) => false;
-        public static bool GetKeyDown(string name) => false;
-        public static bool GetKeyUp(string name) => false;
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
         public static float GetAxis(string axisName) => 0f;
-        public static float GetAxisRaw(string axisName) => 0f;
-        public static bool GetButton(string buttonName) => false;
-        public static bool GetButtonDown(string buttonName) => false;
-        public static bool GetButtonUp(string buttonName) => false;
     }
 
     public enum KeyCode

@@ -37,22 +37,11 @@ namespace UnityEngine
             return o;
         }
         public static T[] LoadAll<T>(string path) where T : Object => new T[0];
-        public static Object[] LoadAll(string path) => new Object[0];
-        public static Object[] LoadAll(string path, Type type) => new Object[0];
-        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(GameObject));
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
-        public static ResourceRequest LoadAsync(string path, Type type) { var r = new ResourceRequest { asset = Load(path, type) }; r.Complete(); return r; }
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
-        public static void UnloadAsset(Object assetToUnload) { }
     }
-    public class ResourceRequest : AsyncOperation { public Object asset { get; internal set; } }
 
     public class Collider2D : Behaviour
     {
-        public bool isTrigger { get; set; }
-        public Vector2 offset { get; set; }
-        public Bounds bounds => new Bounds(transform.position, Vector3.zero);
-        public bool OverlapPoint(Vector2 point) => false;
     }
 
     public static class Physics2D
@@ -60,9 +49,6 @@ namespace UnityEngine
         // No shapes are rebuilt: a collider counts as the point at its object's position.
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius) =>
             Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled && Vector2.Distance(c.transform.position, point) <= radius).ToArray();
-        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask) => OverlapCircleAll(point, radius);
-        public static Collider2D OverlapCircle(Vector2 point, float radius) => OverlapCircleAll(point, radius).FirstOrDefault();
-        public static Collider2D OverlapPoint(Vector2 point) => null;
     }
 
     public static class ScreenCapture
@@ -79,7 +65,6 @@ namespace UnityEngine
             catch (Exception e) { Debug.LogException(e); }
         }
         public static Texture2D CaptureScreenshotAsTexture() => new Texture2D(Screen.width, Screen.height);
-        public static Texture2D CaptureScreenshotAsTexture(int superSize) => CaptureScreenshotAsTexture();
     }
 
     public static class RectTransformUtility
@@ -97,12 +82,6 @@ namespace UnityEngine
             localPoint = rect.InverseTransformPoint(screenPoint);
             return true;
         }
-        public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
-        {
-            worldPoint = screenPoint;
-            return true;
-        }
-        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) => cam == null ? (Vector2)worldPoint : (Vector2)cam.WorldToScreenPoint(worldPoint);
     }
 
     // Public fields and [SerializeField] private fields, as the engine's JsonUtility; no properties.
@@ -130,10 +109,5 @@ namespace UnityEngine
         public static string ToJson(object obj, bool prettyPrint) => obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? new JsonSerializerOptions(opts) { WriteIndented = true } : opts);
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
         public static object FromJson(string json, Type type) => string.IsNullOrEmpty(json) ? null : JsonSerializer.Deserialize(json, type, opts);
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            var o = FromJson(json, objectToOverwrite.GetType());
-            foreach (var f in Wiring.Fields(o.GetType(), null).Where(Wiring.Serialized)) f.SetValue(objectToOverwrite, f.GetValue(o));
-        }
     }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
         internal int id = ++nextId;
         internal bool destroyed;
         string _name = "";
-        public HideFlags hideFlags { get; set; }
 
         public string name
         {
@@ -72,5 +71,4 @@ namespace UnityEngine
         public static Object[] FindObjectsOfType(Type type, bool includeInactive) => Runtime.FindObjects(type, includeInactive).ToArray();
     }
 
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
 }

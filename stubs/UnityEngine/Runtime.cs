@@ -55,11 +55,6 @@ namespace UnityEngine.StandIn
             catch (Exception e) { Debug.LogException(e); }
             return null;
         }
-        internal static void CallMessage(MonoBehaviour b, string name, object value)
-        {
-            if (value != null && FindMethod(b.GetType(), name, 1) != null) Call(b, name, value);
-            else Call(b, name);
-        }
 
         // Lifecycle
         internal static void ActivateComponent(Component c)
@@ -100,7 +95,8 @@ namespace UnityEngine.StandIn
         }
 
         // Destroy
-        internal static void QueueDestroy(Object o) { if (!destroyQueue.Contains(o)) destroyQueue.Add(o); }
+        static readonly HashSet<Object> queued = new HashSet<Object>(ReferenceEqualityComparer.Instance);
+        internal static void QueueDestroy(Object o) { if (queued.Add(o)) destroyQueue.Add(o); }
         internal static void DestroyLater(Object o, float t) => timedDestroys.Add((o, Time.time + t));
         internal static void DestroyNow(Object o)
         {
@@ -117,7 +113,10 @@ namespace UnityEngine.StandIn
                     x.destroyed = true;
                     foreach (var c in x.comps) { c.destroyed = true; if (c is MonoBehaviour mb) Forget(mb); }
                 }
-                g.tr._parent?.children.Remove(g.tr);
+                if (g.tr._parent != null)
+                {
+                    if (batching) dirtyParents.Add(g.tr._parent); else g.tr._parent.children.Remove(g.tr);
+                }
             }
             else if (o is Component c)
             {
@@ -235,12 +234,37 @@ namespace UnityEngine.StandIn
         }
 
         // Frames
-        static IEnumerable<MonoBehaviour> Running()
+        static readonly string[] frameMessages = { "FixedUpdate", "Update", "LateUpdate" };
+        static readonly Dictionary<Type, MethodInfo[]> frameMethods = new Dictionary<Type, MethodInfo[]>();
+        static MethodInfo[] FrameMethods(Type t)
         {
-            foreach (var g in objects.ToArray())
-                if (!g.destroyed && g.activeInHierarchy)
-                    foreach (var c in g.comps.ToArray())
-                        if (c is MonoBehaviour b && b.enabledState && b.started && !b.destroyed) yield return b;
+            if (!frameMethods.TryGetValue(t, out var m))
+                frameMethods[t] = m = Array.ConvertAll(frameMessages, n => FindMethod(t, n, 0));
+            return m;
+        }
+        // The started, enabled behaviours of active objects that have a frame message.
+        static List<MonoBehaviour> Running()
+        {
+            var list = new List<MonoBehaviour>();
+            for (int i = 0; i < objects.Count; i++)
+            {
+                var g = objects[i];
+                if (g.destroyed || !g.activeInHierarchy) continue;
+                for (int j = 0; j < g.comps.Count; j++)
+                    if (g.comps[j] is MonoBehaviour b && b.enabledState && b.started && !b.destroyed && Array.Exists(FrameMethods(b.GetType()), x => x != null)) list.Add(b);
+            }
+            return list;
+        }
+        static void Phase(List<MonoBehaviour> list, int i)
+        {
+            foreach (var b in list)
+            {
+                b.frameCalls ??= Array.ConvertAll(FrameMethods(b.GetType()), m => m == null ? null : (Action)Delegate.CreateDelegate(typeof(Action), b, m));
+                var call = b.frameCalls[i];
+                if (call == null || b.destroyed || !b.enabledState || !b.go.activeInHierarchy) continue;
+                try { call(); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
         }
         static void RunStarts()
         {
@@ -258,11 +282,6 @@ namespace UnityEngine.StandIn
                 }
             }
         }
-        static void Broadcast(string message)
-        {
-            foreach (var b in Running())
-                if (!b.destroyed && b.enabledState && FindMethod(b.GetType(), message, 0) != null) Call(b, message);
-        }
         internal static void Frame()
         {
             inFrame = true;
@@ -272,20 +291,15 @@ namespace UnityEngine.StandIn
                 Input.BeginFrame();
                 foreach (var d in timedDestroys.ToArray()) if (Time.time >= d.at) { timedDestroys.Remove(d); QueueDestroy(d.obj); }
                 RunStarts();
-                Broadcast("FixedUpdate");
-                Broadcast("Update");
+                var running = Running();
+                Phase(running, 0);
+                Phase(running, 1);
                 RunStarts();
                 RunCoroutines(false);
                 RunInvokes();
-                Broadcast("LateUpdate");
+                Phase(running, 2);
                 RunCoroutines(true);
-                while (destroyQueue.Count > 0)
-                {
-                    var list = destroyQueue.ToArray();
-                    destroyQueue.Clear();
-                    foreach (var o in list) DestroyNow(o);
-                }
-                Compact();
+                FlushDestroys();
             }
             finally { inFrame = false; }
             Input.EndFrame();
@@ -294,7 +308,30 @@ namespace UnityEngine.StandIn
         internal static void Reset()
         {
             foreach (var g in objects.ToArray()) if (g.tr.parent == null) DestroyNow(g);
-            objects.Clear(); startQueue.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); timedDestroys.Clear();
+            objects.Clear(); startQueue.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); queued.Clear(); timedDestroys.Clear();
+        }
+        static bool batching;
+        static readonly HashSet<Transform> dirtyParents = new HashSet<Transform>(ReferenceEqualityComparer.Instance);
+        internal static void FlushDestroys()
+        {
+            batching = true;
+            try
+            {
+                while (destroyQueue.Count > 0)
+                {
+                    var list = destroyQueue.ToArray();
+                    destroyQueue.Clear();
+                    queued.Clear();
+                    foreach (var o in list) DestroyNow(o);
+                }
+            }
+            finally
+            {
+                batching = false;
+                foreach (var p in dirtyParents) p.children.RemoveAll(c => c.destroyed);
+                dirtyParents.Clear();
+            }
+            Compact();
         }
         internal static void Compact() => objects.RemoveAll(x => x.destroyed);
         internal static void DestroyScene()
@@ -302,6 +339,7 @@ namespace UnityEngine.StandIn
             foreach (var g in objects.ToArray()) if (!g.destroyed && g.tr.parent == null && !g.dontDestroy) DestroyNow(g);
             Compact();
             destroyQueue.RemoveAll(o => o.destroyed);
+            queued.RemoveWhere(o => o.destroyed);
         }
         internal static void QuitAll()
         {

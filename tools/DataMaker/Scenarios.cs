@@ -315,7 +315,7 @@ static class Scenarios
             Faction = side.Faction,
             IsComputer = !side.Human,
             IsPlayingFirst = playsFirst,
-            MoneyAmount = 800,
+            MoneyAmount = 1200,
         };
         p.SetupIdeology();
         return p;

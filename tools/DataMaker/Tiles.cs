@@ -59,19 +59,19 @@ static class Tiles
                 list.Add(Rail(Bridge(T("RailroadBridge" + n, "River", "FilterRailroadBridge", season, mp: 1, dm: 0))));
 
             // Victory points: towns, industry, airports, harbours (income per turn, manpower).
-            list.Add(VP(T("Village", "City", "FilterVP", season, mp: 1, dm: 15), income: 5, manpower: 1000));
-            list.Add(VP(T("Town", "City", "FilterVP", season, mp: 1, dm: 20), income: 10, manpower: 2500));
-            list.Add(VP(T("City", "City", "FilterVP", season, mp: 1, dm: 30), income: 20, manpower: 5000));
+            list.Add(VP(T("Village", "City", "FilterVP", season, mp: 1, dm: 15), income: 5, manpower: 10000));
+            list.Add(VP(T("Town", "City", "FilterVP", season, mp: 1, dm: 20), income: 15, manpower: 25000));
+            list.Add(VP(T("City", "City", "FilterVP", season, mp: 1, dm: 30), income: 30, manpower: 60000));
             if (season == "Summer")
-                list.Add(VP(T("JungleVillage", "City", "FilterVP", season, mp: 1, dm: 20), income: 5, manpower: 800));
-            list.Add(VP(T("Factory", "Factory", "FilterVP", season, mp: 1, dm: 20), income: 25, manpower: 1000));
-            list.Add(VP(T("Refinery", "Refinery", "FilterVP", season, mp: 1, dm: 15), income: 20, manpower: 500));
-            list.Add(VP(T("Airport", "Airport", "FilterVP", season, mp: 1, dm: 10), income: 5, manpower: 300));
+                list.Add(VP(T("JungleVillage", "City", "FilterVP", season, mp: 1, dm: 20), income: 5, manpower: 8000));
+            list.Add(VP(T("Factory", "Factory", "FilterVP", season, mp: 1, dm: 20), income: 40, manpower: 15000));
+            list.Add(VP(T("Refinery", "Refinery", "FilterVP", season, mp: 1, dm: 15), income: 30, manpower: 8000));
+            list.Add(VP(T("Airport", "Airport", "FilterVP", season, mp: 1, dm: 10), income: 10, manpower: 5000));
             // Harbours, plain and with the sea-side suffix 1-6 that MapGeneratorGO appends.
             foreach (string suffix in new[] { "", "1", "2", "3", "4", "5", "6" })
             {
-                list.Add(VP(T("Harbour" + suffix, "Harbour", "FilterHarbour", season, mp: 1, dm: 20), income: 15, manpower: 1500));
-                list.Add(VP(T("SmallHarbour" + suffix, "Harbour", "FilterHarbour", season, mp: 1, dm: 15), income: 8, manpower: 500));
+                list.Add(VP(T("Harbour" + suffix, "Harbour", "FilterHarbour", season, mp: 1, dm: 20), income: 25, manpower: 20000));
+                list.Add(VP(T("SmallHarbour" + suffix, "Harbour", "FilterHarbour", season, mp: 1, dm: 15), income: 10, manpower: 8000));
             }
             Tile reinforcement = VP(T("Reinforcement", "Plain", "FilterVP", season, mp: 1, dm: 0), income: 0, manpower: 0);
             reinforcement.IsReinforcementTile = true;
