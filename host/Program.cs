@@ -30,6 +30,9 @@ namespace Host
                 if (!args[i].StartsWith("--")) first = false;
             }
             if (!quietUi) Engine.TextShown += (source, text) => Console.WriteLine("[UI] " + Describe(source) + ": " + text);
+            // Runs point the online game server's address at this machine (its stand-in, README).
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER_URL")))
+                Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:5000/");
             Scenes.Register();
             Console.WriteLine("[Host] persistentDataPath = " + Application.persistentDataPath);
             Console.WriteLine("[Host] streamingAssetsPath = " + Application.streamingAssetsPath);

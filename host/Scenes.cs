@@ -81,6 +81,9 @@ namespace Host
                 ownerType.GetField(fieldName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(owner, panel.gameObject);
                 closed.Add(panel.gameObject);
             }
+            // The map editor's brush: one sprite per paint mode, as the scene held them.
+            foreach (var editor in made.OfType<MapEditorGO>())
+                editor.brusheTypes_sprites = Enum.GetValues(typeof(PaintMode)).Cast<PaintMode>().Select(m => Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.one)).ToArray();
         }
 
         public static void Register()

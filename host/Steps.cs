@@ -16,6 +16,7 @@ namespace Host
     ///   frames N | wait SECONDS   run frames
     ///   key KEYCODE               hold a key down for the next frame
     ///   pick PATH                 the path that the next file dialog returns
+    ///   click NAME                click the button named NAME (its listeners run, it becomes selected)
     ///   Class.Method(args) [@ButtonName]   call a method of the scene's object (or a static one);
     ///                             the clicked button named ButtonName becomes the selected object
     ///   Class.field.path = VALUE  set an input field's text, a toggle, a slider, a dropdown, or a value
@@ -60,6 +61,11 @@ namespace Host
                 case "wait": Engine.RunSeconds(float.Parse(rest, CultureInfo.InvariantCulture)); return null;
                 case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest)); Engine.RunFrames(FramesAfterStep); return null;
                 case "pick": SimpleFileBrowser.FileBrowser.StandInNextPaths = new[] { rest }; return null;
+                case "click":
+                    var clicked = Engine.FindObject(rest) ?? throw new ArgumentException("no object named " + rest);
+                    clicked.GetComponent<UnityEngine.UI.Button>().OnPointerClick(new PointerEventData(EventSystem.current));
+                    Engine.RunFrames(FramesAfterStep);
+                    return null;
                 case "?":
                     var value = Evaluate(rest);
                     Output("= " + Show(value));
@@ -159,6 +165,7 @@ namespace Host
             }
             else value = GetMember(owner, ownerType, part);
             if (index == null) return value;
+            if (value is Array grid && grid.Rank > 1) return grid.GetValue(index.Split(',').Select(x => int.Parse(x.Trim())).ToArray());
             if (value is IList list) return list[int.Parse(index)];
             if (value is IDictionary dict) return dict[Convert(index, dict.GetType().GetGenericArguments().FirstOrDefault() ?? typeof(string))];
             throw new ArgumentException(part + " cannot be indexed");

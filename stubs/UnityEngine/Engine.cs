@@ -17,14 +17,16 @@ namespace UnityEngine.StandIn
         public static Vector3 MousePosition { get => Input.mouse; set => Input.mouse = value; }
 
         public static void RegisterScene(string name, int buildIndex, params Type[] behaviours) => Scenes.Register(name, buildIndex, behaviours);
-        public static void LoadScene(string nameOrIndex) => Scenes.Request(nameOrIndex, null);
-        public static void RunFrames(int n) { for (int i = 0; i < n; i++) Runtime.Frame(); }
-        public static void RunSeconds(float s)
+        public static void LoadScene(string nameOrIndex) => MainThread.With(() => Scenes.Request(nameOrIndex, null));
+        public static void RunFrames(int n) => MainThread.With(() => { for (int i = 0; i < n; i++) Runtime.Frame(); });
+        public static void RunSeconds(float s) => MainThread.With(() =>
         {
             // Counted in unscaled time, so that a paused game (timeScale 0) still ends the run.
             float end = Time.unscaledTime + s - Time.Step / 2f;
             do Runtime.Frame(); while (Time.unscaledTime < end && !QuitRequested);
-        }
+        });
+        /// <summary>The engine's main-thread context: the host sets it while it calls the game's methods, so that their awaits go on in the frames.</summary>
+        public static System.Threading.SynchronizationContext MainThreadContext => MainThread.Context;
         public static void PressKey(KeyCode k) => Input.Press(k);
         public static void RaiseTextShown(Object source, string text) => TextShown?.Invoke(source, text);
 
@@ -176,7 +178,8 @@ namespace UnityEngine.StandIn
                 if (typeof(Object).IsAssignableFrom(ft))
                 {
                     if (v is Object o && !(o is null)) continue;
-                    f.SetValue(target, Make(ft, f.Name, owner, depth));
+                    try { f.SetValue(target, Make(ft, f.Name, owner, depth)); }
+                    catch (Exception e) { Debug.LogWarning("Scene loader: " + t.Name + "." + f.Name + " left empty: " + (e.InnerException ?? e).Message); }
                 }
                 else if (ft.IsArray && ft.GetArrayRank() == 1 && !ft.GetElementType().IsArray)
                 {

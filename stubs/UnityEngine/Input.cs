@@ -28,6 +28,7 @@ namespace UnityEngine
         public static float GetAxis(string axisName) => 0f;
     }
 
+    // All keyboard and mouse codes, with the engine's values: the settings save KeyCodes, and key rebinding walks Enum.GetValues(typeof(KeyCode)).
     public enum KeyCode
     {
         None = 0, Backspace = 8, Tab = 9, Clear = 12, Return = 13, Pause = 19, Escape = 27, Space = 32,

@@ -287,6 +287,7 @@ namespace UnityEngine.StandIn
             inFrame = true;
             try
             {
+                MainThread.AwaitReplies();
                 Time.BeginFrame();
                 Input.BeginFrame();
                 foreach (var d in timedDestroys.ToArray()) if (Time.time >= d.at) { timedDestroys.Remove(d); QueueDestroy(d.obj); }
@@ -294,6 +295,7 @@ namespace UnityEngine.StandIn
                 var running = Running();
                 Phase(running, 0);
                 Phase(running, 1);
+                MainThread.Run();
                 RunStarts();
                 RunCoroutines(false);
                 RunInvokes();

@@ -56,6 +56,8 @@ namespace UnityEngine
             {
                 Transform next = null;
                 foreach (var c in cur.children) if (c.go.name == part) { next = c; break; }
+                // A blank object (a placeholder prefab or scene object) holds the child it is asked for, as the prefab would have.
+                if (next == null && cur.go.blank && !cur.go.destroyed) next = Wiring.Blank(part, cur.go, cur.go.asset).tr;
                 if (next == null) return null;
                 cur = next;
             }
