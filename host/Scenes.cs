@@ -11,7 +11,8 @@ namespace Host
     /// The scenes of the build, by build index: each is the list of the project's MonoBehaviours
     /// that the other classes of that scene expect to find (their singletons). The order is the
     /// order of Awake: SoundManager before MainMenu (PlayerSettings.Load uses it), MainMenu before
-    /// SteamManager (which reads MainMenu.isDemo), MainMenu before Settings (the locale).
+    /// SteamManager (which reads MainMenu.isDemo), MainMenu before Settings (the locale); Turns before MapGO (whose Awake
+    /// asks Turns.instance for the weather).
     /// </summary>
     public static class Scenes
     {
@@ -26,8 +27,8 @@ namespace Host
 
         public static readonly Type[] GameScene =
         {
-            typeof(StaticClass), typeof(SoundManager), typeof(UIManager), typeof(MapGO),
-            typeof(Turns), typeof(AI), typeof(CameraGO), typeof(StoreGO), typeof(ReservePanelGO),
+            typeof(StaticClass), typeof(SoundManager), typeof(UIManager), typeof(Turns),
+            typeof(MapGO), typeof(AI), typeof(CameraGO), typeof(StoreGO), typeof(ReservePanelGO),
             typeof(OrderOfBattleGO), typeof(TechTreeGO), typeof(PoliciesGO), typeof(DiplomacyGO),
             typeof(GraphPanelGO), typeof(NotificationManager), typeof(InGameSaveLoadGO), typeof(DrawingManager),
             typeof(MapOverlayManager), typeof(NewMinimap), typeof(CloudManager), typeof(TilesManagerGO),
@@ -64,8 +65,6 @@ namespace Host
             (typeof(UIManager), "store_Panel", typeof(StoreGO)),
             (typeof(UIManager), "saveLoad_Panel", typeof(InGameSaveLoadGO)),
             (typeof(UIManager), "techTree_panel", typeof(TechTreeGO)),
-            (typeof(UIManager), "reservePanel", typeof(ReservePanelGO)),
-            (typeof(UIManager), "OOB_panel", typeof(OrderOfBattleGO)),
             (typeof(UIManager), "Policies_panel", typeof(PoliciesGO)),
             (typeof(MapEditorGO), "store_Panel", typeof(StoreGO)),
             (typeof(MapEditorGO), "reserve_Panel", typeof(ReservePanelGO)),
@@ -81,9 +80,116 @@ namespace Host
                 ownerType.GetField(fieldName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(owner, panel.gameObject);
                 closed.Add(panel.gameObject);
             }
-            // The map editor's brush: one sprite per paint mode, as the scene held them.
+            // The map generator's player slot holds the controls its code looks for by name.
+            foreach (var generator in made.OfType<MapGeneratorGO>())
+                foreach (var part in new[] { "Player name text", "Plays first toggle", "AI playing toggle", "Countries dropdown", "Factions dropdown" })
+                    generator.slotPrefab.transform.Find(part);
+            // The map editor: one brush sprite per paint mode; the tile prefab's hex collider, that
+            // its brush (Physics2D.OverlapCircleAll) finds, and its six-point border line.
             foreach (var editor in made.OfType<MapEditorGO>())
+            {
                 editor.brusheTypes_sprites = Enum.GetValues(typeof(PaintMode)).Cast<PaintMode>().Select(m => Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.one)).ToArray();
+                editor.tilePrefab.gameObject.AddComponent<CircleCollider2D>().radius = 2.5f;
+                editor.tilePrefab.lineRenderer.positionCount = 6;
+                // Its windows start closed; its buttons open them.
+                closed.UnionWith(new[] { editor.errorPanel, editor.scenarioSettings_Panel, editor.scenarioDescription_panel, editor.devMenuPanel,
+                    editor.saveAsPanel, editor.rightClick_Panel, editor.tooltip, editor.events_panel.gameObject });
+            }
+            // The confirmation window prefab (StaticClass.ShowConfirmationWindow) holds its behaviour, text and buttons.
+            Resources.Load<GameObject>("Prefabs/UI/Confirmation window").GetComponent<ConfirmationWindowGO>();
+            WireGame(made, closed);
+            foreach (var menu in made.OfType<MainMenu>()) MainMenuHeld(menu, made, closed);
+        }
+
+        /// <summary>
+        /// The main menu, as the scene held it: the "UI" canvas (UI_parent) that confirmation
+        /// windows go under and the translator walks, with a translated label; the language
+        /// dropdown's options (one per language); the music tracks and the playlist slot's
+        /// playing icon; the quick game's player slot (plays-first toggle,
+        /// AI/human dropdown, income slider); the campaign's country, front and date toggles; the
+        /// achievements panel, closed at start; the settings sliders' handlers and one key-binding
+        /// button per key (named after its PlayerSettings property); and Steam's leaderboard and
+        /// stat names.
+        /// </summary>
+        static void MainMenuHeld(MainMenu menu, IReadOnlyList<MonoBehaviour> made, HashSet<GameObject> closed)
+        {
+            const BindingFlags Field = BindingFlags.NonPublic | BindingFlags.Instance;
+            GameObject Child(string name, Transform parent, params Type[] components)
+            {
+                var g = new GameObject(name);
+                g.transform.SetParent(parent, false);
+                foreach (var t in components) g.AddComponent(t);
+                return g;
+            }
+            menu.UI_parent.gameObject.name = "UI";
+            foreach (var translator in made.OfType<SceneTranslator>()) typeof(SceneTranslator).GetField("_UI_parent", Field).SetValue(translator, menu.UI_parent);
+            Child("Quit text", menu.UI_parent, typeof(TMPro.TextMeshProUGUI), typeof(LocalizedText)).GetComponent<LocalizedText>().key = "btn-quit";
+            menu.language_dropdown.options.AddRange(Enum.GetNames(typeof(GameLanguages)).Select(n => new UnityEngine.UI.Dropdown.OptionData(n)));
+            foreach (var sound in made.OfType<SoundManager>())
+            {
+                sound.listOfAllMusics.AddRange(new[] { "Music 1", "Music 2", "Music 3" }.Select(n => AudioClip.Create(n, 44100 * 120, 2, 44100, false)));
+                Child("Currently played image", sound.musicSlotPrefab.transform, typeof(UnityEngine.UI.Image));
+                sound.playlist.SetActive(false);
+            }
+
+            foreach (var quick in made.OfType<TwoPlayers>())
+            {
+                var slot = quick.playerQuickGameSlot.transform;
+                Child("Plays first", slot, typeof(UnityEngine.UI.Toggle));
+                Child("AI or human", slot, typeof(TMPro.TMP_Dropdown));
+                Child("Value", Child("Income", slot, typeof(UnityEngine.UI.Slider)).transform, typeof(TMPro.TextMeshProUGUI));
+            }
+            foreach (var campaign in made.OfType<CampaignGO>())
+            {
+                UnityEngine.UI.Toggle[] Toggles(params string[] names) => names.Select(n => Child(n, campaign.transform, typeof(UnityEngine.UI.Toggle)).GetComponent<UnityEngine.UI.Toggle>()).ToArray();
+                campaign.countries_Toggles = Toggles("Nazi Germany", "Soviet Union", "Great Britain", "USA", "Japan", "Finland");
+                campaign.fronts_Toggles = Toggles("Western", "Eastern");
+                campaign.dates_Toggles = Toggles("1939", "1940", "1941", "1942", "1943", "1944", "1945");
+            }
+            var stats = new List<string> { "Most AA kills", "Most artillery kills", "Most captured units", "Most infantry kills", "Most plane kills", "Most ship kills", "Most tank kills", "Most units killed", "Most units lost" };
+            var boards = new[] { "Afrikakorps", "Anzio 1944", "Berlin 1945", "Bulge 1944", "Continuation War 1941", "Continuation War 1944", "Courland 1944", "Crimea 1941", "Crimea 1944",
+                "Eastern Front 1941", "Eastern Front 1943", "Eastern Front 1944", "Europe 1939", "Europe 1941", "Europe 1942", "Europe 1943", "Europe 1944", "Europe 1945", "France 1940",
+                "Greece 1941", "Italy 1943", "North Africa 1942", "Overlord 1944", "Pacific 1937", "Pacific 1941", "Pacific 1942", "Pacific 1945", "Poland 1939", "Poland 1945",
+                "Spanish Civil War", "Stalingrad 1942", "Stalingrad 1943", "Tutorial", "Winter War" }.SelectMany(n => new[] { n + " Allies", n + " Axis" }).Concat(stats).ToList();
+            foreach (var achievements in made.OfType<AchievementsUI>()) closed.Add(achievements.gameObject);
+            foreach (var settings in made.OfType<Settings>())
+            {
+                foreach (var (slider, method) in new[] { ("unitVolume_slider", "ChangeUnitVolume"), ("weatherVolume_slider", "ChangeWeatherVolume"), ("UIVolume_slider", "ChangeUIVolume_Slider"),
+                    ("musicVolume_slider", "ChangeMusicVolume"), ("zoom_Slider", "ChangeMouseZoomSensivity"), ("vsync_Slider", "SetVSync"), ("unitSize_Slider", "SetUnitSize"),
+                    ("winterDamage_Slider", "ChangeWinterDamage"), ("randomDamageModifier_slider", "SetRandomDamageModifier"), ("autosavesAmount_slider", "SetAutosavesAmount"),
+                    ("autosavesFrequency_slider", "SetAutosavesFrequency"), ("framerate_slider", "SetFramerate") })
+                    ((UnityEngine.UI.Slider)typeof(Settings).GetField(slider).GetValue(settings)).onValueChanged.AddListener(v => typeof(Settings).GetMethod(method).Invoke(settings, null));
+                foreach (var key in typeof(PlayerSettings).GetProperties().Where(p => p.PropertyType == typeof(KeyCode)))
+                {
+                    var button = Child(key.Name, settings.keyBindingPanel.transform, typeof(UnityEngine.UI.Button));
+                    Child("Text", button.transform, typeof(TMPro.TextMeshProUGUI));
+                    settings.keysButtonsElement.Add(button.GetComponent<UnityEngine.UI.Button>());
+                }
+            }
+            foreach (var steam in made.OfType<SteamManager>())
+            {
+                typeof(SteamManager).GetField("_leaderboardNames", Field).SetValue(steam, boards);
+                typeof(SteamManager).GetField("_statsNames", Field).SetValue(steam, stats);
+            }
+        }
+
+        // The game: the tile prefab's border line holds one point per hex corner, and the political
+        // map starts hidden (its button shows it); the reserve and order-of-battle behaviours stay
+        // active (their Update and coroutines run) while their panels, the UI's reservePanel and
+        // OOB_panel, start closed; as the scene held them.
+        static void WireGame(IReadOnlyList<MonoBehaviour> made, HashSet<GameObject> closed)
+        {
+            foreach (var map in made.OfType<MapGO>())
+            {
+                map.baseTilePrefab.lineRenderer.positionCount = 6;
+                map.politicalMap_parent.gameObject.SetActive(false);
+            }
+            foreach (var ui in made.OfType<UIManager>())
+            {
+                ui.reservePanel = made.OfType<ReservePanelGO>().First().reservePanel;
+                ui.OOB_panel = made.OfType<OrderOfBattleGO>().First().OOBPanel;
+                closed.UnionWith(new[] { ui.reservePanel, ui.OOB_panel });
+            }
         }
 
         public static void Register()

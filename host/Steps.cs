@@ -19,7 +19,7 @@ namespace Host
     ///   click NAME                click the button named NAME (its listeners run, it becomes selected)
     ///   Class.Method(args) [@ButtonName]   call a method of the scene's object (or a static one);
     ///                             the clicked button named ButtonName becomes the selected object
-    ///   Class.field.path = VALUE  set an input field's text, a toggle, a slider, a dropdown, or a value
+    ///   Class.field.path = VALUE [@Name]  set an input field's text, a toggle, a slider, a dropdown, or a value
     ///   ? Class.field.path        print a value
     /// Arguments are literals ("text", 12, 1.5, true, null, EnumMember) or expressions of this form.
     /// </summary>
@@ -52,6 +52,15 @@ namespace Host
 
         public object Run(string line)
         {
+            // Async handlers resume on the frame loop, as on Unity's main thread.
+            var previous = System.Threading.SynchronizationContext.Current;
+            System.Threading.SynchronizationContext.SetSynchronizationContext(Engine.MainThreadContext);
+            try { return RunStep(line); }
+            finally { System.Threading.SynchronizationContext.SetSynchronizationContext(previous); }
+        }
+
+        object RunStep(string line)
+        {
             var word = line.Split(' ')[0];
             var rest = line.Substring(word.Length).Trim();
             switch (word)
@@ -71,20 +80,22 @@ namespace Host
                     Output("= " + Show(value));
                     return value;
             }
+            int at = TopLevelIndex(line, '@');
+            if (at > 0)
+            {
+                var name = line.Substring(at + 1).Trim();
+                // A path under an existing object (a dropdown's item) is found there, as its blank objects hold it.
+                int slash = name.IndexOf('/');
+                var button = Engine.FindObject(name) ?? (slash > 0 ? Engine.FindObject(name.Substring(0, slash))?.transform.Find(name.Substring(slash + 1))?.gameObject : null) ?? new GameObject(name);
+                EventSystem.current.SetSelectedGameObject(button);
+                line = line.Substring(0, at).Trim();
+            }
             int eq = TopLevelIndex(line, '=');
             if (eq > 0 && line[eq + 1] != '=')
             {
                 Assign(line.Substring(0, eq).Trim(), line.Substring(eq + 1).Trim());
                 Engine.RunFrames(FramesAfterStep);
                 return null;
-            }
-            int at = TopLevelIndex(line, '@');
-            if (at > 0)
-            {
-                var name = line.Substring(at + 1).Trim();
-                var button = Engine.FindObject(name) ?? new GameObject(name);
-                EventSystem.current.SetSelectedGameObject(button);
-                line = line.Substring(0, at).Trim();
             }
             var result = Evaluate(line);
             Engine.RunFrames(FramesAfterStep);
@@ -208,6 +219,7 @@ namespace Host
             if (type.IsByRef) type = type.GetElementType();
             var underlying = Nullable.GetUnderlyingType(type) ?? type;
             if (text == "null") return null;
+            if (underlying == typeof(Type)) return FindType(text.Trim('"')) ?? throw new ArgumentException("no class named " + text);
             if (text.Length >= 2 && text[0] == '"' && text[text.Length - 1] == '"')
             {
                 var s = text.Substring(1, text.Length - 2);

@@ -256,8 +256,8 @@ public partial class AI : MonoBehaviour {
     #endregion
     #endregion
 
-    HashSet<short> _ourLandMassesIndexes;
-    HashSet<string> _scenariosWithLandingControl;
+    HashSet<short> _ourLandMassesIndexes = new HashSet<short>();
+    HashSet<string> _scenariosWithLandingControl = new HashSet<string> { "Europe", "World", "Pacific" };
 
     private void Awake () {
         instance = this;

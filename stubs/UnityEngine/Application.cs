@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.Application, Debug, Screen, QualitySettings, Cursor, SystemInfo, PlayerPrefs): settings and the console.
+// Stand-in for the Unity engine (UnityEngine.Application, Debug, Screen, QualitySettings, Cursor, SystemInfo): settings and the console.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -95,14 +95,17 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; private set; } = 1920;
-        public static int height { get; private set; } = 1080;
+        // The player keeps the last resolution set between runs, as Unity's own screen preferences do: here in a file of the data folder.
+        static string Kept => Path.Combine(Application.persistentDataPath, "screen-standin.txt");
+        static readonly int[] last = File.Exists(Kept) ? File.ReadAllText(Kept).Split('x').Select(int.Parse).ToArray() : new[] { 1920, 1080 };
+        public static int width { get; private set; } = last[0];
+        public static int height { get; private set; } = last[1];
         public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
         public static bool fullScreen { get => fullScreenMode != FullScreenMode.Windowed; set => fullScreenMode = value ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed; }
         public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
         public static Resolution[] resolutions => new[] { (1280, 720), (1600, 900), (1920, 1080) }.Select(r => new Resolution { width = r.Item1, height = r.Item2, refreshRate = 60 }).ToArray();
         public static void SetResolution(int w, int h, bool fullscreen) => SetResolution(w, h, fullscreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed);
-        public static void SetResolution(int w, int h, FullScreenMode mode) { width = w; height = h; fullScreenMode = mode; }
+        public static void SetResolution(int w, int h, FullScreenMode mode) { width = w; height = h; fullScreenMode = mode; File.WriteAllText(Kept, w + "x" + h); }
     }
 
     public static class QualitySettings

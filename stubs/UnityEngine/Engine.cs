@@ -17,7 +17,7 @@ namespace UnityEngine.StandIn
         public static Vector3 MousePosition { get => Input.mouse; set => Input.mouse = value; }
 
         public static void RegisterScene(string name, int buildIndex, params Type[] behaviours) => Scenes.Register(name, buildIndex, behaviours);
-        public static void LoadScene(string nameOrIndex) => MainThread.With(() => Scenes.Request(nameOrIndex, null));
+        public static void LoadScene(string nameOrIndex) => MainThread.With(() => Scenes.Request(nameOrIndex, null, true));
         public static void RunFrames(int n) => MainThread.With(() => { for (int i = 0; i < n; i++) Runtime.Frame(); });
         public static void RunSeconds(float s) => MainThread.With(() =>
         {
@@ -72,6 +72,7 @@ namespace UnityEngine.StandIn
         static Wiring wiring = new Wiring(new List<MonoBehaviour>());
         // A project component added to a blank object gets its inspector fields as the prefab would have held them.
         internal static void WireAdded(Component c) { if (c.GetType().Assembly != typeof(Object).Assembly) wiring.WireBehaviour(c); }
+        internal static Component Instance(Type t) => wiring.Instance(t);
 
         internal static void Register(string name, int index, Type[] types)
         {
@@ -88,10 +89,11 @@ namespace UnityEngine.StandIn
         }
         internal static int Count => defs.Count;
         internal static Def ByIndex(int i) => defs.FirstOrDefault(x => x.index == i);
-        internal static AsyncOperation Request(string nameOrIndex, AsyncOperation op)
+        // The game's SceneManager.LoadScene loads at the end of the frame, as in Unity; the host's own load is at once.
+        internal static AsyncOperation Request(string nameOrIndex, AsyncOperation op, bool now = false)
         {
             var d = Get(nameOrIndex);
-            if (op == null && !Runtime.inFrame && !loading) { Load(d); return null; }
+            if (op == null && now && !Runtime.inFrame && !loading) { Load(d); return null; }
             if (op != null) op._progress = 0.9f;
             pending = (d, op, Time.frameCount);
             return op;
@@ -123,7 +125,7 @@ namespace UnityEngine.StandIn
             foreach (var t in d.types)
             {
                 // Blank like the objects it is wired to: a component the scene would have given it is added when asked for.
-                var g = new GameObject(t.Name, false, true) { active = false, blank = true };
+                var g = new GameObject(t.Name, false, true) { active = false, blank = true, sceneBlank = true };
                 roots.Add(g);
                 made.Add((MonoBehaviour)g.AddComponent(t));
             }
@@ -167,6 +169,8 @@ namespace UnityEngine.StandIn
             && !typeof(Delegate).IsAssignableFrom(t) && !t.IsArray && !(t.Namespace ?? "").StartsWith("System") && t.GetConstructor(Type.EmptyTypes) != null;
 
         internal void WireBehaviour(Component b) => WireObject(b, b.GetType(), b.go, 0);
+        // The scene's instance of a project type (none for the stand-ins' own types).
+        internal Component Instance(Type t) => t.Assembly == stubs ? null : scene.FirstOrDefault(s => !s.destroyed && s.GetType() == t) ?? scene.FirstOrDefault(s => !s.destroyed && t.IsInstanceOfType(s));
 
         void WireObject(object target, Type t, GameObject owner, int depth)
         {
@@ -199,7 +203,7 @@ namespace UnityEngine.StandIn
 
         internal static GameObject Blank(string name, GameObject parent, bool asset)
         {
-            var g = new GameObject(name, asset, true) { blank = true };
+            var g = new GameObject(name, asset, true) { blank = true, sceneBlank = parent != null && parent.sceneBlank };
             if (parent != null) { g.tr._parent = parent.tr; parent.tr.children.Add(g.tr); }
             return g;
         }
@@ -209,7 +213,9 @@ namespace UnityEngine.StandIn
             if (ft == typeof(GameObject)) return Blank(name, owner, owner.asset);
             if (typeof(Component).IsAssignableFrom(ft))
             {
-                var inScene = scene.FirstOrDefault(s => !s.destroyed && s.GetType() == ft) ?? scene.FirstOrDefault(s => !s.destroyed && ft.IsInstanceOfType(s));
+                // A prefab holds no link to a scene object; its links to the project's behaviours (a tile's units, a unit's tile) are set at run time.
+                if (owner.asset && ft.Assembly != stubs && typeof(MonoBehaviour).IsAssignableFrom(ft)) return null;
+                var inScene = Instance(ft);
                 if (inScene != null) return inScene;
                 if (ft.IsAbstract) return null;
                 bool project = ft.Assembly != stubs && typeof(MonoBehaviour).IsAssignableFrom(ft);

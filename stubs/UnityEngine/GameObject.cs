@@ -11,6 +11,8 @@ namespace UnityEngine
         internal readonly List<Component> comps = new List<Component>();
         internal Transform tr;
         internal bool active = true, dontDestroy, blank, asset;
+        // A blank object of the loaded scene itself (not a prefab's, nor a copy): in the scene it may be the object of another of the scene's behaviours.
+        internal bool sceneBlank;
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
 
@@ -82,6 +84,8 @@ namespace UnityEngine
             var c = Find(t);
             if (c == null && blank && !destroyed)
             {
+                // A panel wired to a field is, in the scene, the object of the behaviour that runs it: give that one.
+                if (sceneBlank && Scenes.Instance(t) is Component s) return s;
                 if (t == typeof(RectTransform)) return MakeRect();
                 if (!t.IsAbstract && !t.IsInterface && typeof(Component).IsAssignableFrom(t)) c = AddComponent(t, true);
             }

@@ -43,12 +43,16 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
     }
+    public class CircleCollider2D : Collider2D
+    {
+        public float radius = 0.5f;
+    }
 
     public static class Physics2D
     {
-        // No shapes are rebuilt: a collider counts as the point at its object's position.
+        // No shapes are rebuilt: a collider counts as the point at its object's position (a circle collider as its circle).
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius) =>
-            Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled && Vector2.Distance(c.transform.position, point) <= radius).ToArray();
+            Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled && Vector2.Distance(c.transform.position, point) <= radius + (c is CircleCollider2D cc ? cc.radius : 0f)).ToArray();
     }
 
     public static class ScreenCapture
@@ -96,7 +100,8 @@ namespace UnityEngine
         {
             if (ti.Kind != JsonTypeInfoKind.Object) return;
             ti.Properties.Clear();
-            foreach (var f in Wiring.Fields(ti.Type, null).Where(Wiring.Serialized).Reverse())
+            // Base class fields first, each class in declaration order.
+            foreach (var f in Wiring.Fields(ti.Type, null).Where(Wiring.Serialized).GroupBy(f => f.DeclaringType).Reverse().SelectMany(g => g))
             {
                 var p = ti.CreateJsonPropertyInfo(f.FieldType, f.Name);
                 var fi = f;
