@@ -67,7 +67,6 @@ namespace Host
             (typeof(UIManager), "techTree_panel", typeof(TechTreeGO)),
             (typeof(UIManager), "Policies_panel", typeof(PoliciesGO)),
             (typeof(MapEditorGO), "store_Panel", typeof(StoreGO)),
-            (typeof(MapEditorGO), "reserve_Panel", typeof(ReservePanelGO)),
         };
 
         static void Wire(string scene, IReadOnlyList<MonoBehaviour> made, HashSet<GameObject> closed)
@@ -91,10 +90,26 @@ namespace Host
                 editor.brusheTypes_sprites = Enum.GetValues(typeof(PaintMode)).Cast<PaintMode>().Select(m => Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.one)).ToArray();
                 editor.tilePrefab.gameObject.AddComponent<CircleCollider2D>().radius = 2.5f;
                 editor.tilePrefab.lineRenderer.positionCount = 6;
+                // The reserve behaviour stays active (its Update runs) while its panel, the
+                // editor's reserve_Panel, starts closed, as in the game.
+                editor.reserve_Panel = made.OfType<ReservePanelGO>().First().reservePanel;
                 // Its windows start closed; its buttons open them.
                 closed.UnionWith(new[] { editor.errorPanel, editor.scenarioSettings_Panel, editor.scenarioDescription_panel, editor.devMenuPanel,
-                    editor.saveAsPanel, editor.rightClick_Panel, editor.tooltip, editor.events_panel.gameObject });
+                    editor.saveAsPanel, editor.rightClick_Panel, editor.tooltip, editor.events_panel.gameObject, editor.reserve_Panel });
             }
+            // The tile and heroes editors' dropdowns hold the options the scene gave them: the tile
+            // types and map editor categories of the official tiles; the unit types (a hero goes
+            // with a unit's type), "None" first.
+            foreach (var tiles in made.OfType<TileEditor>())
+            {
+                tiles.tileType_Dropdown.options.AddRange(new[] { "Plain", "Hill", "Mountain", "Marsh", "ThinForest", "ThickForest", "Bocage", "Road", "River", "City",
+                    "Factory", "Refinery", "Airport", "Harbour", "Trench", "Sea" }.Select(o => new TMPro.TMP_Dropdown.OptionData(o)));
+                tiles.tileMapEditorCategory_Dropdown.options.AddRange(new[] { "FilterTerrain", "FilterForest", "FilterRoad", "FilterRailroad", "FilterRiver", "FilterRoadBridge",
+                    "FilterRailroadBridge", "FilterVP", "FilterHarbour", "FilterDefense", "FilterCoast" }.Select(o => new TMPro.TMP_Dropdown.OptionData(o)));
+            }
+            foreach (var heroes in made.OfType<HeroesEditor>())
+                foreach (var dropdown in new[] { heroes.filterType_Dropdown, heroes.heroType_Dropdown })
+                    dropdown.options.AddRange(new[] { "None", "Infantry", "Tank", "Plane", "Artillery", "AA", "Boat" }.Select(o => new TMPro.TMP_Dropdown.OptionData(o)));
             // The confirmation window prefab (StaticClass.ShowConfirmationWindow) holds its behaviour, text and buttons.
             Resources.Load<GameObject>("Prefabs/UI/Confirmation window").GetComponent<ConfirmationWindowGO>();
             WireGame(made, closed);
@@ -103,13 +118,13 @@ namespace Host
 
         /// <summary>
         /// The main menu, as the scene held it: the "UI" canvas (UI_parent) that confirmation
-        /// windows go under and the translator walks, with a translated label; the language
-        /// dropdown's options (one per language); the music tracks and the playlist slot's
-        /// playing icon; the quick game's player slot (plays-first toggle,
-        /// AI/human dropdown, income slider); the campaign's country, front and date toggles; the
-        /// achievements panel, closed at start; the settings sliders' handlers and one key-binding
-        /// button per key (named after its PlayerSettings property); and Steam's leaderboard and
-        /// stat names.
+        /// windows go under and the translator walks, with a translated label; the language panel,
+        /// closed at start, and the language dropdown's options (one per language); the music
+        /// tracks and the playlist slot's playing icon; the quick game's player slot (plays-first
+        /// toggle, AI/human dropdown, income slider); the campaign's country, front and date
+        /// toggles; the achievements panel, closed at start; the settings sliders' handlers and one
+        /// key-binding button per key (named after its PlayerSettings property); and Steam's
+        /// leaderboard and stat names.
         /// </summary>
         static void MainMenuHeld(MainMenu menu, IReadOnlyList<MonoBehaviour> made, HashSet<GameObject> closed)
         {
@@ -124,6 +139,7 @@ namespace Host
             menu.UI_parent.gameObject.name = "UI";
             foreach (var translator in made.OfType<SceneTranslator>()) typeof(SceneTranslator).GetField("_UI_parent", Field).SetValue(translator, menu.UI_parent);
             Child("Quit text", menu.UI_parent, typeof(TMPro.TextMeshProUGUI), typeof(LocalizedText)).GetComponent<LocalizedText>().key = "btn-quit";
+            menu.languageSelection_panel.SetActive(false);
             menu.language_dropdown.options.AddRange(Enum.GetNames(typeof(GameLanguages)).Select(n => new UnityEngine.UI.Dropdown.OptionData(n)));
             foreach (var sound in made.OfType<SoundManager>())
             {
@@ -138,6 +154,18 @@ namespace Host
                 Child("Plays first", slot, typeof(UnityEngine.UI.Toggle));
                 Child("AI or human", slot, typeof(TMPro.TMP_Dropdown));
                 Child("Value", Child("Income", slot, typeof(UnityEngine.UI.Slider)).transform, typeof(TMPro.TextMeshProUGUI));
+            }
+            // The online menu: the host panel's player slot (the same plays-first toggle, AI/human dropdown and income
+            // slider), and the open, continued and archived game slots' texts.
+            foreach (var online in made.OfType<MultiplayerMenu>())
+            {
+                Transform Prefab(string field) => ((GameObject)typeof(MultiplayerMenu).GetField(field, Field).GetValue(online)).transform;
+                var slot = Prefab("playerSlotScenario_prefab");
+                Child("Plays first", slot, typeof(UnityEngine.UI.Toggle));
+                Child("AI or human", slot, typeof(TMPro.TMP_Dropdown));
+                Child("Value", Child("Income", slot, typeof(UnityEngine.UI.Slider)).transform, typeof(TMPro.TextMeshProUGUI));
+                foreach (var (prefab, texts) in new[] { ("openGame_prefab", "Map host|Join country|Creation date"), ("continueGame_prefab", "Map host|Player's turn|Last played date"), ("archivedGame_prefab", "Winner|Loser|Date") })
+                    foreach (var text in ("Map name|Map size|Map year|" + texts).Split('|')) Child(text, Prefab(prefab), typeof(TMPro.TextMeshProUGUI));
             }
             foreach (var campaign in made.OfType<CampaignGO>())
             {

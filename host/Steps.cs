@@ -275,17 +275,8 @@ namespace Host
 
         static int TopLevelIndex(string text, char c)
         {
-            int depth = 0; bool quoted = false;
-            for (int i = 0; i < text.Length; i++)
-            {
-                char ch = text[i];
-                if (ch == '"') quoted = !quoted;
-                else if (quoted) continue;
-                else if (ch == '(' || ch == '[') depth++;
-                else if (ch == ')' || ch == ']') depth--;
-                else if (ch == c && depth == 0) return i;
-            }
-            return -1;
+            var parts = Split(text, c);
+            return parts.Count > 1 ? parts[0].Length : -1;
         }
 
         static List<string> Split(string text, char separator)

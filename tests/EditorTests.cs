@@ -38,15 +38,18 @@ namespace Game.Tests
             return s;
         }
 
+        /// <summary>The index of a country in the dropdowns (mods add theirs to the list).</summary>
+        static string Country(string name) => "MainMenu.listOfAllCountries.IndexOf(\"" + name + "\")";
+
         static string Slot(string player) => "MapEditorGO.instance.listOfPlayersContainer.Find(\"" + player + "\").GetComponent(PlayerSlotMapEditor)";
 
         /// <summary>Both players get a country and a faction, and each a city as its VP.</summary>
         static void SetUpPlayers(Steps s)
         {
             Run(s,
-                Slot("Player1") + ".country_dropdown = 3",
+                Slot("Player1") + ".country_dropdown = " + Country("British Raj"),
                 Slot("Player1") + ".faction_dropdown = 1",
-                Slot("Player2") + ".country_dropdown = 5",
+                Slot("Player2") + ".country_dropdown = " + Country("Canada"),
                 Slot("Player2") + ".faction_dropdown = 2",
                 Slot("Player2") + ".startIncome_inputfield = \"450\"",
                 "click Player1/playerSelection_button",
@@ -68,7 +71,8 @@ namespace Game.Tests
                 "MapEditorGO.cityName_InputField = \"Hexburg\"",
                 "MapEditorGO.SetCityName()",
                 "MapEditorGO.SaveTheMap()",
-                "MapEditorGO.QuitToMainMenuConfirmation()",
+                "MapEditorGO.QuitToMainMenu()",
+                "click Confirmation window/yes_button",
                 "MainMenu.OpenMapEditorPanel()",
                 "MapEditorMenu.searchInputfield = \"roundtrip\"",
                 "MapEditorMenu.RefreshListOfMaps()",
@@ -88,6 +92,32 @@ namespace Game.Tests
             Assert.Equal(80, MapEditorGO.instance.TableOfAllTiles.Length);
         }
         [Fact]
+        public void MapEditorMenuSearchesMapsAndDeletesOneAfterConfirmation()
+        {
+            var s = NewMapWithTwoCities("EditorDoomed");
+            Run(s,
+                "MapEditorGO.SaveTheMap()",
+                "MapEditorGO.QuitToMainMenu()",
+                "click Confirmation window/yes_button",
+                "MainMenu.OpenMapEditorPanel()",
+                "MapEditorMenu.searchInputfield = \"doomed\"",
+                "MapEditorMenu.RefreshListOfMaps()");
+            var list = MapEditorMenu.FindObjectOfType<MapEditorMenu>().container;
+            Assert.Equal(1, list.childCount);
+            Assert.Equal("EditorDoomed.sav", list.GetChild(0).name);
+
+            Run(s,
+                "click EditorDoomed.sav/button",
+                "MapEditorMenu.DeleteMap()");
+            Assert.True(File.Exists(Path.Combine(MapsPath, "EditorDoomed.sav")));
+            Run(s, "click Confirmation window/yes_button");
+            Assert.False(File.Exists(Path.Combine(MapsPath, "EditorDoomed.sav")));
+            Assert.Null(MainMenu.selectedMap);
+            Assert.Equal(0, list.childCount);
+            Assert.DoesNotContain(MainMenu.listOfAllMapsQuickGame, f => f.Name == "EditorDoomed.sav");
+        }
+
+        [Fact]
         public void ReadyToPlayCheckNamesAPlayerWithoutCountryThenAPlayerWithoutVictoryPoint()
         {
             var s = NewMapWithTwoCities("EditorReadyCheck");
@@ -99,9 +129,9 @@ namespace Game.Tests
 
             Run(s,
                 "MapEditorGO.CloseErrorPanel()",
-                Slot("Player1") + ".country_dropdown = 3",
+                Slot("Player1") + ".country_dropdown = " + Country("British Raj"),
                 Slot("Player1") + ".faction_dropdown = 1",
-                Slot("Player2") + ".country_dropdown = 5",
+                Slot("Player2") + ".country_dropdown = " + Country("Canada"),
                 Slot("Player2") + ".faction_dropdown = 2",
                 "click Player1/playerSelection_button",
                 "MapEditorGO.instance.TableOfAllTiles[2, 2].RightClickOnTile()",
@@ -129,7 +159,7 @@ namespace Game.Tests
                 "MainMenu.OpenMapGeneratorPanel()",
                 "MapGeneratorGO._numberOfPlayers_inputfield = \"3\"",
                 "MapGeneratorGO.ChangeAmountOfPlayers()");
-            string[] countries = { "27", "13", "12" }, factions = { "1", "2", "2" };
+            string[] countries = { Country("Nazi Germany"), Country("Great Britain"), Country("France") }, factions = { "1", "2", "2" };
             for (int i = 0; i < 3; i++)
             {
                 var p = "Player" + (i + 1);

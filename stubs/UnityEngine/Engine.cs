@@ -185,6 +185,8 @@ namespace UnityEngine.StandIn
                     try { f.SetValue(target, Make(ft, f.Name, owner, depth)); }
                     catch (Exception e) { Debug.LogWarning("Scene loader: " + t.Name + "." + f.Name + " left empty: " + (e.InnerException ?? e).Message); }
                 }
+                // The engine deserialises a string field that the scene left unset as "", not null.
+                else if (ft == typeof(string)) { if (v == null) f.SetValue(target, ""); }
                 else if (ft.IsArray && ft.GetArrayRank() == 1 && !ft.GetElementType().IsArray)
                 {
                     if (v == null) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
