@@ -93,9 +93,16 @@ namespace Host
                 // The reserve behaviour stays active (its Update runs) while its panel, the
                 // editor's reserve_Panel, starts closed, as in the game.
                 editor.reserve_Panel = made.OfType<ReservePanelGO>().First().reservePanel;
+                // The win conditions' faction dropdowns are its teams dropdowns.
+                editor.teamsDropdowns.AddRange(new[] { editor.tilesToBombToWin_dropdown, editor.damageToWin_dropdown });
+                // The weather panel holds one bad-weather chance field per month.
+                const BindingFlags Own = BindingFlags.NonPublic | BindingFlags.Instance;
+                var weather = (GameObject)typeof(MapEditorGO).GetField("_weatherPanel", Own).GetValue(editor);
+                var months = (List<TMPro.TMP_InputField>)typeof(MapEditorGO).GetField("_weatherMonths_inputfields", Own).GetValue(editor);
+                for (int m = 1; m <= 12; m++) months.Add(weather.transform.Find("Month " + m).gameObject.AddComponent<TMPro.TMP_InputField>());
                 // Its windows start closed; its buttons open them.
                 closed.UnionWith(new[] { editor.errorPanel, editor.scenarioSettings_Panel, editor.scenarioDescription_panel, editor.devMenuPanel,
-                    editor.saveAsPanel, editor.rightClick_Panel, editor.tooltip, editor.events_panel.gameObject, editor.reserve_Panel });
+                    editor.saveAsPanel, editor.rightClick_Panel, editor.tooltip, editor.events_panel.gameObject, editor.reserve_Panel, weather });
             }
             // The tile and heroes editors' dropdowns hold the options the scene gave them: the tile
             // types and map editor categories of the official tiles; the unit types (a hero goes
@@ -155,10 +162,13 @@ namespace Host
                 Child("AI or human", slot, typeof(TMPro.TMP_Dropdown));
                 Child("Value", Child("Income", slot, typeof(UnityEngine.UI.Slider)).transform, typeof(TMPro.TextMeshProUGUI));
             }
-            // The online menu: the host panel's player slot (the same plays-first toggle, AI/human dropdown and income
-            // slider), and the open, continued and archived game slots' texts.
+            // The online menu: its lobbies, account and EULA windows, closed at start (sign-in and their buttons open them);
+            // the host panel's player slot (the same plays-first toggle, AI/human dropdown and income slider), and the
+            // open, continued and archived game slots' texts.
             foreach (var online in made.OfType<MultiplayerMenu>())
             {
+                foreach (var window in new[] { "lobbies_panel", "deleteAccount_panel", "password_reset_panel", "eula_panel" })
+                    closed.Add((GameObject)typeof(MultiplayerMenu).GetField(window, Field).GetValue(online));
                 Transform Prefab(string field) => ((GameObject)typeof(MultiplayerMenu).GetField(field, Field).GetValue(online)).transform;
                 var slot = Prefab("playerSlotScenario_prefab");
                 Child("Plays first", slot, typeof(UnityEngine.UI.Toggle));
@@ -218,6 +228,21 @@ namespace Host
                 ui.OOB_panel = made.OfType<OrderOfBattleGO>().First().OOBPanel;
                 closed.UnionWith(new[] { ui.reservePanel, ui.OOB_panel });
             }
+            // The policies window: one category box per Policies.Categories, named after it, each with
+            // the "Container" that its policy slots go in.
+            foreach (var policies in made.OfType<PoliciesGO>())
+                policies.categories = Enum.GetNames(typeof(Policies.Categories)).Select(name =>
+                {
+                    var category = new GameObject(name);
+                    category.transform.SetParent(policies.policiesSlots_parent, false);
+                    new GameObject("Container").transform.SetParent(category.transform, false);
+                    return category.transform;
+                }).ToList();
+            // The hot-seat end-of-turn window starts closed.
+            foreach (var turns in made.OfType<Turns>()) closed.Add(turns.endTurn_Panel);
+            // The save/load window is the panel that holds its behaviour.
+            foreach (var saveLoad in made.OfType<InGameSaveLoadGO>())
+                typeof(InGameSaveLoadGO).GetField("saveLoadPanel", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(saveLoad, saveLoad.gameObject);
         }
 
         public static void Register()

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using Host;
 using Xunit;
@@ -13,40 +15,39 @@ namespace Game.Tests
         [Fact]
         public void Explore()
         {
-            var s = GameTests.NewGame();
-            var tank = Tile(4, 4).groundUnitGO;
-            tank.SelectUnit(true);
-            o.WriteLine("potential: " + string.Join(" ", tank.listOfpotentialTiles.Select(t => t.name)));
-            o.WriteLine("targets: " + string.Join(" ", MapGO.listOfTargetedUnit.Select(t => t.name)));
-            foreach (var p in GameData.GetInstance().listOfPlayers)
-                foreach (var u in p.ListOfUnits)
-                    o.WriteLine(p.Name + " " + u.Name + " " + (u.IsReserve ? "reserve" : u.unitGO.tileGO.name) + " HP " + u.CurrHP + " MP " + u.CurrMP + " fuel " + u.CurrAutonomy + " ammo " + u.CurrAmmo + " range " + u.Range);
-            var p1 = Turns.currPlayer;
-            o.WriteLine("money " + p1.MoneyAmount + " manpower " + p1.GetAvailableManpower() + " units " + p1.ListOfUnits.Count);
-            s.Do("UIManager.instance.OpenStorePanel()");
-            var slots = StoreGO.instance.GetComponentsInChildren<UnitStoreSlotGO>(true);
-            o.WriteLine("store open " + StoreGO.instance.gameObject.activeSelf + " slots " + slots.Length + ": " + string.Join(", ", slots.Where(x => x.gameObject.activeSelf).Select(x => x.unit?.Name + " " + x.unit?.Cost + " mp " + x.unit?.manpowerCost)));
-            o.WriteLine("filter " + StoreGO.instance.filterType + " toBuy " + string.Join(",", StoreGO.instance.unitsToBuy.Select(u => u.Name)) + " researched " + string.Join(",", p1.ListOfUnitsResearched));
-            var inf = slots.First(x => x.gameObject.activeSelf && x.unit != null).unit;
-            StoreGO.instance.AddToBasket(inf);
-            o.WriteLine("basket " + StoreGO.instance.basketList.Count + " total " + StoreGO.instance.basketTotalPrice_Text.text);
-            s.Do("StoreGO.instance.BuyAll()");
-            o.WriteLine("money " + p1.MoneyAmount + " manpower " + p1.GetAvailableManpower() + " units " + p1.ListOfUnits.Count + " reserve " + string.Join(",", p1.ListOfUnits.Where(u => u.IsReserve).Select(u => u.Name + " t" + u.TurnToProduce)));
-            o.WriteLine("store open " + StoreGO.instance.gameObject.activeSelf + " reserve open " + ReservePanelGO.instance.reservePanel.activeSelf);
-            s.Do("Turns.ButtonNextTurn()");
-            s.Do("StaticClass.activeConfirmationWindow.GetComponent(ConfirmationWindowGO).yes_button.onClick.Invoke()");
-            for (int i = 0; i < 60 && (Turns.currPlayer != p1 || AI.isPlaying); i++) s.Do("wait 0.5");
-            o.WriteLine("turn " + GameData.GetInstance().map.turnCount + " money " + p1.MoneyAmount + " reserve " + string.Join(",", p1.ListOfUnits.Where(u => u.IsReserve).Select(u => u.Name + " t" + u.TurnToProduce)));
-            var garrison = p1.ListOfUnits.First(u => u.IsReserve && u.TurnToProduce == 0);
-            ReservePanelGO.instance.GetUnit(garrison);
-            o.WriteLine("spawnable: " + string.Join(" ", MapGO.listOfSpawnableTiles.Select(t => t.name)));
-            var spot = MapGO.listOfSpawnableTiles.First(t => t.groundUnitGO == null);
-            MapGO.clickedTile = spot;
-            spot.SpawnUnit(true, true, true);
-            s.Do("wait 1");
-            o.WriteLine("spawned at " + spot.name + ": " + spot.groundUnitGO?.unit.Name + " reserve " + garrison.IsReserve + " unitGO " + (garrison.unitGO != null));
-            foreach (var l in Play.Output) o.WriteLine(l);
-            Assert.Empty(Play.Output.Where(l => l.StartsWith("[Exception]")));
+            var w = new StringWriter(); var old = Console.Out; Console.SetOut(w);
+            try {
+            var s = GameTests.NewGame(1);
+            var me = Turns.currPlayer;
+            s.Do("ReservePanelGO.instance.ManageReserveMenu()");
+            var slot = ReservePanelGO.instance.GetComponentsInChildren<DeploySlotGO>().First();
+            var g = slot.unit;
+            o.WriteLine("reserve open " + ReservePanelGO.instance.reservePanel.activeSelf + " slot " + g.Name + " cost " + g.Cost + " $" + me.MoneyAmount + " mp " + me.GetAvailableManpower());
+            o.WriteLine("listeners " + 0 + " same " + (UIManager.instance.store_Panel == StoreGO.instance.gameObject) + " slots " + ReservePanelGO.instance.GetComponentsInChildren<DeploySlotGO>(true).Length);
+            slot.upgrade_button.onClick.Invoke();
+            o.WriteLine("after click: store " + StoreGO.instance.gameObject.activeSelf);
+            UIManager.instance.OpenUpgradePanel(g);
+            o.WriteLine("right after: store " + StoreGO.instance.gameObject.activeSelf + " " + string.Join("|", w.ToString().Split('\n').Where(l => l.StartsWith("[")).TakeLast(5)));
+            s.Do("frames 2");
+            o.WriteLine("store " + StoreGO.instance.gameObject.activeSelf + " upgrade " + StoreGO.instance.upgradeMode + " toBuy " + string.Join(",", StoreGO.instance.unitsToBuy.Select(u => u.Name + " " + u.Cost)));
+            var target = StoreGO.instance.unitsToBuy.First(u => u.Name == "Light infantry");
+            StoreGO.instance.ShowSelectedUnitStats(target);
+            StoreGO.instance.buy_button.onClick.Invoke();
+            s.Do("frames 2");
+            o.WriteLine("after: " + string.Join(",", me.ListOfUnits.Where(u => u.IsReserve).Select(u => u.Name + " t" + u.TurnToProduce)) + " $" + me.MoneyAmount + " store " + StoreGO.instance.gameObject.activeSelf);
+            s.Do("ReservePanelGO.instance.GenerateButtonsList()");
+            slot = ReservePanelGO.instance.GetComponentsInChildren<DeploySlotGO>().First();
+            slot.transfer_button.onClick.Invoke();
+            o.WriteLine("transfer panel " + ReservePanelGO.instance.transferPanel.activeSelf + " entries " + string.Join(",", ReservePanelGO.instance.transferPanel.GetComponentsInChildren<UnityEngine.UI.Button>(true).Select(b2 => b2.name)));
+            ReservePanelGO.instance.transferPanel.transform.Find("Player3").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            o.WriteLine("p3 units " + string.Join(",", GameData.GetInstance().listOfPlayers[2].ListOfUnits.Where(u => u.IsReserve).Select(u => u.Name + " " + u.OwnerName)) + " mine " + me.ListOfUnits.Count(u => u.IsReserve));
+            s.Do("OrderOfBattleGO.instance.ManageOOB()");
+            var oob = OrderOfBattleGO.instance.GetComponentsInChildren<OOBSlot>();
+            o.WriteLine("oob open " + OrderOfBattleGO.instance.OOBPanel.activeSelf + " slots " + string.Join(",", oob.Select(x => x.unit.Name)));
+            oob.First(x => x.unit.Name == "Medium tank").slot_button.onClick.Invoke();
+            s.Do("frames 2");
+            o.WriteLine("selected " + MapGO.selectedUnitGO?.unit.Name);
+            } finally { Console.SetOut(old); o.WriteLine(string.Join("\n", w.ToString().Split('\n').Where(l => l.StartsWith("[Exc") || l.StartsWith("   at")).Take(30))); }
         }
     }
 }

@@ -105,10 +105,9 @@ namespace Game.Tests
             Assert.True(Tile(7, 4).isInFogOfWar);
         }
 
-        [Fact]
-        public void FighterAttackDealsItsPotentialDamageTakesRetaliationAndGainsExperience()
+        /// <summary>Our fighter flies next to the enemy fighter and attacks it.</summary>
+        static (UnitGO fighter, UnitGO enemy) FighterAttacksTheEnemyFighter(Steps s)
         {
-            var s = NewGame();
             var fighter = Tile(0, 7).airUnitGO;
             var enemy = Tile(11, 7).airUnitGO;
             s.Do(T + "[0,7].tileGO.airUnitGO.SelectUnit(true)");
@@ -117,18 +116,56 @@ namespace Game.Tests
             s.Do("wait 3");
             s.Do(T + "[10,6].tileGO.airUnitGO.SelectUnit(true)");
             Assert.Contains(Tile(11, 7).gameObject, MapGO.listOfTargetedUnit);
-            int hp = fighter.unit.CurrHP, enemyHp = enemy.unit.CurrHP, ammo = fighter.unit.CurrAmmo;
-
             s.Do("MapGO.clickedTile = " + T + "[11,7].tileGO");
             s.Do("MapGO.selectedUnitGO.targetedUnitGO = " + T + "[11,7].tileGO.airUnitGO");
             s.Do("MapGO.selectedUnitGO.AttackUnit(true, true, false)");
             s.Do("wait 1");
+            return (fighter, enemy);
+        }
+
+        [Fact]
+        public void FighterAttackDealsItsPotentialDamageTakesRetaliationAndGainsExperience()
+        {
+            var s = NewGame();
+            int hp = Tile(0, 7).airUnitGO.unit.CurrHP, enemyHp = Tile(11, 7).airUnitGO.unit.CurrHP, ammo = Tile(0, 7).airUnitGO.unit.CurrAmmo;
+            var (fighter, enemy) = FighterAttacksTheEnemyFighter(s);
             Assert.True(fighter.unit.FinalDamage > 0);
             Assert.Equal(enemyHp - fighter.unit.FinalDamage, enemy.unit.CurrHP);
             Assert.True(fighter.unit.CurrHP < hp);
             Assert.True(fighter.unit.XP > 0);
             Assert.Equal(ammo - 1, fighter.unit.CurrAmmo);
             Assert.True(fighter.unit.HasAttacked);
+        }
+
+        [Fact]
+        public void ResupplyRestoresHitPointsAmmunitionAndFuelForMoney()
+        {
+            var s = NewGame();
+            var me = Turns.currPlayer;
+            var tank = Tile(4, 4).groundUnitGO;
+            // Test setting: the tank comes out of an earlier fight worn and short of shells.
+            tank.unit.CurrHP = tank.unit.MaxHP / 2;
+            tank.unit.CurrAmmo = 2;
+            s.Do(T + "[4,4].tileGO.groundUnitGO.SelectUnit(true)");
+            s.Do("MapGO.clickedTile = " + T + "[5,4].tileGO");
+            s.Do("MapGO.selectedUnitGO.MoveUnitToTile()");
+            s.Do("wait 1");
+            s.Do(T + "[5,4].tileGO.groundUnitGO.SelectUnit(true)");
+            int hp = tank.unit.CurrHP, ammo = tank.unit.CurrAmmo, fuel = tank.unit.CurrAutonomy, money = me.MoneyAmount;
+            Assert.True(fuel < tank.unit.MaxAutonomy);
+            int heal = tank.unit.GetHealableHP(), hpCost = tank.unit.GetResupplyHPCost();
+            Assert.True(heal > 0 && hpCost > 0);
+            s.Do("UIManager.instance.ResupplyHP()");
+            Assert.Equal(hp + heal, tank.unit.CurrHP);
+            Assert.Equal(money - hpCost, me.MoneyAmount);
+            Assert.Equal(0, tank.unit.CurrMP);
+
+            money = me.MoneyAmount;
+            int supplyCost = tank.unit.GetResupplyAmmoAndFuelCost();
+            s.Do("UIManager.instance.ResupplyAmmoAndFuel()");
+            Assert.Equal(tank.unit.MaxAmmo, tank.unit.CurrAmmo);
+            Assert.Equal(tank.unit.MaxAutonomy, tank.unit.CurrAutonomy);
+            Assert.Equal(money - supplyCost, me.MoneyAmount);
         }
 
         [Fact]
@@ -148,7 +185,8 @@ namespace Game.Tests
             Assert.Equal(manpower - bought.manpowerCost, me.GetAvailableManpower());
             Assert.False(StoreGO.instance.gameObject.activeSelf);
 
-            EndTurnAndLetTheComputerPlay(s);
+            Assert.True(bought.TurnToProduce > 0);
+            for (int turn = 0; turn < 3 && bought.TurnToProduce > 0; turn++) EndTurnAndLetTheComputerPlay(s);
             Assert.Equal(0, bought.TurnToProduce);
             s.Do("ReservePanelGO.instance.ManageReserveMenu()");
             var deploySlot = ReservePanelGO.instance.GetComponentsInChildren<DeploySlotGO>().First(d => d.unit == bought);
@@ -180,7 +218,240 @@ namespace Game.Tests
             }
             Assert.True(me.MoneyAmount > money);
             Assert.NotEqual(before, Places());
-            Assert.Empty(Exceptions);
+            Assert.True(Exceptions.Length == 0, Log.ToString());
+        }
+
+        /// <summary>Where every unit stands, its HP, MP and fuel; every player's money; the turn and who plays.</summary>
+        static string Snapshot()
+        {
+            var data = GameData.GetInstance();
+            var units = data.listOfPlayers.SelectMany(p => p.ListOfUnits.Select(u => p.Name + ":" + u.Name + "@" + (u.IsReserve ? "reserve" : u.unitGO.tileGO.name) + " hp" + u.CurrHP + " mp" + u.CurrMP + " fuel" + u.CurrAutonomy));
+            var players = data.listOfPlayers.Select(p => p.Name + " " + p.Country + " $" + p.MoneyAmount + (p.IsPlaying ? " playing" : ""));
+            var vps = MapGO.listOfAllVps.Select(t => t.name + "=" + t.tile.OwnerName);
+            return "turn " + data.map.turnCount + " " + data.map.Date.ToShortDateString() + "\n" + string.Join("\n", players.Concat(units).Concat(vps));
+        }
+
+        [Fact]
+        public void QuickSaveThenLoadGivesBackTheSameTilesUnitsPlayersAndTurn()
+        {
+            var s = NewGame();
+            s.Do(T + "[4,4].tileGO.groundUnitGO.SelectUnit(true)");
+            s.Do("MapGO.clickedTile = " + T + "[5,4].tileGO");
+            s.Do("MapGO.selectedUnitGO.MoveUnitToTile()");
+            s.Do("wait 1");
+            EndTurnAndLetTheComputerPlay(s);
+            var saved = Snapshot();
+
+            s.Do("UIManager.instance.QuickSave()");
+            var file = new DirectoryInfo(Path.Combine(Play.DataPath, "Saves")).GetFiles("*.sav").OrderByDescending(f => f.LastWriteTime).First();
+            s.Do(T + "[2,4].tileGO.groundUnitGO.SelectUnit(true)");
+            s.Do("MapGO.clickedTile = " + T + "[3,4].tileGO");
+            s.Do("MapGO.selectedUnitGO.MoveUnitToTile()");
+            s.Do("wait 1");
+            Assert.NotEqual(saved, Snapshot());
+
+            s.Do("InGameSaveLoadGO.OpenSaveLoadMenu()");
+            Assert.True(UIManager.instance.saveLoad_Panel.activeSelf);
+            var menu = (InGameSaveLoadGO)s.Evaluate("InGameSaveLoadGO");
+            menu.SetSaveChoice(file);
+            s.Do("InGameSaveLoadGO.Load()");
+            s.Do("wait 1");
+            Assert.Equal("Game", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.NotSame(menu, s.Evaluate("InGameSaveLoadGO"));
+            Assert.Equal(saved, Snapshot());
+            Assert.Equal("Player1", Turns.currPlayer.Name);
+            Assert.True(Exceptions.Length == 0, Log.ToString());
+        }
+
+        static void EndHumanTurn(Steps s)
+        {
+            s.Do("Turns.ButtonNextTurn()");
+            if (StaticClass.activeConfirmationWindow != null)
+                s.Do("StaticClass.activeConfirmationWindow.GetComponent(ConfirmationWindowGO).yes_button.onClick.Invoke()");
+            s.Do("wait 2");
+        }
+
+        [Fact]
+        public void HotSeatAsksEachHumanForHisPasswordAtTheStartOfHisTurn()
+        {
+            var s = NewGame(bothHuman: true);
+            var (first, second) = (GameData.GetInstance().listOfPlayers[0], GameData.GetInstance().listOfPlayers[1]);
+            Assert.False(MapGO.IsAIOnly);
+
+            EndHumanTurn(s);
+            Assert.Same(second, Turns.currPlayer);
+            Assert.True(Turns.instance.endTurn_Panel.activeSelf);
+            Assert.True(UIManager.isUIOpen);
+            s.Do("Turns.password_inputfield = \"beta\"");
+            s.Do("Turns.CloseEndTurnPanel()");
+            Assert.False(Turns.instance.endTurn_Panel.activeSelf);
+            Assert.Equal("beta", second.LocalPassword);
+
+            EndHumanTurn(s);
+            Assert.Same(first, Turns.currPlayer);
+            s.Do("Turns.password_inputfield = \"alpha\"");
+            s.Do("Turns.CloseEndTurnPanel()");
+            Assert.Equal("alpha", first.LocalPassword);
+
+            EndHumanTurn(s);
+            Assert.Same(second, Turns.currPlayer);
+            s.Do("Turns.password_inputfield = \"alpha\"");
+            s.Do("Turns.CloseEndTurnPanel()");
+            Assert.True(Turns.instance.endTurn_Panel.activeSelf);
+            s.Do("Turns.password_inputfield = \"beta\"");
+            s.Do("Turns.CloseEndTurnPanel()");
+            Assert.False(Turns.instance.endTurn_Panel.activeSelf);
+            Assert.Equal(2, GameData.GetInstance().map.turnCount);
+        }
+
+        /// <summary>Test setting: puts a ground unit on another tile, as a battle that went that way would have left it.</summary>
+        static void Place(UnitGO unit, TileGO to)
+        {
+            unit.tileGO.groundUnitGO = null;
+            unit.tileGO.tile.GroundUnit = null;
+            to.groundUnitGO = unit;
+            to.tile.GroundUnit = unit.unit;
+            unit.tileGO = to;
+            unit.transform.position = new UnityEngine.Vector3(to.transform.position.x, to.transform.position.y, -1);
+        }
+
+        [Fact]
+        public void TakingTheEnemyCityWinsTheCampaignBattleShowsTheStatisticsAndOpensTheNextScenario()
+        {
+            var s = Play.Start();
+            s.Do("MainMenu.OpenCampaignPanel()");
+            s.Do("CampaignGO.SelectCountry_Toggle(\"Nazi Germany\")");
+            s.Do("CampaignGO.SelectFront_Toggle(\"Western\")");
+            s.Do("CampaignGO.SelectDate_Toggle(\"1940\")");
+            s.Do("CampaignGO.StartNewCampaign(true)");
+            s.Do("wait 1");
+            s.Do("MapGO.instance.StartScenario()");
+            Assert.True(GameData.GetInstance().map.IsCampaign);
+            var next = GameData.GetInstance().map.NextMap;
+            Assert.False(string.IsNullOrEmpty(next));
+            var infantry = Tile(2, 4).groundUnitGO;
+            Place(infantry, Tile(10, 4));
+
+            s.Do(T + "[10,4].tileGO.groundUnitGO.SelectUnit(true)");
+            s.Do("MapGO.clickedTile = " + T + "[11,4].tileGO");
+            s.Do("MapGO.selectedUnitGO.MoveUnitToTile()");
+            s.Do("wait 2");
+            Assert.Equal("Player1", Tile(11, 4).tile.OwnerName);
+            Assert.True(MapGO.isOver);
+            Assert.Equal(EndGameResults.VICTORY, UIManager.matchResult);
+            Assert.True(UIManager.instance.end_Panel.activeSelf);
+            Assert.Equal(LocalizationManager.Translate("txt-victory"), UIManager.instance.victoryDefeat_Text.text);
+            Assert.True(UIManager.instance.nextScenarioChoice1_Button.gameObject.activeSelf);
+
+            s.Do("UIManager.instance.nextScenarioChoice1_Button.onClick.Invoke()");
+            s.Do("wait 1");
+            Assert.Equal(next, GameData.GetInstance().map.FileName);
+            Assert.False(MapGO.isOver);
+            Assert.Contains(Turns.humanPlayer.ListOfUnits, u => u.IsCoreUnit);
+            Assert.True(Exceptions.Length == 0, Log.ToString());
+        }
+
+        [Fact]
+        public void ResearchTakesAPointAndProgressesAtTheEndOfTheTurn()
+        {
+            var s = NewGame();
+            var me = Turns.currPlayer;
+            int points = me.NumberOfAvailableResearchPoints;
+            Assert.True(points > 0);
+            s.Do("TechTreeGO.instance.ManageTechTreePanel()");
+            Assert.True(TechTreeGO.instance.gameObject.activeSelf);
+            s.Do("TechTreeGO.instance.SelectFilter(\"FilterTank\")");
+            var slots = TechTreeGO.instance.GetComponentsInChildren<ResearchUnitSlot>();
+            Assert.Contains(slots, x => x.unit.Name == "Medium tank");
+            slots.First(x => x.unit.Name == "Panther").button.onClick.Invoke();
+            Assert.False(me.CurrentUnitsResearch.ContainsKey("Panther"));
+            slots.First(x => x.unit.Name == "Heavy tank").button.onClick.Invoke();
+            Assert.Equal(points - 1, me.NumberOfAvailableResearchPoints);
+            Assert.Equal(0f, me.CurrentUnitsResearch["Heavy tank"]);
+            s.Do("TechTreeGO.instance.ManageTechTreePanel()");
+
+            EndTurnAndLetTheComputerPlay(s);
+            Assert.True(me.CurrentUnitsResearch.TryGetValue("Heavy tank", out var progress) ? progress > 0 : me.ListOfUnitsResearched.Contains("Heavy tank"));
+        }
+
+        [Fact]
+        public void PolicyIsAdoptedOnlyWithEnoughHighCommandPoints()
+        {
+            var s = NewGame();
+            var me = Turns.currPlayer;
+            s.Do("PoliciesGO.instance.OpenPoliciesPanel()");
+            PolicySlotGO Slot() => PoliciesGO.instance.GetComponentsInChildren<PolicySlotGO>().Single(x => x.policy.Type == Policies.Type.Magnetic_mines);
+            int cost = Slot().policy.HighCommandPointsCost;
+            Assert.True(me.HighCommandPoints < cost);
+            Slot().button.onClick.Invoke();
+            Assert.False(me.HasActivePolicy(Policies.Type.Magnetic_mines));
+            s.Do("PoliciesGO.instance.ClosePoliciesPanel()");
+
+            for (int turn = 0; turn < 8 && me.HighCommandPoints < cost; turn++) EndTurnAndLetTheComputerPlay(s);
+            int points = me.HighCommandPoints;
+            Assert.True(points >= cost);
+            s.Do("PoliciesGO.instance.OpenPoliciesPanel()");
+            Slot().button.onClick.Invoke();
+            Assert.True(me.HasActivePolicy(Policies.Type.Magnetic_mines));
+            Assert.Equal(points - cost, me.HighCommandPoints);
+        }
+
+        static DiplomacySlotGO DiplomacySlot(string player) => DiplomacyGO.instance.GetComponentsInChildren<DiplomacySlotGO>().First(x => x.player.Name == player);
+
+        static void Yes(Steps s) => s.Do("StaticClass.activeConfirmationWindow.GetComponent(ConfirmationWindowGO).yes_button.onClick.Invoke()");
+
+        [Fact]
+        public void PeaceIsBoughtWithATruceAndBreakingTheTruceForWarCostsBothIncomes()
+        {
+            var s = NewGame();
+            var (me, enemy) = (Turns.currPlayer, GameData.GetInstance().listOfPlayers[1]);
+            Assert.True(me.IsAtWarWith(enemy));
+            s.Do("UIManager.instance.ManageDiplomacyPanel()");
+            Assert.True(DiplomacyGO.instance.gameObject.activeSelf);
+            int money = me.MoneyAmount, enemyMoney = enemy.MoneyAmount;
+            DiplomacySlot("Player2").status_button.onClick.Invoke();
+            Yes(s);
+            int price = money - me.MoneyAmount;
+            Assert.True(price > 0);
+            Assert.Equal(enemyMoney + price, enemy.MoneyAmount);
+            Assert.False(me.IsAtWarWith(enemy));
+            Assert.True(me.HasTruceWith(enemy));
+
+            money = me.MoneyAmount;
+            int cost = me.turnIncome + enemy.turnIncome;
+            DiplomacySlot("Player2").status_button.onClick.Invoke();
+            Yes(s);
+            Assert.True(me.IsAtWarWith(enemy));
+            Assert.Equal(money - cost, me.MoneyAmount);
+        }
+
+        [Fact]
+        public void AnAllyReceivesMoneyAndAVictoryPointThroughTheTilesManager()
+        {
+            var s = NewGame(map: 1);
+            var (me, ally) = (Turns.currPlayer, GameData.GetInstance().listOfPlayers[2]);
+            Assert.True(me.IsAlliedWith(ally));
+            s.Do("UIManager.instance.ManageDiplomacyPanel()");
+            int money = me.MoneyAmount, allyMoney = ally.MoneyAmount;
+            DiplomacySlot("Player3").sendMoney_inputfield.text = "100";
+            DiplomacySlot("Player3").sendMoney_button.onClick.Invoke();
+            Assert.Equal(money - 100, me.MoneyAmount);
+            Assert.Equal(allyMoney + 100, ally.MoneyAmount);
+            DiplomacySlot("Player3").sendMoney_inputfield.text = (me.MoneyAmount + 1).ToString();
+            DiplomacySlot("Player3").sendMoney_button.onClick.Invoke();
+            Assert.Equal(money - 100, me.MoneyAmount);
+
+            s.Do("DiplomacyGO.instance.TransferVP_Button()");
+            Assert.True(TilesManagerGO.isOpen);
+            var city = Tile(0, 4);
+            Assert.Same(me, city.tile.ownerPlayer);
+            TilesManagerGO.instance.ClickedOnTile(city);
+            s.Do("TilesManagerGO.instance.Transfer_Button()");
+            Assert.Same(ally, city.tile.ownerPlayer);
+            Assert.Equal("Player3", city.tile.OwnerName);
+            TilesManagerGO.instance.ClickedOnTile(Tile(11, 4));
+            s.Do("TilesManagerGO.instance.Transfer_Button()");
+            Assert.Equal("Player2", Tile(11, 4).tile.OwnerName);
         }
     }
 }

@@ -12,8 +12,23 @@ namespace Game.Tests
     /// country and heroes editors write into the selected mod; a mod's content is loaded at the
     /// next start; the workshop manager publishes a mod.
     /// </summary>
-    public class ModTests
+    public class ModTests : IDisposable
     {
+        readonly System.Collections.Generic.List<string> _selected = new System.Collections.Generic.List<string>();
+
+        /// <summary>
+        /// The mods a test selected are unselected and the others loaded again, as the mods panel
+        /// does, so that the other tests play without them.
+        /// </summary>
+        public void Dispose()
+        {
+            if (_selected.Count == 0) return;
+            PlayerSettings.GetInstance().ListOfMods.RemoveAll(_selected.Contains);
+            PlayerSettings.Save();
+            StaticClass.LoadAllMods();
+            UnityEngine.StandIn.Engine.RunSeconds(1);
+        }
+
         static string ModsPath => Path.Combine(Play.DataPath, "MODS");
 
         /// <summary>
@@ -30,8 +45,9 @@ namespace Game.Tests
         }
 
         /// <summary>A new mod, selected in the mods panel and loaded, then the panel closed.</summary>
-        static Steps StartWithNewMod(string name)
+        Steps StartWithNewMod(string name)
         {
+            _selected.Add(name);
             var s = Play.Start();
             CreateModFolder(s, name);
             s.Do("click " + name);

@@ -25,7 +25,7 @@ namespace Game.Tests
         {
             var repo = Path.GetDirectoryName(Path.GetDirectoryName(source));
             Environment.SetEnvironmentVariable("GAME_STREAMING_ASSETS_PATH", Path.Combine(repo, "StreamingAssets"));
-            Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:5000/");
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + OnlineServer.Port + "/");
             if (Directory.Exists(DataPath)) Directory.Delete(DataPath, true);
             Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", DataPath);
             Environment.SetEnvironmentVariable("STEAM_STANDIN_PATH", Path.Combine(DataPath, "steam-standin"));

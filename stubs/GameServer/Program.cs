@@ -10,6 +10,8 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Logging;
 
 int port = args.Length > 0 ? int.Parse(args[0]) : 5000;
+// A second argument names the process that started the stand-in (a test run): it ends with that process.
+if (args.Length > 1) _ = Task.Run(async () => { while (true) { await Task.Delay(500); try { System.Diagnostics.Process.GetProcessById(int.Parse(args[1])).Dispose(); } catch (ArgumentException) { Environment.Exit(0); } } });
 var builder = WebApplication.CreateBuilder();
 builder.Logging.SetMinimumLevel(LogLevel.Warning);
 var app = builder.Build();

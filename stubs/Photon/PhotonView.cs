@@ -27,20 +27,23 @@ namespace Photon.Pun
         /// <summary>All/AllBuffered run here; Others go to the other clients, and there are none in this process.</summary>
         public void RPC(string methodName, RpcTarget target, params object[] parameters)
         {
-            if (!CanSend(methodName)) return;
+            if (!CanSend(methodName, target, parameters)) return;
             if (target == RpcTarget.All || target == RpcTarget.AllBuffered) Execute(methodName, parameters);
         }
 
         /// <summary>Runs here if the player is the local one; any other player is not in this process.</summary>
         public void RPC(string methodName, Photon.Realtime.Player targetPlayer, params object[] parameters)
         {
-            if (!CanSend(methodName)) return;
+            if (!CanSend(methodName, targetPlayer, parameters)) return;
             if (targetPlayer == PhotonNetwork.LocalPlayer) Execute(methodName, parameters);
         }
 
-        static bool CanSend(string methodName)
+        /// <summary>Each RPC sent from a room, as it goes on the wire (method, target, arguments): what a test reads of what the other clients would get.</summary>
+        public static event Action<string, object, object[]> Sent;
+
+        static bool CanSend(string methodName, object target, object[] parameters)
         {
-            if (PhotonNetwork.InRoom) return true;
+            if (PhotonNetwork.InRoom) { Sent?.Invoke(methodName, target, parameters); return true; }
             Debug.LogWarning("RPCs can only be sent in rooms. Call of \"" + methodName + "\" gets executed locally only, if at all.");
             return false;
         }

@@ -6,13 +6,15 @@ namespace UnityEngine
 {
     public static class Input
     {
-        internal static Vector3 mouse;
+        // The mouse rests in the middle of the screen (at an edge it would scroll the game's camera) unless the host moves it.
+        internal static Vector3 mouse = Middle;
+        static Vector3 Middle => new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
         static readonly HashSet<KeyCode> queued = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
         internal static void Press(KeyCode k) => queued.Add(k);
         // Keys pressed by the host count as down for the frame that follows.
         internal static void BeginFrame() { down.UnionWith(queued); queued.Clear(); }
         internal static void EndFrame() { up.Clear(); up.UnionWith(down); down.Clear(); }
-        internal static void Reset() { queued.Clear(); down.Clear(); up.Clear(); mouse = Vector3.zero; }
+        internal static void Reset() { queued.Clear(); down.Clear(); up.Clear(); mouse = Middle; }
 
         public static Vector3 mousePosition => mouse;
         public static Vector2 mouseScrollDelta => Vector2.zero;

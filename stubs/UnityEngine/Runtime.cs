@@ -284,6 +284,9 @@ namespace UnityEngine.StandIn
         }
         internal static void Frame()
         {
+            // A scene load asked for between frames (by a step's click, which stands for one inside the
+            // frame just ended) happens before this frame's updates, as at the end of that frame.
+            Scenes.EndFrame();
             inFrame = true;
             try
             {
