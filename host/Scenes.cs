@@ -238,8 +238,31 @@ namespace Host
                     new GameObject("Container").transform.SetParent(category.transform, false);
                     return category.transform;
                 }).ToList();
-            // The hot-seat end-of-turn window starts closed.
+            // The store: the basket list sits in its own box of the panel (hidden in upgrade mode), and
+            // the upgrade's "from" and "into" cards are slots of the panel, not the slot prefab.
+            foreach (var store in made.OfType<StoreGO>().Where(x => made.OfType<UIManager>().Any()))
+            {
+                var basket = new GameObject("Basket");
+                basket.transform.SetParent(store.transform, false);
+                store.parentForBasket_Transform.SetParent(basket.transform, false);
+                store.upgradeFromUnit = UnityEngine.Object.Instantiate(store.unitSlotPrefab, store.transform);
+                store.upgradeIntoUnit = UnityEngine.Object.Instantiate(store.unitSlotPrefab, store.transform);
+            }
+            // The game's camera behaviour sits on the main camera itself.
+            foreach (var camera in made.OfType<CameraGO>())
+            {
+                camera.cam = camera.GetComponent<Camera>();
+                camera.gameObject.tag = "MainCamera";
+            }
+            // The minimap's image fills its frame.
+            foreach (var minimap in made.OfType<NewMinimap>())
+            {
+                minimap.RawImage.rectTransform.anchorMin = Vector2.zero;
+                minimap.RawImage.rectTransform.anchorMax = Vector2.one;
+            }
+            // The hot-seat end-of-turn window and the statistics window start closed.
             foreach (var turns in made.OfType<Turns>()) closed.Add(turns.endTurn_Panel);
+            foreach (var graphs in made.OfType<GraphPanelGO>()) closed.Add(graphs.graphPanel);
             // The save/load window is the panel that holds its behaviour.
             foreach (var saveLoad in made.OfType<InGameSaveLoadGO>())
                 typeof(InGameSaveLoadGO).GetField("saveLoadPanel", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(saveLoad, saveLoad.gameObject);

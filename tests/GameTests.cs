@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Host;
+using UnityEngine.StandIn;
 using Xunit;
 
 namespace Game.Tests
@@ -176,9 +177,10 @@ namespace Game.Tests
             int money = me.MoneyAmount, manpower = me.GetAvailableManpower();
             s.Do("UIManager.instance.OpenStorePanel()");
             Assert.True(StoreGO.instance.gameObject.activeSelf);
-            var slot = StoreGO.instance.GetComponentsInChildren<UnitStoreSlotGO>().First(x => x.unit.Name == "Light infantry");
-            StoreGO.instance.AddToBasket(slot.unit);
-            s.Do("StoreGO.instance.BuyAll()");
+            var slot = StoreGO.instance.GetComponentsInChildren<UnitStoreSlotGO>().First(x => x.unit?.Name == "Light infantry");
+            slot.buy_button.onClick.Invoke();
+            Assert.Single(StoreGO.instance.basketList);
+            s.Do("StoreGO.instance.buy_button.onClick.Invoke()");
             var bought = me.ListOfUnits.Last(u => u.Name == "Light infantry");
             Assert.True(bought.IsReserve);
             Assert.Equal(money - bought.Cost, me.MoneyAmount);
@@ -452,6 +454,249 @@ namespace Game.Tests
             TilesManagerGO.instance.ClickedOnTile(Tile(11, 4));
             s.Do("TilesManagerGO.instance.Transfer_Button()");
             Assert.Equal("Player2", Tile(11, 4).tile.OwnerName);
+        }
+
+        static DeploySlotGO ReserveSlot(Steps s, Unit unit)
+        {
+            if (!ReservePanelGO.instance.reservePanel.activeSelf) s.Do("ReservePanelGO.instance.ManageReserveMenu()");
+            return ReservePanelGO.instance.GetComponentsInChildren<DeploySlotGO>().First(d => d.unit == unit);
+        }
+
+        [Fact]
+        public void ReserveUnitIsUpgradedInTheStoreForThePriceDifference()
+        {
+            var s = NewGame();
+            var me = Turns.currPlayer;
+            var garrison = me.ListOfUnits.Single(u => u.IsReserve);
+            int money = me.MoneyAmount;
+            ReserveSlot(s, garrison).upgrade_button.onClick.Invoke();
+            Assert.True(StoreGO.instance.gameObject.activeSelf);
+            Assert.True(StoreGO.instance.upgradeMode);
+            var into = StoreGO.instance.GetComponentsInChildren<UnitStoreSlotGO>().First(x => x.unit?.Name == "Light infantry" && x != StoreGO.instance.upgradeIntoUnit && x != StoreGO.instance.upgradeFromUnit);
+            int price = into.unit.Cost - garrison.Cost;
+            into.slot_button.onClick.Invoke();
+            s.Do("StoreGO.instance.buy_button.onClick.Invoke()");
+            Assert.Equal("Light infantry", garrison.Name);
+            Assert.Equal(money - price, me.MoneyAmount);
+            Assert.Same(garrison, me.ListOfUnits.Single(u => u.IsReserve));
+        }
+
+        [Fact]
+        public void DisbandingAnUnusedReserveUnitGivesItsWholePriceBack()
+        {
+            var s = NewGame();
+            var me = Turns.currPlayer;
+            var garrison = me.ListOfUnits.Single(u => u.IsReserve);
+            int money = me.MoneyAmount, manpower = me.GetAvailableManpower(), count = me.ListOfUnits.Count;
+            ReserveSlot(s, garrison).delete_button.onClick.Invoke();
+            Assert.Equal(count - 1, me.ListOfUnits.Count);
+            Assert.DoesNotContain(garrison, me.ListOfUnits);
+            Assert.Equal(money + garrison.Cost, me.MoneyAmount);
+            Assert.True(me.GetAvailableManpower() >= manpower);
+        }
+
+        [Fact]
+        public void AReserveUnitIsTransferredToAnAllyOnly()
+        {
+            var s = NewGame(map: 1);
+            var me = Turns.currPlayer;
+            var ally = GameData.GetInstance().listOfPlayers[2];
+            var garrison = me.ListOfUnits.Single(u => u.IsReserve);
+            ReserveSlot(s, garrison).transfer_button.onClick.Invoke();
+            var choices = ReservePanelGO.instance.transferPanel.GetComponentsInChildren<UnityEngine.UI.Button>().Select(b => b.name).ToList();
+            Assert.Equal(new[] { "Player3" }, choices);
+            ReservePanelGO.instance.transferPanel.transform.Find("Player3").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.DoesNotContain(garrison, me.ListOfUnits);
+            Assert.Contains(garrison, ally.ListOfUnits);
+            Assert.Equal("Player3", garrison.OwnerName);
+        }
+
+        [Fact]
+        public void OrderOfBattleListsTheFieldedUnitsAndSelectsOneOnTheMap()
+        {
+            var s = NewGame();
+            var me = Turns.currPlayer;
+            s.Do("OrderOfBattleGO.instance.ManageOOB()");
+            Assert.True(OrderOfBattleGO.instance.OOBPanel.activeSelf);
+            var slots = OrderOfBattleGO.instance.GetComponentsInChildren<OOBSlot>();
+            Assert.Equal(me.ListOfUnits.Where(u => !u.IsReserve).Select(u => u.Name).OrderBy(n => n), slots.Select(x => x.unit.Name).OrderBy(n => n));
+            slots.First(x => x.unit.Name == "Medium tank").slot_button.onClick.Invoke();
+            s.Do("frames 2");
+            Assert.Same(Tile(4, 4).groundUnitGO, MapGO.selectedUnitGO);
+        }
+
+        [Fact]
+        public void StatisticsChartsHoldEveryPlayersValuesTurnByTurn()
+        {
+            var s = NewGame();
+            for (int turn = 0; turn < 3; turn++) EndTurnAndLetTheComputerPlay(s);
+            var players = GameData.GetInstance().listOfPlayers.ToList();
+            s.Do("GraphPanelGO.instance.ManageGraphPanel()");
+            Assert.True(GraphPanelGO.instance.graphPanel.activeSelf);
+            var bars = GraphPanelGO.instance.canvasBarChart.DataSource;
+            Assert.Equal(players.Count, bars.TotalCategories);
+            foreach (var p in players) Assert.Equal(p.TotalUnitsDestroyed, bars.GetValue(p.Country, "All"));
+
+            s.Do("GraphPanelGO.instance.SwitchGraphBarChart()");
+            var graph = GraphPanelGO.instance.graphChart.DataSource;
+            Assert.True(GraphPanelGO.instance.graphChart.gameObject.activeSelf);
+            foreach (var p in players)
+            {
+                Assert.True(p.Stats.Count >= 3, p.Name);
+                Assert.Equal(p.Stats.Count, graph.GetPointCount(p.Country));
+                Assert.Equal(p.Stats.Values.Last().NumberOfUnits, graph.GetPoint(p.Country, p.Stats.Count - 1).y);
+            }
+        }
+
+        // ---------------------------------------------------------------- rules and error paths
+
+        [Fact]
+        public void ABasketDearerThanTheTreasuryBuysNothing()
+        {
+            var s = NewGame();
+            var me = Turns.currPlayer;
+            int money = me.MoneyAmount, count = me.ListOfUnits.Count;
+            s.Do("UIManager.instance.OpenStorePanel()");
+            var slot = StoreGO.instance.GetComponentsInChildren<UnitStoreSlotGO>().First(x => x.unit?.Name == "Heavy infantry");
+            while (StoreGO.instance.basketList.Sum(u => u.Cost) <= money) slot.buy_button.onClick.Invoke();
+            s.Do("StoreGO.instance.buy_button.onClick.Invoke()");
+            Assert.Equal(money, me.MoneyAmount);
+            Assert.Equal(count, me.ListOfUnits.Count);
+            Assert.True(StoreGO.instance.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void AUnitMovesOnlyWithinItsReachAndNeverOntoAnEnemy()
+        {
+            var s = NewGame();
+            var infantry = Tile(2, 4).groundUnitGO;
+            s.Do(T + "[2,4].tileGO.groundUnitGO.SelectUnit(true)");
+            Assert.DoesNotContain(Tile(7, 4), infantry.listOfpotentialTiles);
+            s.Do("MapGO.clickedTile = " + T + "[7,4].tileGO");
+            s.Do("MapGO.selectedUnitGO.MoveUnitToTile()");
+            s.Do("wait 1");
+            Assert.Same(infantry, Tile(2, 4).groundUnitGO);
+            Assert.Same(Tile(7, 4).groundUnitGO.unit.OwnerPlayer, GameData.GetInstance().listOfPlayers[1]);
+            Assert.DoesNotContain(Tile(2, 3), infantry.listOfpotentialTiles);
+            int mp = infantry.unit.CurrMP;
+            Assert.All(infantry.listOfpotentialTiles, t => Assert.True(t.groundUnitGO == null || t.groundUnitGO.unit.OwnerPlayer == infantry.unit.OwnerPlayer));
+            Assert.Equal(mp, infantry.unit.CurrMP);
+        }
+
+        [Fact]
+        public void AUnitBroughtToZeroHitPointsDiesAndCountsForBothSides()
+        {
+            var s = NewGame();
+            var (me, enemyPlayer) = (Turns.currPlayer, GameData.GetInstance().listOfPlayers[1]);
+            // Test setting: the enemy fighter is all but shot down already.
+            Tile(11, 7).airUnitGO.unit.CurrHP = 1;
+            var (fighter, enemy) = FighterAttacksTheEnemyFighter(s);
+            Assert.True(enemy.unit.IsDead);
+            Assert.Null(Tile(11, 7).airUnitGO);
+            Assert.Null(Tile(11, 7).tile.AirUnit);
+            Assert.Equal(1, me.TotalUnitsDestroyed);
+            Assert.Equal(1, enemyPlayer.TotalUnitsLost);
+            Assert.True(fighter.unit.XP > 0);
+            Assert.Equal(1, fighter.unit.TotalKill);
+        }
+
+        // ---------------------------------------------------------------- the map's tools
+
+        [Fact]
+        public void ALineDrawnOnTheMapTakesThePickersColourAndIsKeptForThePlayer()
+        {
+            var s = NewGame();
+            var me = Turns.currPlayer;
+            s.Do("DrawingManager.instance.SetDrawMode()");
+            s.Do("FlexibleColorPicker.SetColor(UnityEngine.Color.blue)");
+            // Press the left button at one point of the screen, drag to another, release.
+            Engine.MousePosition = new UnityEngine.Vector3(800, 500, 0);
+            Engine.PressKey(UnityEngine.KeyCode.Mouse0);
+            Engine.RunFrames(1);
+            Engine.MousePosition = new UnityEngine.Vector3(1100, 600, 0);
+            Engine.RunFrames(2);
+            var line = Assert.Single(me.LineDatas);
+            Assert.Equal(new byte[] { 0, 0, 255 }, line.Color);
+            Assert.True(line.Points.Length >= 2);
+            Assert.Equal(UnityEngine.Color.blue, line.lineObject.GetComponentInChildren<UnityEngine.LineRenderer>().material.color);
+        }
+
+        [Fact]
+        public void AnOverlayImageChosenInTheFileDialogIsLoadedOnTheMap()
+        {
+            var s = NewGame();
+            var image = Path.Combine(UnityEngine.Application.streamingAssetsPath, "Modding", "Tile template.png");
+            s.Do("pick " + image);
+            s.Do("MapOverlayManager.OpenFileManager()");
+            s.Do("wait 0.5");
+            var overlay = (MapOverlayManager)s.Evaluate("MapOverlayManager");
+            Assert.Equal(image, GameData.GetInstance().map.OverlayPath);
+            Assert.NotNull(overlay.spriteRenderer.sprite);
+            Assert.True(overlay.spriteRenderer.sprite.texture.width > 2);
+        }
+
+        [Fact]
+        public void TheCameraMovesWithTheKeysAndJumpsWhereTheMinimapIsClicked()
+        {
+            var s = NewGame();
+            var camera = CameraGO.instance.transform;
+            var start = camera.position;
+            s.Do("key " + PlayerSettings.GetInstance().MoveCameraRight);
+            Assert.True(camera.position.x > start.x);
+            Assert.Equal(start.y, camera.position.y);
+
+            var minimap = (NewMinimap)s.Evaluate("NewMinimap");
+            var click = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = minimap.RawImage.rectTransform.position };
+            minimap.OnPointerEnter(click);
+            minimap.OnPointerDown(click);
+            minimap.OnPointerUp(click);
+            s.Do("wait 0.5");
+            Assert.Equal(minimap.minimapCamera.transform.position.x, camera.position.x, 1);
+            Assert.Equal(minimap.minimapCamera.transform.position.y, camera.position.y, 1);
+        }
+
+        [Fact]
+        public void EngineersBlowUpTheBridgeAndRepairItWithTheirNextAction()
+        {
+            var s = NewGame();
+            var bridge = Tile(6, 4);
+            Assert.True(bridge.tile.Bridge);
+            string name = bridge.tile.Name;
+            var engineers = Tile(3, 2).groundUnitGO;
+            // Test setting: the engineers have reached the bridge.
+            Place(engineers, bridge);
+            s.Do(T + "[6,4].tileGO.groundUnitGO.SelectUnit(true)");
+            int actions = engineers.unit.ActionPoints;
+            s.Do("UIManager.instance.BlowUpRepairBridge()");
+            Assert.True(bridge.tile.IsBridgeDestroyed);
+            Assert.Equal(name + " destroyed", bridge.tile.Name);
+            Assert.Equal(actions - 1, engineers.unit.ActionPoints);
+            s.Do("UIManager.instance.BlowUpRepairBridge()");
+            Assert.False(bridge.tile.IsBridgeDestroyed);
+            Assert.Equal(name, bridge.tile.Name);
+            s.Do("UIManager.instance.BlowUpRepairBridge()");
+            Assert.False(bridge.tile.IsBridgeDestroyed);
+        }
+
+        [Fact]
+        public void InfantryEmbarksInAHarbourAndDisembarksAgain()
+        {
+            var s = NewGame();
+            var engineers = Tile(3, 2).groundUnitGO;
+            s.Do(T + "[3,2].tileGO.groundUnitGO.SelectUnit(true)");
+            Assert.Contains(Tile(1, 1), engineers.listOfpotentialTiles);
+            s.Do("MapGO.clickedTile = " + T + "[1,1].tileGO");
+            s.Do("MapGO.selectedUnitGO.MoveUnitToTile()");
+            s.Do("wait 1");
+            Assert.Same(engineers, Tile(1, 1).groundUnitGO);
+            s.Do(T + "[1,1].tileGO.groundUnitGO.SelectUnit(true)");
+            int landMp = engineers.unit.MaxMP;
+            s.Do("UIManager.instance.EmbarkDisembark()");
+            Assert.True(engineers.unit.IsOnBoat);
+            Assert.Equal(5, engineers.unit.MaxMP);
+            Assert.Equal(0, engineers.unit.CurrMP);
+            s.Do("UIManager.instance.EmbarkDisembark()");
+            Assert.False(engineers.unit.IsOnBoat);
         }
     }
 }

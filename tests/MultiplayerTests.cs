@@ -47,7 +47,7 @@ namespace Game.Tests
 
         public OnlineServer()
         {
-            var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
+            var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet") { RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
             foreach (var arg in new[] { ServerDll(), Port.ToString(), Environment.ProcessId.ToString() }) start.ArgumentList.Add(arg);
             _server = Process.Start(start);
             _server.OutputDataReceived += (s, e) => { if (e.Data != null) lock (_output) _output.Add(e.Data); };
@@ -468,6 +468,8 @@ namespace Game.Tests
             Assert.Equal(((string[])room.CustomProperties[MultiplayerMenu.COUNTRIES])[0], props[MultiplayerMenu.PLAYER_COUNTRY]);
             Assert.Equal("Player1", props[MultiplayerMenu.PLAYER_NAME]);
             Assert.Equal(true, props[MultiplayerMenu.PLAYER_PLAYING_FIRST]);
+            // Alone in the room: its start button stays hidden (the host starts it here as its button would).
+            Assert.False(s.Get<bool>("MultiplayerMenu.start_button.activeSelf"));
 
             s.Do("MultiplayerMenu.StartGame_Button()");
             s.Do("wait 3");
@@ -480,6 +482,24 @@ namespace Game.Tests
             Assert.Same(Turns.currPlayer, Turns.humanPlayer);
             Assert.True(GameData.GetInstance().listOfPlayers[1].IsComputer);
             Assert.Empty(Problems);
+        }
+
+        [Fact]
+        public void JoiningARoomThatWasLeftShowsWhyAndStaysInTheMenu()
+        {
+            string user = MultiplayerTests.Unique("rt");
+            var s = Room(user);
+            string name = Photon.Pun.PhotonNetwork.CurrentRoom.Name;
+            s.Do("MultiplayerMenu.LeaveRoom()");
+            s.Do("wait 0.5");
+            Assert.False(Photon.Pun.PhotonNetwork.InRoom);
+            Assert.Equal(Photon.Realtime.ClientState.JoinedLobby, Photon.Pun.PhotonNetwork.NetworkClientState);
+            _shown.Clear();
+            s.Do("MultiplayerMenu.JoinRoom(\"" + name + "\")");
+            s.Do("wait 0.5");
+            Assert.Single(_shown);
+            Assert.False(Photon.Pun.PhotonNetwork.InRoom);
+            Assert.Equal("MainMenu", Scene);
         }
 
         static TileGO Tile(int x, int y) => GameData.GetInstance().map.TilesTable[x, y].tileGO;
