@@ -260,6 +260,13 @@ namespace Host
                 minimap.RawImage.rectTransform.anchorMin = Vector2.zero;
                 minimap.RawImage.rectTransform.anchorMax = Vector2.one;
             }
+            // The computer's purchase curve (units bought a turn per difficulty level, by map size in
+            // tiles): one on a small map, two from a medium one (100 x 100) up.
+            foreach (var ai in made.OfType<AI>())
+                typeof(AI).GetField("_purchase_curve", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ai, new AnimationCurve(new Keyframe(0, 1), new Keyframe(10000, 2)));
+            // The research speed by how far ahead of the date a unit is (0 = now, 1 = six years):
+            // full speed now, none six years ahead.
+            foreach (var turns in made.OfType<Turns>()) turns.researchRate = AnimationCurve.Linear(0, 1, 1, 0);
             // The hot-seat end-of-turn window and the statistics window start closed.
             foreach (var turns in made.OfType<Turns>()) closed.Add(turns.endTurn_Panel);
             foreach (var graphs in made.OfType<GraphPanelGO>()) closed.Add(graphs.graphPanel);

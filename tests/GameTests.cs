@@ -25,9 +25,10 @@ namespace Game.Tests
         static string[] Exceptions => Log.ToString().Split('\n').Where(l => l.StartsWith("[Exception]")).ToArray();
 
         /// <summary>The quick game panel, the first shipped map, Player1 human and first, Start.</summary>
-        public static Steps NewGame(int map = 0, bool bothHuman = false)
+        public static Steps NewGame(int map = 0, bool bothHuman = false, bool upkeep = true)
         {
             var s = Play.Start();
+            s.Do("PlayerSettings.GetInstance().Upkeep = " + (upkeep ? "true" : "false"));
             s.Do("MainMenu.OpenQuickGamePanel()");
             s.Do("wait 0.5");
             s.Do("TwoPlayers.MapChoice(MainMenu.listOfAllMapsQuickGame[" + map + "])");
@@ -63,8 +64,6 @@ namespace Game.Tests
             Assert.False(MapGO.instance.startScenario_Panel.activeSelf);
             Assert.Equal("Player1", Turns.currPlayer.Name);
         }
-
-        static void Click(Steps s, TileGO tile) { MapGO.clickedTile = tile; }
 
         /// <summary>Ends the human's turn (answering the end-of-turn question) and lets the computer play until the turn comes back.</summary>
         public static void EndTurnAndLetTheComputerPlay(Steps s)
@@ -212,11 +211,13 @@ namespace Game.Tests
             var ai = GameData.GetInstance().listOfPlayers[1];
             string Places() => string.Join(";", ai.ListOfUnits.Select(u => u.IsReserve ? "reserve" : u.unitGO.tileGO.name));
             var before = Places();
-            int aiUnits = ai.ListOfUnits.Count, money = me.MoneyAmount;
+            int money = me.MoneyAmount;
+            var date = GameData.GetInstance().map.Date;
             for (int turn = 2; turn <= 4; turn++)
             {
                 EndTurnAndLetTheComputerPlay(s);
                 Assert.Equal(turn, GameData.GetInstance().map.turnCount);
+                Assert.Equal(date.AddDays(7 * (turn - 1)), GameData.GetInstance().map.Date);
             }
             Assert.True(me.MoneyAmount > money);
             Assert.NotEqual(before, Places());
@@ -315,6 +316,7 @@ namespace Game.Tests
             to.tile.GroundUnit = unit.unit;
             unit.tileGO = to;
             unit.transform.position = new UnityEngine.Vector3(to.transform.position.x, to.transform.position.y, -1);
+            unit.RemoveFogOfWarAroundUnit();
         }
 
         [Fact]
@@ -566,20 +568,19 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AUnitMovesOnlyWithinItsReachAndNeverOntoAnEnemy()
+        public void AUnitMovesOnlyWithinItsReachAndNeverOntoAnotherUnit()
         {
             var s = NewGame();
             var infantry = Tile(2, 4).groundUnitGO;
             s.Do(T + "[2,4].tileGO.groundUnitGO.SelectUnit(true)");
             Assert.DoesNotContain(Tile(7, 4), infantry.listOfpotentialTiles);
+            Assert.DoesNotContain(Tile(2, 3), infantry.listOfpotentialTiles);
+            Assert.All(infantry.listOfpotentialTiles, t => Assert.Null(t.groundUnitGO));
+            int mp = infantry.unit.CurrMP;
             s.Do("MapGO.clickedTile = " + T + "[7,4].tileGO");
             s.Do("MapGO.selectedUnitGO.MoveUnitToTile()");
             s.Do("wait 1");
             Assert.Same(infantry, Tile(2, 4).groundUnitGO);
-            Assert.Same(Tile(7, 4).groundUnitGO.unit.OwnerPlayer, GameData.GetInstance().listOfPlayers[1]);
-            Assert.DoesNotContain(Tile(2, 3), infantry.listOfpotentialTiles);
-            int mp = infantry.unit.CurrMP;
-            Assert.All(infantry.listOfpotentialTiles, t => Assert.True(t.groundUnitGO == null || t.groundUnitGO.unit.OwnerPlayer == infantry.unit.OwnerPlayer));
             Assert.Equal(mp, infantry.unit.CurrMP);
         }
 
@@ -690,13 +691,208 @@ namespace Game.Tests
             s.Do("wait 1");
             Assert.Same(engineers, Tile(1, 1).groundUnitGO);
             s.Do(T + "[1,1].tileGO.groundUnitGO.SelectUnit(true)");
-            int landMp = engineers.unit.MaxMP;
             s.Do("UIManager.instance.EmbarkDisembark()");
             Assert.True(engineers.unit.IsOnBoat);
             Assert.Equal(5, engineers.unit.MaxMP);
             Assert.Equal(0, engineers.unit.CurrMP);
             s.Do("UIManager.instance.EmbarkDisembark()");
             Assert.False(engineers.unit.IsOnBoat);
+        }
+
+        [Fact]
+        public void WithoutUpkeepTheComputerBuysDeploysAndResearchesInItsTurn()
+        {
+            try
+            {
+                var s = NewGame(upkeep: false);
+                var ai = GameData.GetInstance().listOfPlayers[1];
+                int units = ai.ListOfUnits.Count;
+                for (int turn = 0; turn < 3; turn++) EndTurnAndLetTheComputerPlay(s);
+                Assert.True(ai.TotalUnitsBought > 0);
+                Assert.True(ai.TotalMoneySpent > 0);
+                Assert.True(ai.ListOfUnits.Count > units);
+                int fielded = ai.ListOfUnits.Count(u => !u.IsReserve && u.unitGO != null);
+                Assert.True(fielded > units - 1);
+                Assert.NotEmpty(ai.CurrentUnitsResearch);
+                Assert.True(Exceptions.Length == 0, Log.ToString());
+            }
+            finally { PlayerSettings.GetInstance().Upkeep = true; }
+        }
+
+        // ---------------------------------------------------------------- special units
+
+        /// <summary>Buys a unit in the store, plays turns until it is built, and deploys it on the first allowed tile that p_where accepts.</summary>
+        static UnitGO BuyAndDeploy(Steps s, string filter, string name, Func<TileGO, bool> where)
+        {
+            var me = Turns.currPlayer;
+            s.Do("UIManager.instance.OpenStorePanel()");
+            s.Do("StoreGO.instance.SelectFilter(\"" + filter + "\")");
+            StoreGO.instance.GetComponentsInChildren<UnitStoreSlotGO>().First(x => x.unit?.Name == name).buy_button.onClick.Invoke();
+            s.Do("StoreGO.instance.buy_button.onClick.Invoke()");
+            var unit = me.ListOfUnits.Last(u => u.Name == name && u.IsReserve);
+            for (int turn = 0; turn < 6 && unit.TurnToProduce > 0; turn++) EndTurnAndLetTheComputerPlay(s);
+            Assert.Equal(0, unit.TurnToProduce);
+            ReserveSlot(s, unit).slot_button.onClick.Invoke();
+            var spot = MapGO.listOfSpawnableTiles.OrderBy(t => t.name).FirstOrDefault(where);
+            Assert.True(spot != null, string.Join(" ", MapGO.listOfSpawnableTiles.Select(t => t.name)));
+            MapGO.clickedTile = spot;
+            spot.SpawnUnit(true, true, true);
+            Assert.False(unit.IsReserve);
+            if (ReservePanelGO.instance.reservePanel.activeSelf) s.Do("ReservePanelGO.instance.ManageReserveMenu()");
+            // A unit deployed this turn acts from the next one.
+            EndTurnAndLetTheComputerPlay(s);
+            return unit.unitGO;
+        }
+
+        [Fact]
+        public void ASubmarineDivesAndSurfaces()
+        {
+            var s = NewGame();
+            var sub = BuyAndDeploy(s, "FilterBoat", "Submarine", t => t.groundUnitGO == null);
+            Assert.False(sub.unit.IsSubmerged);
+            sub.SelectUnit(false);
+            s.Do("UIManager.instance.DiveGoToSurface()");
+            Assert.True(sub.unit.IsSubmerged);
+            s.Do("UIManager.instance.DiveGoToSurface()");
+            Assert.False(sub.unit.IsSubmerged);
+        }
+
+        [Fact]
+        public void ParatroopersBoardAPlaneAtTheAirportAndAreDroppedOnTheField()
+        {
+            var s = NewGame();
+            var airport = Tile(0, 7);
+            var paras = BuyAndDeploy(s, "FilterInfantry", "Paratroopers", t => t.groundUnitGO == null);
+            // The fighter leaves the airport's air slot to the transport; the paratroopers walk in.
+            s.Do(T + "[0,7].tileGO.airUnitGO.SelectUnit(true)");
+            s.Do("MapGO.clickedTile = " + T + "[1,6].tileGO");
+            s.Do("MapGO.selectedUnitGO.MoveUnitToTile()");
+            s.Do("wait 2");
+            Assert.Null(airport.airUnitGO);
+            paras.SelectUnit(false);
+            Assert.Contains(airport, paras.listOfpotentialTiles);
+            MapGO.clickedTile = airport;
+            s.Do("MapGO.selectedUnitGO.MoveUnitToTile()");
+            s.Do("wait 1");
+            // At the airport they board a transport plane.
+            Assert.True(paras.unit.IsDropable);
+            Assert.Equal("Plane", paras.unit.Type);
+            Assert.Same(paras, airport.airUnitGO);
+            Assert.Null(airport.groundUnitGO);
+            EndTurnAndLetTheComputerPlay(s);
+
+            paras.SelectUnit(false);
+            var field = paras.listOfpotentialTiles.First(t => t.groundUnitGO == null && t.tile.Type == "Plain" && t != airport);
+            MapGO.clickedTile = field;
+            s.Do("MapGO.selectedUnitGO.MoveUnitToTile()");
+            s.Do("wait 2");
+            Assert.Same(paras, field.airUnitGO);
+            int xp = paras.unit.XP;
+            s.Do("UIManager.instance.DropParatroopers()");
+            Assert.False(paras.unit.IsDropable);
+            Assert.Same(paras, field.groundUnitGO);
+            Assert.Null(field.airUnitGO);
+            Assert.Equal(xp + 2, paras.unit.XP);
+        }
+
+        [Fact]
+        public void ABomberOverAnEnemyTownBombsItsProduction()
+        {
+            var s = NewGame();
+            var airport = Tile(0, 7);
+            s.Do(T + "[0,7].tileGO.airUnitGO.SelectUnit(true)");
+            s.Do("MapGO.clickedTile = " + T + "[1,6].tileGO");
+            s.Do("MapGO.selectedUnitGO.MoveUnitToTile()");
+            s.Do("wait 2");
+            var bomber = BuyAndDeploy(s, "FilterBomber", "Medium bomber", t => t == airport);
+            var town = Tile(9, 7);
+            Assert.Equal("Player2", town.tile.OwnerName);
+            bomber.SelectUnit(false);
+            Assert.Contains(town, bomber.listOfpotentialTiles);
+            MapGO.clickedTile = town;
+            s.Do("MapGO.selectedUnitGO.MoveUnitToTile()");
+            s.Do("wait 3");
+            Assert.Same(bomber, town.airUnitGO);
+            bomber.SelectUnit(false);
+            Assert.Contains(town.gameObject, MapGO.listOfTargetedUnit);
+            MapGO.clickedTile = town;
+            s.Do("MapGO.selectedUnitGO.AttackTile()");
+            Assert.True(town.tile.NumberOfTurnsAtLowProd > 0);
+        }
+
+        [Fact]
+        public void ATankThatDestroysItsTargetOverrunsIntoItsTile()
+        {
+            var s = NewGame();
+            var tank = Tile(4, 4).groundUnitGO;
+            var enemy = Tile(7, 4).groundUnitGO;
+            // Test setting: our tank stands on the bridge, facing an enemy tank all but destroyed.
+            Place(tank, Tile(6, 4));
+            enemy.unit.CurrHP = 1;
+            s.Do(T + "[6,4].tileGO.groundUnitGO.SelectUnit(true)");
+            Assert.Contains(Tile(7, 4).gameObject, MapGO.listOfTargetedUnit);
+            s.Do("MapGO.clickedTile = " + T + "[7,4].tileGO");
+            s.Do("MapGO.selectedUnitGO.targetedUnitGO = " + T + "[7,4].tileGO.groundUnitGO");
+            s.Do("MapGO.selectedUnitGO.AttackUnit(true, true, false)");
+            s.Do("wait 1");
+            Assert.True(enemy.unit.IsDead);
+            Assert.True(StaticClass.activeConfirmationWindow != null);
+            Yes(s);
+            s.Do("wait 1");
+            Assert.Same(tank, Tile(7, 4).groundUnitGO);
+            Assert.Null(Tile(6, 4).groundUnitGO);
+            Assert.True(tank.unit.HasOverrun);
+        }
+
+        [Fact]
+        public void LeavingTheFactionForNeutralityIsPaidToTheEnemyThenANewFactionIsFree()
+        {
+            var s = NewGame(map: 1);
+            var (me, enemy, ally) = (Turns.currPlayer, GameData.GetInstance().listOfPlayers[1], GameData.GetInstance().listOfPlayers[2]);
+            s.Do("UIManager.instance.ManageDiplomacyPanel()");
+            s.Do("DiplomacyGO.instance.factionNameInputfield = \"Rome\"");
+            s.Do("DiplomacyGO.instance.CreateFaction()");
+            Assert.True(StaticClass.activeConfirmationWindow == null);
+            Assert.Equal("Axis", me.Faction);
+
+            int money = me.MoneyAmount, enemyMoney = enemy.MoneyAmount;
+            int cost = me.baseIncome * 5 + me.PlayersAtWar.Count * me.baseIncome;
+            s.Do("DiplomacyGO.instance.factionNameInputfield = \"Neutral\"");
+            s.Do("DiplomacyGO.instance.CreateFaction()");
+            Yes(s);
+            Assert.Equal("Neutral", me.Faction);
+            Assert.Equal(money - cost, me.MoneyAmount);
+            Assert.Equal(enemyMoney + cost, enemy.MoneyAmount);
+            Assert.False(me.IsAtWarWith(enemy));
+            Assert.False(me.IsAlliedWith(ally));
+
+            money = me.MoneyAmount;
+            s.Do("DiplomacyGO.instance.factionNameInputfield = \"Rome\"");
+            s.Do("DiplomacyGO.instance.CreateFaction()");
+            Yes(s);
+            Assert.Equal("Rome", me.Faction);
+            Assert.Equal(money, me.MoneyAmount);
+        }
+
+        [Fact]
+        public void AGroundUnitOutOfAmmunitionRetreatsAwayFromItsAttacker()
+        {
+            var s = NewGame();
+            var tank = Tile(4, 4).groundUnitGO;
+            var enemy = Tile(7, 4).groundUnitGO;
+            // Test setting: our tank stands on the bridge; the enemy tank in front has fired its last shell.
+            Place(tank, Tile(6, 4));
+            enemy.unit.CurrAmmo = 0;
+            s.Do(T + "[6,4].tileGO.groundUnitGO.SelectUnit(true)");
+            s.Do("MapGO.clickedTile = " + T + "[7,4].tileGO");
+            s.Do("MapGO.selectedUnitGO.targetedUnitGO = " + T + "[7,4].tileGO.groundUnitGO");
+            s.Do("MapGO.selectedUnitGO.AttackUnit(true, true, false)");
+            s.Do("wait 2");
+            Assert.False(enemy.unit.IsDead);
+            Assert.True(enemy.unit.CurrHP > 0);
+            Assert.NotSame(enemy, Tile(7, 4).groundUnitGO);
+            Assert.Same(enemy, enemy.tileGO.groundUnitGO);
+            Assert.True(UnityEngine.Vector2.Distance(enemy.tileGO.transform.position, Tile(6, 4).transform.position) > UnityEngine.Vector2.Distance(Tile(7, 4).transform.position, Tile(6, 4).transform.position));
         }
     }
 }
