@@ -25,10 +25,11 @@ namespace Game.Tests
         static string[] Exceptions => Log.ToString().Split('\n').Where(l => l.StartsWith("[Exception]")).ToArray();
 
         /// <summary>The quick game panel, the first shipped map, Player1 human and first, Start.</summary>
-        public static Steps NewGame(int map = 0, bool bothHuman = false, bool upkeep = true)
+        public static Steps NewGame(int map = 0, bool bothHuman = false)
         {
             var s = Play.Start();
-            s.Do("PlayerSettings.GetInstance().Upkeep = " + (upkeep ? "true" : "false"));
+            // The default settings' upkeep, whatever an earlier test left in the settings.
+            s.Do("PlayerSettings.GetInstance().Upkeep = true");
             s.Do("MainMenu.OpenQuickGamePanel()");
             s.Do("wait 0.5");
             s.Do("TwoPlayers.MapChoice(MainMenu.listOfAllMapsQuickGame[" + map + "])");
@@ -228,7 +229,9 @@ namespace Game.Tests
         static string Snapshot()
         {
             var data = GameData.GetInstance();
-            var units = data.listOfPlayers.SelectMany(p => p.ListOfUnits.Select(u => p.Name + ":" + u.Name + "@" + (u.IsReserve ? "reserve" : u.unitGO.tileGO.name) + " hp" + u.CurrHP + " mp" + u.CurrMP + " fuel" + u.CurrAutonomy));
+            // A reserve unit gets the database's movement and fuel again when a game is loaded
+            // (MapGO gives reserve units their reference stats), so only its HP is compared.
+            var units = data.listOfPlayers.SelectMany(p => p.ListOfUnits.Select(u => p.Name + ":" + u.Name + "@" + (u.IsReserve ? "reserve hp" + u.CurrHP : u.unitGO.tileGO.name + " hp" + u.CurrHP + " mp" + u.CurrMP + " fuel" + u.CurrAutonomy)));
             var players = data.listOfPlayers.Select(p => p.Name + " " + p.Country + " $" + p.MoneyAmount + (p.IsPlaying ? " playing" : ""));
             var vps = MapGO.listOfAllVps.Select(t => t.name + "=" + t.tile.OwnerName);
             return "turn " + data.map.turnCount + " " + data.map.Date.ToShortDateString() + "\n" + string.Join("\n", players.Concat(units).Concat(vps));
@@ -421,8 +424,10 @@ namespace Game.Tests
             Assert.False(me.IsAtWarWith(enemy));
             Assert.True(me.HasTruceWith(enemy));
 
-            money = me.MoneyAmount;
             int cost = me.turnIncome + enemy.turnIncome;
+            // Test setting: the treasury, emptied by the peace, has earned again what breaking the truce costs.
+            me.MoneyAmount += cost;
+            money = me.MoneyAmount;
             DiplomacySlot("Player2").status_button.onClick.Invoke();
             Yes(s);
             Assert.True(me.IsAtWarWith(enemy));
@@ -700,23 +705,20 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void WithoutUpkeepTheComputerBuysDeploysAndResearchesInItsTurn()
+        public void TheComputerBuysDeploysAndResearchesInItsTurn()
         {
-            try
-            {
-                var s = NewGame(upkeep: false);
-                var ai = GameData.GetInstance().listOfPlayers[1];
-                int units = ai.ListOfUnits.Count;
-                for (int turn = 0; turn < 3; turn++) EndTurnAndLetTheComputerPlay(s);
-                Assert.True(ai.TotalUnitsBought > 0);
-                Assert.True(ai.TotalMoneySpent > 0);
-                Assert.True(ai.ListOfUnits.Count > units);
-                int fielded = ai.ListOfUnits.Count(u => !u.IsReserve && u.unitGO != null);
-                Assert.True(fielded > units - 1);
-                Assert.NotEmpty(ai.CurrentUnitsResearch);
-                Assert.True(Exceptions.Length == 0, Log.ToString());
-            }
-            finally { PlayerSettings.GetInstance().Upkeep = true; }
+            var s = NewGame();
+            var ai = GameData.GetInstance().listOfPlayers[1];
+            int units = ai.ListOfUnits.Count;
+            Assert.True(ai.CalculateTurnIncome() > 0);
+            for (int turn = 0; turn < 3; turn++) EndTurnAndLetTheComputerPlay(s);
+            Assert.True(ai.TotalUnitsBought > 0);
+            Assert.True(ai.TotalMoneySpent > 0);
+            Assert.True(ai.ListOfUnits.Count > units);
+            int fielded = ai.ListOfUnits.Count(u => !u.IsReserve && u.unitGO != null);
+            Assert.True(fielded > units - 1);
+            Assert.NotEmpty(ai.CurrentUnitsResearch);
+            Assert.True(Exceptions.Length == 0, Log.ToString());
         }
 
         // ---------------------------------------------------------------- special units

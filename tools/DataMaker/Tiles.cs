@@ -59,19 +59,25 @@ static class Tiles
                 list.Add(Rail(Bridge(T("RailroadBridge" + n, "River", "FilterRailroadBridge", season, mp: 1, dm: 0))));
 
             // Victory points: towns, industry, airports, harbours (income per turn, manpower).
-            list.Add(VP(T("Village", "City", "FilterVP", season, mp: 1, dm: 15), income: 5, manpower: 10000));
-            list.Add(VP(T("Town", "City", "FilterVP", season, mp: 1, dm: 20), income: 15, manpower: 25000));
-            list.Add(VP(T("City", "City", "FilterVP", season, mp: 1, dm: 30), income: 30, manpower: 60000));
+            // Income is set against the unit prices (Unit.CalculateAndSetUnitPrice: about 150 to
+            // 300 a unit) and their upkeep (5% of the price a turn, Unit.GetUpkeepCost): the six
+            // VPs of a quick-game side earn 180 to 375 a turn, about two to three and a half times
+            // the upkeep of its starting army (about 110), so that with upkeep on every side
+            // keeps a clear surplus and the computer, whose purchases stop when upkeep passes 60
+            // to 95% of its income (AI.GetUpkeepThresholdForAcceptingNewUnits), can buy units.
+            list.Add(VP(T("Village", "City", "FilterVP", season, mp: 1, dm: 15), income: 15, manpower: 10000));
+            list.Add(VP(T("Town", "City", "FilterVP", season, mp: 1, dm: 20), income: 45, manpower: 25000));
+            list.Add(VP(T("City", "City", "FilterVP", season, mp: 1, dm: 30), income: 90, manpower: 60000));
             if (season == "Summer")
-                list.Add(VP(T("JungleVillage", "City", "FilterVP", season, mp: 1, dm: 20), income: 5, manpower: 8000));
-            list.Add(VP(T("Factory", "Factory", "FilterVP", season, mp: 1, dm: 20), income: 40, manpower: 15000));
-            list.Add(VP(T("Refinery", "Refinery", "FilterVP", season, mp: 1, dm: 15), income: 30, manpower: 8000));
-            list.Add(VP(T("Airport", "Airport", "FilterVP", season, mp: 1, dm: 10), income: 10, manpower: 5000));
+                list.Add(VP(T("JungleVillage", "City", "FilterVP", season, mp: 1, dm: 20), income: 15, manpower: 8000));
+            list.Add(VP(T("Factory", "Factory", "FilterVP", season, mp: 1, dm: 20), income: 120, manpower: 15000));
+            list.Add(VP(T("Refinery", "Refinery", "FilterVP", season, mp: 1, dm: 15), income: 90, manpower: 8000));
+            list.Add(VP(T("Airport", "Airport", "FilterVP", season, mp: 1, dm: 10), income: 30, manpower: 5000));
             // Harbours, plain and with the sea-side suffix 1-6 that MapGeneratorGO appends.
             foreach (string suffix in new[] { "", "1", "2", "3", "4", "5", "6" })
             {
-                list.Add(VP(T("Harbour" + suffix, "Harbour", "FilterHarbour", season, mp: 1, dm: 20), income: 25, manpower: 20000));
-                list.Add(VP(T("SmallHarbour" + suffix, "Harbour", "FilterHarbour", season, mp: 1, dm: 15), income: 10, manpower: 8000));
+                list.Add(VP(T("Harbour" + suffix, "Harbour", "FilterHarbour", season, mp: 1, dm: 20), income: 75, manpower: 20000));
+                list.Add(VP(T("SmallHarbour" + suffix, "Harbour", "FilterHarbour", season, mp: 1, dm: 15), income: 30, manpower: 8000));
             }
             Tile reinforcement = VP(T("Reinforcement", "Plain", "FilterVP", season, mp: 1, dm: 0), income: 0, manpower: 0);
             reinforcement.IsReinforcementTile = true;
@@ -81,7 +87,7 @@ static class Tiles
             seaReinforcement.IsReinforcementTile = true;
             seaReinforcement.Capturable = false;
             list.Add(seaReinforcement);
-            list.Add(VP(T("Convoy route", "Sea", "FilterVP", season, mp: 1, dm: 0), income: 10, manpower: 0));
+            list.Add(VP(T("Convoy route", "Sea", "FilterVP", season, mp: 1, dm: 0), income: 30, manpower: 0));
 
             // Fortifications (built by the "Trenches" unit, TileGO.BuildTile).
             list.Add(T("Trenches", "Trench", "FilterDefense", season, mp: 3, dm: 40));
