@@ -32,7 +32,7 @@ namespace Host
             typeof(OrderOfBattleGO), typeof(TechTreeGO), typeof(PoliciesGO), typeof(DiplomacyGO),
             typeof(GraphPanelGO), typeof(NotificationManager), typeof(InGameSaveLoadGO), typeof(DrawingManager),
             typeof(MapOverlayManager), typeof(NewMinimap), typeof(CloudManager), typeof(TilesManagerGO),
-            typeof(LastTurnSummaryUI), typeof(MultiplayerChat), typeof(Settings), typeof(SceneTranslator),
+            typeof(LastTurnSummaryUI), typeof(MultiplayerChat), typeof(Settings), typeof(SceneTranslator), typeof(WeatherTooltipGO),
         };
 
         public static readonly Type[] MapEditorScene =
@@ -214,7 +214,7 @@ namespace Host
         // The game: the tile prefab's border line holds one point per hex corner, and the political
         // map starts hidden (its button shows it); the reserve and order-of-battle behaviours stay
         // active (their Update and coroutines run) while their panels, the UI's reservePanel and
-        // OOB_panel, start closed; as the scene held them.
+        // OOB_panel, start closed, as does the end-of-scenario panel; as the scene held them.
         static void WireGame(IReadOnlyList<MonoBehaviour> made, HashSet<GameObject> closed)
         {
             foreach (var map in made.OfType<MapGO>())
@@ -226,7 +226,7 @@ namespace Host
             {
                 ui.reservePanel = made.OfType<ReservePanelGO>().First().reservePanel;
                 ui.OOB_panel = made.OfType<OrderOfBattleGO>().First().OOBPanel;
-                closed.UnionWith(new[] { ui.reservePanel, ui.OOB_panel });
+                closed.UnionWith(new[] { ui.reservePanel, ui.OOB_panel, ui.end_Panel });
             }
             // The policies window: one category box per Policies.Categories, named after it, each with
             // the "Container" that its policy slots go in.
@@ -270,6 +270,9 @@ namespace Host
             // The hot-seat end-of-turn window and the statistics window start closed.
             foreach (var turns in made.OfType<Turns>()) closed.Add(turns.endTurn_Panel);
             foreach (var graphs in made.OfType<GraphPanelGO>()) closed.Add(graphs.graphPanel);
+            // The weather tooltip starts hidden; pointing at the weather icon shows it.
+            foreach (var weather in made.OfType<WeatherTooltipGO>())
+                closed.Add((GameObject)typeof(WeatherTooltipGO).GetField("_tooltip", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(weather));
             // The save/load window is the panel that holds its behaviour.
             foreach (var saveLoad in made.OfType<InGameSaveLoadGO>())
                 typeof(InGameSaveLoadGO).GetField("saveLoadPanel", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(saveLoad, saveLoad.gameObject);

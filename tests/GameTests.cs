@@ -896,5 +896,186 @@ namespace Game.Tests
             Assert.Same(enemy, enemy.tileGO.groundUnitGO);
             Assert.True(UnityEngine.Vector2.Distance(enemy.tileGO.transform.position, Tile(6, 4).transform.position) > UnityEngine.Vector2.Distance(Tile(7, 4).transform.position, Tile(6, 4).transform.position));
         }
+
+        // ---------------------------------------------------------------- the turn's events, weather and notifications
+
+        [Fact]
+        public void AMapEventFiresAtItsTurnGivingMoneyAndSpawningAUnit()
+        {
+            var s = Play.Start();
+            s.Do("PlayerSettings.GetInstance().Upkeep = true");
+            s.Do("MainMenu.OpenQuickGamePanel()");
+            s.Do("wait 0.5");
+            s.Do("TwoPlayers.MapChoice(MainMenu.listOfAllMapsQuickGame[0])");
+            s.Do("wait 0.5");
+            s.Do("GameData.GetInstance().listOfPlayers[0].IsComputer = false");
+            s.Do("GameData.GetInstance().listOfPlayers[0].IsPlayingFirst = true");
+            // The loaded map holds an event as the map editor stores it: on turn 2, Player1 gets 500 and a light infantry on the road by his city.
+            var map = GameData.GetInstance().map;
+            var evt = new Event(map.GetNewEventID()) { Name = "Reinforcements" };
+            evt.SetCheckType(CheckTypes.TURN_COUNT);
+            evt.CheckTurnCount = 2;
+            evt.EventActions.Add(new EventAction { Type = ActionTypes.ADD_MONEY, TargetPlayerName1 = "Player1", MoneyAmount = 500 });
+            evt.EventActions.Add(new EventAction { Type = ActionTypes.SPAWN_UNIT, TargetPlayerName1 = "Player1", UnitName = "Light infantry", UnitCountry = "Nazi Germany", PosX = 1, PosY = 4 });
+            Assert.True(evt.IsEventReady(true));
+            map.Events.Add(evt);
+            s.Do("TwoPlayers.Start2PlayersGame(true)");
+            s.Do("wait 1");
+            s.Do("MapGO.instance.StartScenario()");
+            var me = Turns.currPlayer;
+            int money = me.MoneyAmount;
+            Assert.Null(Tile(1, 4).groundUnitGO);
+
+            EndTurnAndLetTheComputerPlay(s);
+            Assert.Equal(money + me.turnIncome + 500, me.MoneyAmount);
+            Assert.Equal("Light infantry", Tile(1, 4).groundUnitGO.unit.Name);
+            Assert.Same(me, Tile(1, 4).groundUnitGO.unit.OwnerPlayer);
+            Assert.Empty(GameData.GetInstance().map.Events);
+            Assert.Contains(GameData.GetInstance().map.Notifications, n => n.Type == NotificationTypes.REINFORCEMENTS_PLAYER && n.OwnerName == "Player1");
+            Assert.True(Exceptions.Length == 0, Log.ToString());
+        }
+
+        [Fact]
+        public void BadWeatherAtTheTurnsStartGroundsPlanesAndShowsInTheWeatherTooltip()
+        {
+            var s = NewGame();
+            // Test setting: the map's every month has bad weather every day.
+            GameData.GetInstance().map.WeatherChanceTable = Enumerable.Repeat((byte)100, 12).ToArray();
+            EndTurnAndLetTheComputerPlay(s);
+            Assert.True(Turns.isRaining);
+            Assert.Equal(WeatherType.BAD, GameData.GetInstance().map.GetCurrentTurnWeatherPredictionData().actualWeather);
+            Assert.Same(UIManager.instance.badWeather_rain, UIManager.instance.weather_image.sprite);
+            var fighter = Tile(0, 7).airUnitGO;
+            Assert.Equal(0, fighter.unit.GetPotentialDamage(fighter, Tile(11, 7).airUnitGO));
+
+            var tooltip = (WeatherTooltipGO)s.Evaluate("WeatherTooltipGO");
+            Assert.False(tooltip.transform.Find("_tooltip").gameObject.activeSelf);
+            tooltip.OnPointerEnter(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+            s.Do("frames 1");
+            Assert.True(tooltip.transform.Find("_tooltip").gameObject.activeSelf);
+            var slots = tooltip.GetComponentsInChildren<WeatherSlotGO>();
+            Assert.Equal(GameData.GetInstance().map.MaxTurnsPrediction + 1, slots.Length);
+            Assert.Equal(LocalizationManager.Translate("txt-current weather"), slots[0].GetComponentsInChildren<TMPro.TextMeshProUGUI>(true).Select(x => x.text).First(x => x.Length > 0));
+            Assert.Same(UIManager.instance.badWeather_rain, slots[0].GetComponentInChildren<UnityEngine.UI.Image>(true).sprite);
+        }
+
+        [Fact]
+        public void AUnitThatReachesItsWaypointIsNotifiedToItsPlayerAtHisNextTurn()
+        {
+            var s = NewGame();
+            var infantry = Tile(2, 4).groundUnitGO;
+            s.Do(T + "[2,4].tileGO.groundUnitGO.SelectUnit(true)");
+            s.Do(T + "[3,4].tileGO.ManageWaypoints()");
+            Assert.Single(infantry.unit.Waypoints);
+            EndTurnAndLetTheComputerPlay(s);
+            Assert.Same(infantry, Tile(3, 4).groundUnitGO);
+            Assert.Empty(infantry.unit.Waypoints);
+            var shown = NotificationManager.instance.parent.GetComponentsInChildren<NotificationButtonGO>().Select(n => n.description_text.text).ToList();
+            Assert.Contains(infantry.unit.GetUnitName() + LocalizationManager.Translate("notif-reached destination"), shown);
+        }
+
+        // ---------------------------------------------------------------- combat's outcomes
+
+        [Fact]
+        public void AnEncircledUnitOutOfAmmunitionSurrendersAndIsCaptured()
+        {
+            var s = NewGame();
+            var me = Turns.currPlayer;
+            var enemyPlayer = GameData.GetInstance().listOfPlayers[1];
+            var enemy = Tile(7, 4).groundUnitGO;
+            // Test setting: the enemy tank, out of shells, is encircled: our tank on the bridge, our
+            // infantry and AT gun on the open tiles around it (the mountain and the river close the rest).
+            Place(Tile(4, 4).groundUnitGO, Tile(6, 4));
+            Place(Tile(7, 3).groundUnitGO, Tile(8, 2));
+            Place(Tile(2, 3).groundUnitGO, Tile(7, 3));
+            Place(Tile(2, 4).groundUnitGO, Tile(8, 4));
+            Place(Tile(4, 3).groundUnitGO, Tile(8, 3));
+            enemy.unit.CurrAmmo = 0;
+            s.Do(T + "[6,4].tileGO.groundUnitGO.SelectUnit(true)");
+            s.Do("MapGO.clickedTile = " + T + "[7,4].tileGO");
+            s.Do("MapGO.selectedUnitGO.targetedUnitGO = " + T + "[7,4].tileGO.groundUnitGO");
+            s.Do("MapGO.selectedUnitGO.AttackUnit(true, true, false)");
+            s.Do("wait 2");
+            Assert.Null(Tile(7, 4).groundUnitGO);
+            Assert.DoesNotContain(enemy.unit, enemyPlayer.ListOfUnits);
+            Assert.Contains(enemy.unit, me.ListOfUnits);
+            Assert.True(enemy.unit.IsReserve);
+            Assert.Equal("Player1", enemy.unit.OwnerName);
+            Assert.Equal(1, me.TotalUnitsDestroyed);
+            Assert.Contains(GameData.GetInstance().map.Notifications, n => n.Type == NotificationTypes.UNIT_SURRENDERED && n.OwnerName == "Player2");
+        }
+
+        [Fact]
+        public void AVeteranThatReachesTheTopLevelInCombatGetsAHero()
+        {
+            var s = NewGame();
+            // Test setting: the fighter is a veteran two XP short of the top level.
+            var veteran = Tile(0, 7).airUnitGO.unit;
+            veteran.AddXP(Unit.XP_PER_LEVEL[Unit.XP_PER_LEVEL.Length - 1] - 2);
+            Assert.Equal(Unit.MAX_LEVEL - 1, veteran.Lvl);
+            Assert.Null(veteran.Hero);
+            int maxHp = veteran.MaxHP;
+            FighterAttacksTheEnemyFighter(s);
+            Assert.Equal(Unit.MAX_LEVEL, veteran.Lvl);
+            Assert.True(veteran.MaxHP > maxHp);
+            Assert.NotNull(veteran.Hero);
+            Assert.Equal("Nazi Germany", veteran.Hero.Country);
+            Assert.True(Exceptions.Length == 0, Log.ToString());
+        }
+
+        // ---------------------------------------------------------------- end of the scenario, the computer's diplomacy
+
+        [Fact]
+        public void TheTurnLimitPassingWithTheEnemyHoldingTheObjectiveIsADefeat()
+        {
+            var s = NewGame();
+            var map = GameData.GetInstance().map;
+            // Test setting: the scenario gives the Axis one turn to take the enemy city.
+            map.NumberOfTurnsToWin = 1;
+            map.listOfVPThatNeedsToBeHeld.Add(map.TilesTable[11, 4], "Axis");
+            Assert.False(UIManager.instance.end_Panel.activeSelf);
+            EndTurnAndLetTheComputerPlay(s);
+            s.Do("wait 1");
+            Assert.Equal("Player2", map.TilesTable[11, 4].OwnerName);
+            Assert.True(MapGO.isOver);
+            Assert.Equal(EndGameResults.DEFEAT, UIManager.matchResult);
+            Assert.True(UIManager.instance.end_Panel.activeSelf);
+            Assert.Equal(LocalizationManager.Translate("txt-defeat"), UIManager.instance.victoryDefeat_Text.text);
+        }
+
+        [Fact]
+        public void TheComputerBuysANeutralComputerPlayerIntoItsFaction()
+        {
+            try
+            {
+                var s = Play.Start();
+                // A quick game without historical focus (the computer may buy alliances).
+                s.Do("PlayerSettings.GetInstance().ISHistoricalFocus = false");
+                s.Do("PlayerSettings.GetInstance().Upkeep = true");
+                s.Do("MainMenu.OpenQuickGamePanel()");
+                s.Do("wait 0.5");
+                s.Do("TwoPlayers.MapChoice(MainMenu.listOfAllMapsQuickGame[1])");
+                s.Do("wait 0.5");
+                s.Do("GameData.GetInstance().listOfPlayers[0].IsComputer = false");
+                s.Do("GameData.GetInstance().listOfPlayers[0].IsPlayingFirst = true");
+                s.Do("TwoPlayers.Start2PlayersGame(true)");
+                s.Do("wait 1");
+                s.Do("MapGO.instance.StartScenario()");
+                var (me, enemy, ally) = (Turns.currPlayer, GameData.GetInstance().listOfPlayers[1], GameData.GetInstance().listOfPlayers[2]);
+                // Test setting: our computer ally has left for neutrality, and the enemy's treasury is full.
+                ally.ChangeFaction("Neutral");
+                enemy.MoneyAmount = 20000;
+                int allyMoney = ally.MoneyAmount, enemyMoney = enemy.MoneyAmount;
+                EndTurnAndLetTheComputerPlay(s);
+                Assert.Equal(enemy.Faction, ally.Faction);
+                Assert.True(ally.IsAlliedWith(enemy));
+                Assert.True(ally.IsAtWarWith(me));
+                // The enemy paid the price of the alliance to the neutral.
+                Assert.True(ally.MoneyAmount > allyMoney);
+                Assert.True(enemy.MoneyAmount < enemyMoney);
+                Assert.True(Exceptions.Length == 0, Log.ToString());
+            }
+            finally { PlayerSettings.GetInstance().ISHistoricalFocus = true; }
+        }
     }
 }
