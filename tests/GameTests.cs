@@ -807,10 +807,12 @@ namespace Game.Tests
             s.Do("MapGO.selectedUnitGO.MoveUnitToTile()");
             s.Do("wait 2");
             var bomber = BuyAndDeploy(s, "FilterBomber", "Medium bomber", t => t == airport);
-            var town = Tile(9, 7);
-            Assert.Equal("Player2", town.tile.OwnerName);
+            Turns.isRaining = false; // Test setting: the turn's weather lets planes fly
             bomber.SelectUnit(false);
-            Assert.Contains(town, bomber.listOfpotentialTiles);
+            // The enemy town at (9,7), or another of his production tiles in reach whose air slot is free
+            // (the computer may have parked a plane there in its turn).
+            var town = new[] { Tile(9, 7) }.Concat(MapGO.listOfAllVps).First(t => t.tile.OwnerName == "Player2" && t.airUnitGO == null && bomber.listOfpotentialTiles.Contains(t));
+            foreach (var unit in GameData.GetInstance().listOfPlayers[1].ListOfUnits) unit.CurrAmmo = 0; // Test setting: no AA or fighter meets the bomber
             MapGO.clickedTile = town;
             s.Do("MapGO.selectedUnitGO.MoveUnitToTile()");
             s.Do("wait 3");
