@@ -802,12 +802,14 @@ namespace Game.Tests
         {
             var s = NewGame();
             var airport = Tile(0, 7);
+            // Test setting: clear skies all year, so that planes fly in every turn (in rain the computer's
+            // fighter, unable to attack, may end its turn next to our airport and close the bomber's way).
+            GameData.GetInstance().map.WeatherChanceTable = new byte[12];
             s.Do(T + "[0,7].tileGO.airUnitGO.SelectUnit(true)");
             s.Do("MapGO.clickedTile = " + T + "[1,6].tileGO");
             s.Do("MapGO.selectedUnitGO.MoveUnitToTile()");
             s.Do("wait 2");
             var bomber = BuyAndDeploy(s, "FilterBomber", "Medium bomber", t => t == airport);
-            Turns.isRaining = false; // Test setting: the turn's weather lets planes fly
             bomber.SelectUnit(false);
             // The enemy town at (9,7), or another of his production tiles in reach whose air slot is free
             // (the computer may have parked a plane there in its turn).
