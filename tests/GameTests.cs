@@ -45,6 +45,14 @@ namespace Game.Tests
 
         static TileGO Tile(int x, int y) => GameData.GetInstance().map.TilesTable[x, y].tileGO;
 
+        /// <summary>The selected unit attacks the unit in the given slot of tile (x, y), as a click on its target does.</summary>
+        static void AttackWithTheSelectedUnit(Steps s, int x, int y, string slot)
+        {
+            s.Do("MapGO.clickedTile = " + T + "[" + x + "," + y + "].tileGO");
+            s.Do("MapGO.selectedUnitGO.targetedUnitGO = " + T + "[" + x + "," + y + "].tileGO." + slot);
+            s.Do("MapGO.selectedUnitGO.AttackUnit(true, true, false)");
+        }
+
         [Fact]
         public void QuickGameBuildsTheMap()
         {
@@ -72,7 +80,7 @@ namespace Game.Tests
             var human = Turns.currPlayer;
             s.Do("Turns.ButtonNextTurn()");
             if (StaticClass.activeConfirmationWindow != null)
-                s.Do("StaticClass.activeConfirmationWindow.GetComponent(ConfirmationWindowGO).yes_button.onClick.Invoke()");
+                Yes(s);
             for (int i = 0; i < 120 && (Turns.currPlayer != human || AI.isPlaying); i++) s.Do("wait 0.5");
             Assert.True(human == Turns.currPlayer && !AI.isPlaying, "turn " + GameData.GetInstance().map.turnCount + " " + Turns.currPlayer.Name + " ai " + AI.isPlaying + " confirm " + (StaticClass.activeConfirmationWindow != null) + "\n" + string.Join("\n", Log.ToString().Split('\n').TakeLast(60)));
         }
@@ -117,9 +125,7 @@ namespace Game.Tests
             s.Do("wait 3");
             s.Do(T + "[10,6].tileGO.airUnitGO.SelectUnit(true)");
             Assert.Contains(Tile(11, 7).gameObject, MapGO.listOfTargetedUnit);
-            s.Do("MapGO.clickedTile = " + T + "[11,7].tileGO");
-            s.Do("MapGO.selectedUnitGO.targetedUnitGO = " + T + "[11,7].tileGO.airUnitGO");
-            s.Do("MapGO.selectedUnitGO.AttackUnit(true, true, false)");
+            AttackWithTheSelectedUnit(s, 11, 7, "airUnitGO");
             s.Do("wait 1");
             return (fighter, enemy);
         }
@@ -273,7 +279,7 @@ namespace Game.Tests
         {
             s.Do("Turns.ButtonNextTurn()");
             if (StaticClass.activeConfirmationWindow != null)
-                s.Do("StaticClass.activeConfirmationWindow.GetComponent(ConfirmationWindowGO).yes_button.onClick.Invoke()");
+                Yes(s);
             s.Do("wait 2");
         }
 
@@ -837,9 +843,7 @@ namespace Game.Tests
             enemy.unit.CurrHP = 1;
             s.Do(T + "[6,4].tileGO.groundUnitGO.SelectUnit(true)");
             Assert.Contains(Tile(7, 4).gameObject, MapGO.listOfTargetedUnit);
-            s.Do("MapGO.clickedTile = " + T + "[7,4].tileGO");
-            s.Do("MapGO.selectedUnitGO.targetedUnitGO = " + T + "[7,4].tileGO.groundUnitGO");
-            s.Do("MapGO.selectedUnitGO.AttackUnit(true, true, false)");
+            AttackWithTheSelectedUnit(s, 7, 4, "groundUnitGO");
             s.Do("wait 1");
             Assert.True(enemy.unit.IsDead);
             Assert.True(StaticClass.activeConfirmationWindow != null);
@@ -890,9 +894,7 @@ namespace Game.Tests
             Place(tank, Tile(6, 4));
             enemy.unit.CurrAmmo = 0;
             s.Do(T + "[6,4].tileGO.groundUnitGO.SelectUnit(true)");
-            s.Do("MapGO.clickedTile = " + T + "[7,4].tileGO");
-            s.Do("MapGO.selectedUnitGO.targetedUnitGO = " + T + "[7,4].tileGO.groundUnitGO");
-            s.Do("MapGO.selectedUnitGO.AttackUnit(true, true, false)");
+            AttackWithTheSelectedUnit(s, 7, 4, "groundUnitGO");
             s.Do("wait 2");
             Assert.False(enemy.unit.IsDead);
             Assert.True(enemy.unit.CurrHP > 0);
@@ -996,9 +998,7 @@ namespace Game.Tests
             Place(Tile(4, 3).groundUnitGO, Tile(8, 3));
             enemy.unit.CurrAmmo = 0;
             s.Do(T + "[6,4].tileGO.groundUnitGO.SelectUnit(true)");
-            s.Do("MapGO.clickedTile = " + T + "[7,4].tileGO");
-            s.Do("MapGO.selectedUnitGO.targetedUnitGO = " + T + "[7,4].tileGO.groundUnitGO");
-            s.Do("MapGO.selectedUnitGO.AttackUnit(true, true, false)");
+            AttackWithTheSelectedUnit(s, 7, 4, "groundUnitGO");
             s.Do("wait 2");
             Assert.Null(Tile(7, 4).groundUnitGO);
             Assert.DoesNotContain(enemy.unit, enemyPlayer.ListOfUnits);

@@ -20,13 +20,6 @@ namespace Game.Tests
         static string Saves => Path.Combine(Play.DataPath, "Saves");
         static string ActiveScene => SceneManager.GetActiveScene().name;
 
-        /// <summary>A restart: the settings singleton of the last run is gone, the menu starts again.</summary>
-        static Steps Restart()
-        {
-            PlayerSettings._playerSettings = null;
-            return Play.Start();
-        }
-
         static void DefaultSettings()
         {
             PlayerSettings.ResetValuesToDefault();
@@ -178,7 +171,7 @@ namespace Game.Tests
                 Assert.StartsWith("Traducteur", s.Get<string>("MainMenu.instance.translator_text.text"));
                 Assert.Equal("Quitter", s.Get<string>("GameObject.Find(\"Quit text\").GetComponent(TMPro.TextMeshProUGUI).text"));
 
-                s = Restart();
+                s = Play.Restart();
                 Assert.Equal(GameLanguages.FR, PlayerSettings.GetInstance().Language);
                 Assert.Equal("Quitter", s.Get<string>("GameObject.Find(\"Quit text\").GetComponent(TMPro.TextMeshProUGUI).text"));
                 Assert.Equal("Volume de la musique: 50%", s.Get<string>("Settings.musicVolume_text.text"));
@@ -204,7 +197,7 @@ namespace Game.Tests
                 Assert.Equal(0.3f, SoundManager.instance.music_Source.volume, 3);
                 s.Do("MainMenu.CloseAllPanel()");
 
-                s = Restart();
+                s = Play.Restart();
                 Assert.False(PlayerSettings.GetInstance().IsFogOfWar);
                 Assert.False(s.Get<bool>("Settings.fogOfWar_Toggle.isOn"));
                 Assert.True(PlayerSettings.GetInstance().FastAI);
@@ -390,7 +383,7 @@ namespace Game.Tests
                 s.Do("Settings.weather_Toggle.isOn = false");
                 s.Do("MainMenu.Quit()");
                 Assert.True(UnityEngine.StandIn.Engine.QuitRequested);
-                Restart();
+                Play.Restart();
                 Assert.False(PlayerSettings.GetInstance().IsWeather);
             }
             finally { DefaultSettings(); }

@@ -58,14 +58,10 @@ namespace Game.Tests
             return s;
         }
 
-        /// <summary>
-        /// The next start of the program. Its static state outlives Play.Start in this process; a
-        /// new process starts with the mods not yet loaded, so the start loads them again.
-        /// </summary>
+        /// <summary>The next start of the program, once the mods it loads are loaded.</summary>
         static Steps Restart()
         {
-            StaticClass.hasLoadedAllMods = false;
-            var s = Play.Start();
+            var s = Play.Restart();
             s.Do("wait 1");
             Assert.False(StaticClass.isContentBeingLoaded);
             return s;

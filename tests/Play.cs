@@ -44,6 +44,17 @@ namespace Game.Tests
             return steps;
         }
 
+        /// <summary>
+        /// The next start of the program: a new process would load the settings and the mods again,
+        /// so the static state that outlives Play.Start in this process is let go first.
+        /// </summary>
+        public static Steps Restart()
+        {
+            PlayerSettings._playerSettings = null;
+            StaticClass.hasLoadedAllMods = false;
+            return Start();
+        }
+
         /// <summary>Runs steps; a step that throws fails the test.</summary>
         public static object Do(this Steps steps, string step) => steps.Run(step);
 

@@ -138,26 +138,8 @@ static class Tiles
     {
         Tile source = catalogue.Find(t => t.Name == name && t.Season == season);
         if (source == null) throw new System.Exception("No official tile " + name + " / " + season);
-        return new Tile
-        {
-            Name = source.Name,
-            Type = source.Type,
-            FilterType = source.FilterType,
-            Season = source.Season,
-            MPCost = source.MPCost,
-            DamageModificator = source.DamageModificator,
-            MoneyReward = source.MoneyReward,
-            MoneyProductionPerTurn = source.MoneyProductionPerTurn,
-            OccupiedMoneyProductionPerTurn = source.OccupiedMoneyProductionPerTurn,
-            Manpower = source.Manpower,
-            OccupiedManpower = source.OccupiedManpower,
-            IsReinforcementTile = source.IsReinforcementTile,
-            IsOfficial = source.IsOfficial,
-            Railroad = source.Railroad,
-            Bridge = source.Bridge,
-            Capturable = source.Capturable,
-            PosX = x,
-            PosY = y,
-        };
+        var tile = new Tile { Name = source.Name, Season = source.Season, PosX = x, PosY = y };
+        StaticClass.UpdateTileProperties(tile, source);
+        return tile;
     }
 }
