@@ -776,10 +776,11 @@ public class Unit
         EntrenchmentLevel = 0;
     }
 
-    /// <summary>Boards a transport ship (5 MP, 100 autonomy) or lands, restoring the land values kept in the Tamp fields.</summary>
+    /// <summary>Boards a transport ship (moves as a "Boat", 5 MP, 100 autonomy) or lands, restoring its OriginalType and the land values kept in the Tamp fields.</summary>
     public void EmbarkDisembarkBoat()
     {
         IsOnBoat = !IsOnBoat;
+        Type = IsOnBoat ? "Boat" : OriginalType;
         SwapTransport(IsOnBoat, 5, 100);
     }
 

@@ -701,13 +701,36 @@ namespace Game.Tests
             s.Do("MapGO.selectedUnitGO.MoveUnitToTile()");
             s.Do("wait 1");
             Assert.Same(engineers, Tile(1, 1).groundUnitGO);
+            var (type, mp, autonomy) = (engineers.unit.Type, engineers.unit.MaxMP, engineers.unit.MaxAutonomy);
             s.Do(T + "[1,1].tileGO.groundUnitGO.SelectUnit(true)");
             s.Do("UIManager.instance.EmbarkDisembark()");
             Assert.True(engineers.unit.IsOnBoat);
+            Assert.Equal("Boat", engineers.unit.Type);
             Assert.Equal(5, engineers.unit.MaxMP);
             Assert.Equal(0, engineers.unit.CurrMP);
-            s.Do("UIManager.instance.EmbarkDisembark()");
+
+            // Next turn it sails as a boat over the sea.
+            EndTurnAndLetTheComputerPlay(s);
+            s.Do(T + "[1,1].tileGO.groundUnitGO.SelectUnit(true)");
+            Assert.Contains(Tile(0, 0), engineers.listOfpotentialTiles);
+            s.Do("MapGO.clickedTile = " + T + "[0,0].tileGO");
+            s.Do("MapGO.selectedUnitGO.MoveUnitToTile()");
+            s.Do("wait 1");
+            Assert.Same(engineers, Tile(0, 0).groundUnitGO);
+            Assert.True(engineers.unit.CurrMP < 5);
+
+            // And the turn after, it lands on the coast with its land type, MP and autonomy.
+            EndTurnAndLetTheComputerPlay(s);
+            s.Do(T + "[0,0].tileGO.groundUnitGO.SelectUnit(true)");
+            Assert.Contains(Tile(0, 1), engineers.listOfpotentialTiles);
+            s.Do("MapGO.clickedTile = " + T + "[0,1].tileGO");
+            s.Do("MapGO.selectedUnitGO.MoveUnitToTile()");
+            s.Do("wait 1");
+            Assert.Same(engineers, Tile(0, 1).groundUnitGO);
             Assert.False(engineers.unit.IsOnBoat);
+            Assert.Equal(type, engineers.unit.Type);
+            Assert.Equal(mp, engineers.unit.MaxMP);
+            Assert.Equal(autonomy, engineers.unit.MaxAutonomy);
         }
 
         [Fact]
