@@ -58,6 +58,7 @@ public class CampaignGO : MonoBehaviour {
         this.selectedCountry = p_country;
         this.selectedFront = null;
         this.selectedDate = null;
+        MainMenu.selectedMap = null;
 
         // Hide all fronts and dates and set them unselected
         foreach (Toggle toggle in this.fronts_Toggles) {
@@ -98,6 +99,7 @@ public class CampaignGO : MonoBehaviour {
         SoundManager.instance.UI_Source.PlayOneShot(StaticClass.GetUISound("Click"));
         this.selectedFront = p_front;
         this.selectedDate = null;
+        MainMenu.selectedMap = null;
 
         // Hide all dates and set them unselected
         foreach (Toggle toggle in this.dates_Toggles) {

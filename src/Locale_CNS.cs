@@ -460,6 +460,7 @@ public class Locale_CNS : Locale_Base
             { "info-tiles saved", "所有地块保存成功!" },
             { "error-tile already exist", "已添加具有此名称的地块或季节.请更改名称或季节." },
             { "error-tile setup", "您创建的地块存在问题.请仔细检查您设置的内容." },
+            { "error-tile issue", "您的地块需要设置类型和地块类别.请选择这两项." },
 
             // units editor
             { "txt-units editor", "单位编辑器" },

@@ -443,6 +443,7 @@ public class Locale_CZ : Locale_Base
         {"info-tiles saved","Všechny pole byly úspěšně uloženy!" },
         {"error-tile already exist","Pole s tímto jménem a biomem již byla přidána. Změňte prosím název nebo biom." },
         {"error-tile setup","Existuje problém s polem, které jste vytvořili. Prosím, dvakrát zkontrolujte, co jste nastavili." },
+        {"error-tile issue","Vaše pole potřebuje typ a kategorii editoru map. Prosím, vyberte obojí." },
 
         {"txt-units editor","Editor jednotek"},
         {"txt-total units","Celkový počet jednotek: "},

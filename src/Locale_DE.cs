@@ -468,6 +468,7 @@ public class Locale_DE : Locale_Base
             { "info-tiles saved", "Alle Hexfelder erfolgreich gespeichert!" },
             { "error-tile already exist", "Ein Hexfeld mit diesem Namen existiert bereits in der Liste. Wähle einen anderen Namen bzw. Landschaft." },
             { "error-tile setup", "Beim Erstellen deines Hexfeldes ist ein Problem aufgetreten. Bitte überprüfe deine Eingaben." },
+            { "error-tile issue", "Dein Hexfeld braucht einen Typ und eine Kategorie für den Karteneditor. Bitte wähle beides aus." },
 
 
             // units, Edição das Unidades das Tropas und Kader der selbigen,  Parameter der Einheiten

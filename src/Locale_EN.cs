@@ -402,6 +402,7 @@ public class Locale_EN : Locale_Base
             { "info-tiles saved", "All tiles saved successfully!" },
             { "error-tile already exist", "A tile with this name and biome has already been added. Please change the name or the biome." },
             { "error-tile setup", "There is an issue with the tile you created. Please double check what you set up." },
+            { "error-tile issue", "Your tile needs a type and a map editor category. Please choose both." },
             { "txt-units editor", "Units Editor" },
             { "txt-total units", "Total number of units: " },
             { "txt-units shown", "Units shown: " },

@@ -480,6 +480,7 @@ public class Locale_ES : Locale_Base
             {"info-tiles saved", "¡Todos los casilleros han sido guardados con éxito!"},
             {"error-tile already exist", "Ya se ha añadido un casillero con este nombre y bioma. Por favor, cambie el nombre o el bioma."},
             {"error-tile setup", "Hay un problema con el casillero que creó. Por favor, revise lo que configuró."},
+            {"error-tile issue", "Su casillero necesita un tipo y una categoría del editor de mapas. Por favor, elija ambos."},
 
 			// Units editor
             {"txt-units editor", "Editor de unidades"},

@@ -443,6 +443,7 @@ public class Locale_FI : Locale_Base
         d.Add("info-tiles saved", "Kaikki laatat on tallennettu onnistuneesti!");
         d.Add("error-tile already exist", "Laatta samalla nimellä ja biotyypillä on jo lisätty. Vaihda nimeä tai biotyyppiä.");
         d.Add("error-tile setup", "Laatassa, jonka loit, on ongelma. Tarkista asetuksesi.");
+        d.Add("error-tile issue", "Laatallasi täytyy olla tyyppi ja kartan muokkauskategoria. Valitse molemmat.");
         d.Add("txt-units editor", "Yksiköiden muokkaus");
         d.Add("txt-total units", "Yksiköiden kokonaismäärä: ");
         d.Add("txt-units shown", "Näytettävät yksiköt: ");

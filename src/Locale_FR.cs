@@ -401,6 +401,7 @@ public class Locale_FR : Locale_Base
             { "info-tiles saved", "Toutes les cases ont été sauvegardées avec succès !" },
             { "error-tile already exist", "Une case avec ce nom et ce biome a déjà été ajoutée. Veuillez changer le nom ou le biome." },
             { "error-tile setup", "La case que vous avez créée présente un problème. Veuillez vérifier sa configuration." },
+            { "error-tile issue", "Votre case doit avoir un type et une catégorie de l'éditeur de cartes. Veuillez choisir les deux." },
             { "txt-units editor", "Éditeur d'unités" },
             { "txt-total units", "Nombre total d'unités : " },
             { "txt-units shown", "Unités affichées : " },

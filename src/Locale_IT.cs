@@ -444,6 +444,7 @@ public class Locale_IT : Locale_Base
             { "info-tiles saved" , "Tutti gli esagoni salvati con successo!" },
             { "error-tile already exist" , "Un esagono con questo nome e bioma è già stato aggiunto. Per favore, cambia il nome o il bioma." },
             { "error-tile setup" , "C'è un problema con l'esagono che hai creato. Per favore, ricontrolla la tua configurazione." },
+            { "error-tile issue" , "Il tuo esagono ha bisogno di un tipo e di una categoria dell'editor di mappe. Per favore, scegli entrambi." },
 
             //UNITS EDITOR
             { "txt-units editor" , "Editor Unità" },

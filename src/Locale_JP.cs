@@ -434,6 +434,7 @@ public class Locale_JP : Locale_Base {
 			{ "info-tiles saved", "すべてのタイルが正常に保存されました！" },
 			{ "error-tile already exist", "この名前と生態に一致するタイルがすでに追加されています。名前または生態を変更してください。" },
 			{ "error-tile setup", "作成したタイルに問題があります。設定を再確認してください。" },
+			{ "error-tile issue", "タイルにはタイプとマップエディタのカテゴリが必要です。両方を選択してください。" },
 
 			// --------- Units Editor
 			{ "txt-units editor", "ユニットエディタ" },

@@ -410,6 +410,7 @@ public class Locale_KR : Locale_Base
             {"info-tiles saved", "모든 타일이 성공적으로 저장되었습니다!"},
             {"error-tile already exist", "이름과 생태구분이 같은 타일이 이미 추가되었습니다. 이름 또는 생태구분을 변경하세요."},
             {"error-tile setup", "만든 타일에 문제가 있습니다. 설정을 다시 확인하세요."},
+            {"error-tile issue", "타일에는 유형과 맵 편집기 카테고리가 필요합니다. 둘 다 선택하세요."},
             {"txt-units editor", "유닛 편집기"},
             {"txt-total units", "총 유닛 수: "},
             {"txt-units shown", "표시된 유닛: "},

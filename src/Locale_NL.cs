@@ -431,6 +431,7 @@ public class Locale_NL:Locale_Base {
             { "info-tiles saved", "Alle tegels zijn succesvol opgeslagen!" },
             { "error-tile already exist", "Een tegel met deze naam en biome is al toegevoegd. Wijzig alstublieft de naam of de biome." },
             { "error-tile setup", "Er is een probleem met de tegel die je hebt gemaakt. Controleer wat je hebt ingesteld." },
+            { "error-tile issue", "Je tegel heeft een type en een categorie voor de kaartenmaker nodig. Kies ze allebei." },
 
             { "txt-units editor", "Eenheid editor" },
             { "txt-total units", "Totaal aantal eenheden: " },

@@ -434,6 +434,7 @@ public class Locale_NO : Locale_Base
 			{ "info-tiles saved", "Alle fliser lagret vellykket!" },
 			{ "error-tile already exist", "En flis med dette navnet og biom har allerede blitt lagt til. Vennligst endre navn eller biom." },
 			{ "error-tile setup", "Det er et problem med flisen du opprettet. Vennligst dobbeltsjekk hva du har satt opp." },
+			{ "error-tile issue", "Flisen din trenger en type og en kategori for kartredigering. Vennligst velg begge." },
 
 			{ "txt-units editor", "Enhet Redigering" },
 			{ "txt-total units", "Totalt antall enheter: " },

@@ -429,6 +429,7 @@ tmp.Add("inpt-search tile", "Szukaj kafelka...");
 tmp.Add("info-tiles saved", "Wszystkie kafelki zostały zapisane pomyślnie!");
 tmp.Add("error-tile already exist", "Kafelek o tej samej nazwie i biomie został już dodany. Proszę zmienić nazwę lub biom.");
 tmp.Add("error-tile setup", "Istnieje problem z kafelkiem, który utworzyłeś. Proszę dwukrotnie sprawdź swoje ustawienia.");
+tmp.Add("error-tile issue", "Kafelek musi mieć typ i kategorię edytora map. Proszę wybrać jedno i drugie.");
 tmp.Add("txt-units editor", "Edytor Jednostek");
 // Same trailing ": " rule as the other count labels.
 tmp.Add("txt-total units", "Liczba jednostek: ");

@@ -445,6 +445,7 @@ public class Locale_PT : Locale_Base
 			{"info-tiles saved", "Todas as peças salvas com sucesso!"},
 			{"error-tile already exist", "Um bloco com este nome e bioma já foi adicionado. Por favor, mude o nome ou o bioma."},
 			{"error-tile setup", "Há um problema com o bloco que você criou. Verifique novamente o que você configurou."},
+			{"error-tile issue", "Seu bloco precisa de um tipo e de uma categoria do editor de mapas. Por favor, escolha os dois."},
 
 
 			{"txt-units editor", "Editor de Unidades"},

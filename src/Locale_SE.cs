@@ -434,6 +434,7 @@ public class Locale_SE : Locale_Base
 			{ "info-tiles saved", "Alla kartbitar har sparats framgångsrikt!" },
 			{ "error-tile already exist", "En kartbit med detta namn och biotop har redan lagts till. Ändra namnet eller biotopen." },
 			{ "error-tile setup", "Det finns ett problem med kartbiten du skapade. Dubbelkolla din konfiguration." },
+			{ "error-tile issue", "Din kartbit behöver en typ och en kategori för kartredigeraren. Välj båda." },
 
 			{ "txt-units editor", "Enhetshanterare" },
 			{ "txt-total units", "Totalt antal enheter: " },

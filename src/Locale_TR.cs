@@ -418,6 +418,7 @@ public class Locale_TR : Locale_Base
             { "info-tiles saved", "Tüm karolar başarıyla kaydedildi!" },
             { "error-tile already exist", "Bu isimde ve biyomda bir karo zaten eklenmiş. Lütfen ismi veya biyomu değiştirin." },
             { "error-tile setup", "Oluşturduğunuz karoda bir sorun var. Lütfen ayarlarınızı tekrar kontrol edin." },
+            { "error-tile issue", "Karonuzun bir türü ve bir harita editörü kategorisi olmalı. Lütfen ikisini de seçin." },
             { "txt-units editor", "Birim Editörü" },
             { "txt-total units", "Toplam birim sayısı: " },
             { "txt-units shown", "Gösterilen birimler: " },

@@ -347,7 +347,7 @@ public class MapGeneratorGO : MonoBehaviour
             if (player.Country == null)
             {
                 UIManager.ShowMessage(player.Name + LocalizationManager.Translate("error-player no country"), 2f);
-                break;
+                return false;
             }
         }
 

@@ -423,6 +423,7 @@ public class Locale_CA : Locale_Base
             {"info-tiles saved", "Totes les caselles s’han guardat amb èxit!"},
             {"error-tile already exist", "Ja s’ha afegit una casella amb aquest nom i bioma. SUP, canvieu el nom o el bioma."},
             {"error-tile setup", "Hi ha un problema amb la casella que ha creat. SUP, reviseu la configuració."},
+            {"error-tile issue", "La casella necessita un tipus i una categoria de l'editor de mapes. SUP, trieu-los tots dos."},
 
             {"txt-units editor", "Editor de unitats"},
             {"txt-total units", "Número total de unitats: "},

@@ -385,11 +385,11 @@ namespace Game.Tests
 
         }
         /// <summary>The text of the newest message box (UIManager.ShowMessage).</summary>
-        static string LastMessage() => UnityEngine.Object.FindObjectsOfType<TMPro.TextMeshProUGUI>()
+        internal static string LastMessage() => UnityEngine.Object.FindObjectsOfType<TMPro.TextMeshProUGUI>()
             .Where(t => t.transform.root.name == "MessageBox(Clone)").Select(t => t.text).LastOrDefault();
 
         [Fact]
-        public void MapGeneratorRefusesAMapUnderFiveTilesAndAnImpossibleDate()
+        public void MapGeneratorRefusesAMapUnderFiveTilesAnImpossibleDateAndAPlayerWithoutCountry()
         {
             var s = Play.Start();
             Run(s,
@@ -405,9 +405,19 @@ namespace Game.Tests
                 "MapGeneratorGO._year_inputfield = \"1940\"",
                 "MapGeneratorGO._month_nputfield = \"13\"",
                 "MapGeneratorGO._day_inputfield = \"1\"",
+                "MapGeneratorGO.StartGeneratingTheMap()");
+            Assert.Contains("date", LastMessage());
+            Run(s,
+                "MapGeneratorGO._month_nputfield = \"5\"",
+                "MapGeneratorGO._daysPerTurn_inputfield = \"3\"",
+                GeneratorSlot("Player1", "Countries dropdown", "TMPro.TMP_Dropdown") + ".value = " + Country("Italy") + " @Player1/Countries dropdown/Dropdown List/Viewport/Content/Item",
+                GeneratorSlot("Player1", "Factions dropdown", "TMPro.TMP_Dropdown") + ".value = 1 @Player1/Factions dropdown/Dropdown List/Viewport/Content/Item",
+                GeneratorSlot("Player2", "Factions dropdown", "TMPro.TMP_Dropdown") + ".value = 2 @Player2/Factions dropdown/Dropdown List/Viewport/Content/Item",
+                GeneratorSlot("Player1", "Plays first toggle", "UnityEngine.UI.Toggle") + ".isOn = true @Player1/Plays first toggle",
                 "MapGeneratorGO.StartGeneratingTheMap()",
                 "frames 3");
-            Assert.Contains("date", LastMessage());
+            Assert.Equal("Player2 has no country assigned.", LastMessage());
+            Assert.Null(MainMenu.selectedMap);
             Assert.Equal("MainMenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         }
     }

@@ -303,9 +303,19 @@ namespace Game.Tests
         {
             var s = Play.Start();
             s.Do("MainMenu.OpenCampaignPanel()");
-            s.Do("CampaignGO.SelectCountry_Toggle(\"Nazi Germany\")");
-            Assert.True(s.Get<bool>("CampaignGO.fronts_Toggles[1].gameObject.activeSelf"));
+            s.Do("CampaignGO.SelectCountry_Toggle(\"Japan\")");
             s.Do("CampaignGO.SelectFront_Toggle(\"Eastern\")");
+            s.Do("CampaignGO.SelectDate_Toggle(\"1941\")");
+            Assert.Equal("Philippines campaign.sav", MainMenu.selectedMap.Name);
+            // Another country or front drops the scenario chosen before, until a date is chosen again.
+            s.Do("CampaignGO.SelectCountry_Toggle(\"Nazi Germany\")");
+            Assert.False(s.Get<bool>("CampaignGO.startCampaignButton.activeSelf"));
+            Assert.True(s.Get<bool>("CampaignGO.fronts_Toggles[1].gameObject.activeSelf"));
+            s.Do("CampaignGO.SelectFront_Toggle(\"Western\")");
+            s.Do("CampaignGO.SelectDate_Toggle(\"1941\")");
+            Assert.Equal("Operation Sonnenblume.sav", MainMenu.selectedMap.Name);
+            s.Do("CampaignGO.SelectFront_Toggle(\"Eastern\")");
+            Assert.False(s.Get<bool>("CampaignGO.startCampaignButton.activeSelf"));
             Assert.True(s.Get<bool>("CampaignGO.dates_Toggles[2].gameObject.activeSelf"));
             s.Do("CampaignGO.SelectDate_Toggle(\"1941\")");
             Assert.Equal("Operation Barbarossa north.sav", MainMenu.selectedMap.Name);
@@ -316,6 +326,7 @@ namespace Game.Tests
             Assert.Equal("Game", ActiveScene);
             Assert.True(CampaignGO.isNewCampaign);
             Assert.Equal("Nazi Germany", GameData.GetInstance().map.OriginalCampaignCountry);
+            Assert.Equal("Operation Barbarossa north", GameData.GetInstance().map.ScenarioName);
         }
 
         [Fact]

@@ -250,6 +250,10 @@ namespace Game.Tests
                 "MainMenu.OpenTileEditorPanel()",
                 "TileEditor.CreateNewTile()",
                 "TileEditor.tileName_InputField = \"Orphan\"", "TileEditor.SetTileName()",
+                "TileEditor.AddTile()" })
+                s.Do(step);
+            Assert.Equal("Your tile needs a type and a map editor category. Please choose both.", EditorTests.LastMessage());
+            foreach (var step in new[] {
                 "TileEditor.tileType_Dropdown = 0", "TileEditor.SetTileType()",
                 "TileEditor.tileMapEditorCategory_Dropdown = 0", "TileEditor.SetMapEditorCategory()",
                 "TileEditor.AddTile()",
