@@ -17,6 +17,9 @@ namespace Host
     ///   key KEYCODE               hold a key down for the next frame
     ///   pick PATH                 the path that the next file dialog returns
     ///   click NAME                click the button named NAME (its listeners run, it becomes selected)
+    ///   click NAME at X Y         a pointer click at screen point (X, Y) on the UI object NAME: its pointer handlers run
+    ///   wheel NOTCHES [KEYCODE ...]  turn the mouse wheel (up is positive) for the next frame, with those keys held
+    ///   mouse X Y                 move the pointer to screen point (X, Y)
     ///   Class.Method(args) [@ButtonName]   call a method of the scene's object (or a static one);
     ///                             the clicked button named ButtonName becomes the selected object
     ///   Class.field.path = VALUE [@Name]  set an input field's text, a toggle, a slider, a dropdown, or a value
@@ -28,6 +31,8 @@ namespace Host
         public int FramesAfterStep = 3;
         public Action<string> Output = Console.WriteLine;
         public int Failures;
+        // The object that the pointer went onto with a click, until a mouse move leaves it.
+        GameObject _pointed;
 
         static readonly Assembly[] Assemblies = { typeof(MainMenu).Assembly, typeof(GameObject).Assembly };
         static readonly BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy;
@@ -70,6 +75,18 @@ namespace Host
                 case "wait": Engine.RunSeconds(float.Parse(rest, CultureInfo.InvariantCulture)); return null;
                 case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest)); Engine.RunFrames(FramesAfterStep); return null;
                 case "pick": SimpleFileBrowser.FileBrowser.StandInNextPaths = new[] { rest }; return null;
+                case "wheel":
+                    var turn = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    Engine.TurnWheel(float.Parse(turn[0], CultureInfo.InvariantCulture));
+                    foreach (var held in turn.Skip(1)) Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), held));
+                    Engine.RunFrames(FramesAfterStep);
+                    return null;
+                case "mouse": MoveMouse(Point(rest)); Engine.RunFrames(FramesAfterStep); return null;
+                case "click" when rest.Contains(" at "):
+                    var target = rest.Substring(0, rest.LastIndexOf(" at "));
+                    PointerClick(Engine.FindObject(target) ?? throw new ArgumentException("no object named " + target), Point(rest.Substring(target.Length + 4)));
+                    Engine.RunFrames(FramesAfterStep);
+                    return null;
                 case "click":
                     var clicked = Engine.FindObject(rest) ?? throw new ArgumentException("no object named " + rest);
                     clicked.GetComponent<UnityEngine.UI.Button>().OnPointerClick(new PointerEventData(EventSystem.current));
@@ -100,6 +117,38 @@ namespace Host
             var result = Evaluate(line);
             Engine.RunFrames(FramesAfterStep);
             return result;
+        }
+
+        static Vector2 Point(string xy)
+        {
+            var v = xy.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(n => float.Parse(n, CultureInfo.InvariantCulture)).ToArray();
+            return new Vector2(v[0], v[1]);
+        }
+
+        static bool IsOn(GameObject target, Vector2 point) => RectTransformUtility.RectangleContainsScreenPoint(target.transform as RectTransform, point);
+
+        /// <summary>Moves the pointer; leaving the object that a click put it on, that object's exit handlers run.</summary>
+        void MoveMouse(Vector2 point)
+        {
+            Engine.MousePosition = point;
+            if (_pointed == null || IsOn(_pointed, point)) return;
+            foreach (var h in _pointed.GetComponents<IPointerExitHandler>()) h.OnPointerExit(new PointerEventData(EventSystem.current) { position = point });
+            _pointed = null;
+        }
+
+        /// <summary>The pointer goes onto the object at that point (enter) and, a frame apart each, is pressed (down) and released (up, click), as the event system sends them.</summary>
+        void PointerClick(GameObject target, Vector2 point)
+        {
+            if (!IsOn(target, point)) throw new ArgumentException(target.name + " is not at " + point);
+            MoveMouse(point);
+            var data = new PointerEventData(EventSystem.current) { position = point };
+            if (_pointed != target) foreach (var h in target.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(data);
+            _pointed = target;
+            Engine.RunFrames(1);
+            foreach (var h in target.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
+            Engine.RunFrames(1);
+            foreach (var h in target.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
+            foreach (var h in target.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
         }
 
         /// <summary>Sets what the user would set: a UI control's value, or a plain member.</summary>

@@ -1871,7 +1871,7 @@ public class MultiplayerMenu : MonoBehaviourPunCallbacks
     public void KickPlayer_Button(Photon.Realtime.Player p_player)
     {
         SoundManager.instance.UI_Source.PlayOneShot(StaticClass.GetUISound("Click"));
-        PhotonView.Get(this).RPC("RPC_KickPlayer", p_player, new object[] { new object[] { string.Empty, false } });
+        PhotonView.Get(this).RPC("RPC_KickPlayer", p_player, new object[] { string.Empty, false });
     }
 
     [PunRPC]

@@ -1018,7 +1018,7 @@ public class Player
     }
 
     //if we didn't directly declare to each other
-    public void AddWarWith(Player p_player, bool p_actualDirectWarDeclaration = true, bool p_sendRPC = true)
+    public void AddWarWith(Player p_player, bool p_actualDirectWarDeclaration, bool p_sendRPC = true)
     {
         //sometimes when we invade a player with an axis it could call this method for itself
         if (p_player == this)

@@ -176,12 +176,14 @@ namespace Game.Tests
             Assert.NotNull(At(2, 2).GroundUnit);
             Assert.Equal("Player2", At(7, 5).GroundUnit.OwnerName);
 
-            // Paint with a two-tile brush, then the freeze mode (key 2) on sea.
+            // Paint with a two-tile brush (Ctrl+wheel up; the camera keeps its zoom), then the freeze mode (key 2) on sea.
             // (the coast filter's tiles join up, as a click with that filter does).
-            Run(s, "MapEditorGO.SetFilter() @FilterCoast", "click Sea", "MapEditorGO.brushSize = 2",
+            float zoom = CameraGO.instance.cam.orthographicSize;
+            Run(s, "MapEditorGO.SetFilter() @FilterCoast", "click Sea", "wheel 1 LeftControl",
                 "MapEditorGO.instance.TableOfAllTiles[5, 0].FindNeighboursWithBrushSize()",
                 "MapEditorGO.instance.TableOfAllTiles[5, 0].SetTile(true)",
-                "MapEditorGO.brushSize = 1");
+                "wheel -1 LeftControl");
+            Assert.Equal((1, zoom), (MapEditorGO.brushSize, CameraGO.instance.cam.orthographicSize));
             Assert.Equal(new[] { "Sea", "Sea", "Sea", "Sea" }, new[] { At(5, 0), At(5, 1), At(4, 0), At(6, 0) }.Select(t => t.Type));
             Assert.Equal("Plain", At(5, 2).Type);
             Run(s, "key Alpha2", "MapEditorGO.setTileValueBoolean = true",

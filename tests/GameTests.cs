@@ -648,7 +648,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheCameraMovesWithTheKeysAndJumpsWhereTheMinimapIsClicked()
+        public void TheCameraMovesWithTheKeysZoomsWithTheWheelAndJumpsWhereTheMinimapIsClicked()
         {
             var s = NewGame();
             var camera = CameraGO.instance.transform;
@@ -657,14 +657,20 @@ namespace Game.Tests
             Assert.True(camera.position.x > start.x);
             Assert.Equal(start.y, camera.position.y);
 
+            // The wheel turned down zooms out.
+            float size = CameraGO.instance.cam.orthographicSize;
+            s.Do("wheel -5");
+            s.Do("wait 1");
+            Assert.True(CameraGO.instance.cam.orthographicSize > size);
+
+            // The minimap (100 pixels square, its centre at the screen's corner) clicked halfway to its
+            // top right corner: the camera goes to that point of the minimap's view.
             var minimap = (NewMinimap)s.Evaluate("NewMinimap");
-            var click = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = minimap.RawImage.rectTransform.position };
-            minimap.OnPointerEnter(click);
-            minimap.OnPointerDown(click);
-            minimap.OnPointerUp(click);
+            s.Do("click NewMinimap at 25 25");
             s.Do("wait 0.5");
-            Assert.Equal(minimap.minimapCamera.transform.position.x, camera.position.x, 1);
-            Assert.Equal(minimap.minimapCamera.transform.position.y, camera.position.y, 1);
+            var point = minimap.minimapCamera.ViewportToWorldPoint(new UnityEngine.Vector3(0.75f, 0.75f, 0f));
+            Assert.Equal(point.x, camera.position.x, 1);
+            Assert.Equal(point.y, camera.position.y, 1);
         }
 
         [Fact]

@@ -334,19 +334,21 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LeaderboardShowsTheBestScoreKept()
+        public void LeaderboardShowsTheScoreThatTheGameUploadsInTheMainMenu()
         {
             var s = Play.Start();
             s.Do("frames 5");
-            s.Do("SteamManager.instance.SetLeaderboard(14, \"Crimea 1944 Allies\", KEEP_BEST)");
-            s.Do("SteamManager.instance.SetLeaderboard(20, \"Crimea 1944 Allies\", KEEP_BEST)");
+            s.Do("SteamManager.instance.AddPlayerStat(\"Most AA kills\", 2)");
+            SteamManager.instance.GetPlayerStatInt("Most AA kills", out int kills);
+            // Back in the main menu, the game uploads each stat to the leaderboard of the same name.
+            s.Do("scene MainMenu");
+            s.Do("frames 5");
             s.Do("MainMenu.OpenLeaderboardPanel()");
             Assert.Equal(77, s.Get<int>("LeaderboardGO.listOfScenarios_Parent.childCount"));
-            s.Do("LeaderboardGO.listOfScenarios_Parent.Find(\"Crimea 1944 Allies\").GetComponent(UnityEngine.UI.Button).onClick.Invoke()");
-            Assert.Equal("Turns", s.Get<string>("LeaderboardGO.columnValues_text.text"));
+            s.Do("LeaderboardGO.listOfScenarios_Parent.Find(\"Most AA kills\").GetComponent(UnityEngine.UI.Button).onClick.Invoke()");
+            Assert.Equal("Kills", s.Get<string>("LeaderboardGO.columnValues_text.text"));
             const string Row = "LeaderboardGO.leaderboard_parent.GetChild(0).GetComponent(LeaderboardEntryUI)";
-            Assert.Equal("14", s.Get<string>(Row + "._score_text.text"));
-            Assert.Equal("1", s.Get<string>(Row + "._rank_text.text"));
+            Assert.Equal(kills.ToString(), s.Get<string>(Row + "._score_text.text"));
             Assert.Equal(Steamworks.SteamFriends.GetPersonaName(), s.Get<string>(Row + "._playerName_text.text"));
         }
 

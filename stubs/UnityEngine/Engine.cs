@@ -28,6 +28,8 @@ namespace UnityEngine.StandIn
         /// <summary>The engine's main-thread context: the host sets it while it calls the game's methods, so that their awaits go on in the frames.</summary>
         public static System.Threading.SynchronizationContext MainThreadContext => MainThread.Context;
         public static void PressKey(KeyCode k) => Input.Press(k);
+        /// <summary>Turns the mouse wheel by that many notches (up is positive) for the next frame.</summary>
+        public static void TurnWheel(float notches) => Input.TurnWheel(notches);
         public static void RaiseTextShown(Object source, string text) => TextShown?.Invoke(source, text);
 
         public static GameObject FindObject(string path)

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.Input, KeyCode): nothing is down unless the host presses it for a frame.
+// Stand-in for the Unity engine (UnityEngine.Input, KeyCode): nothing is down unless the host presses it for a frame; the mouse axes come from the host's wheel turns and pointer moves.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -8,13 +8,17 @@ namespace UnityEngine
     {
         // The mouse rests in the middle of the screen (at an edge it would scroll the game's camera) unless the host moves it.
         internal static Vector3 mouse = Middle;
+        // Where the pointer was at the end of the last frame, and the wheel's notches turned by the host for the next frame.
+        static Vector3 mouseBefore = Middle;
+        static float wheel, wheelTurned;
         static Vector3 Middle => new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
         static readonly HashSet<KeyCode> queued = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
         internal static void Press(KeyCode k) => queued.Add(k);
+        internal static void TurnWheel(float notches) => wheelTurned += notches;
         // Keys pressed by the host count as down for the frame that follows.
-        internal static void BeginFrame() { down.UnionWith(queued); queued.Clear(); }
-        internal static void EndFrame() { up.Clear(); up.UnionWith(down); down.Clear(); }
-        internal static void Reset() { queued.Clear(); down.Clear(); up.Clear(); mouse = Middle; }
+        internal static void BeginFrame() { down.UnionWith(queued); queued.Clear(); wheel = wheelTurned; wheelTurned = 0f; }
+        internal static void EndFrame() { up.Clear(); up.UnionWith(down); down.Clear(); wheel = 0f; mouseBefore = mouse; }
+        internal static void Reset() { queued.Clear(); down.Clear(); up.Clear(); wheel = wheelTurned = 0f; mouse = mouseBefore = Middle; }
 
         public static Vector3 mousePosition => mouse;
         public static Vector2 mouseScrollDelta => Vector2.zero;
@@ -27,7 +31,17 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-        public static float GetAxis(string axisName) => 0f;
+        // The Input Manager's default mouse axes: the wheel's notches, and the pointer's move since the last frame in pixels, each times 0.1.
+        public static float GetAxis(string axisName)
+        {
+            switch (axisName)
+            {
+                case "Mouse ScrollWheel": return wheel * 0.1f;
+                case "Mouse X": return (mouse.x - mouseBefore.x) * 0.1f;
+                case "Mouse Y": return (mouse.y - mouseBefore.y) * 0.1f;
+                default: throw new System.ArgumentException("Input Axis " + axisName + " is not setup.");
+            }
+        }
     }
 
     // All keyboard and mouse codes, with the engine's values: the settings save KeyCodes, and key rebinding walks Enum.GetValues(typeof(KeyCode)).
