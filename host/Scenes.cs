@@ -12,7 +12,8 @@ namespace Host
     /// that the other classes of that scene expect to find (their singletons). The order is the
     /// order of Awake: SoundManager before MainMenu (PlayerSettings.Load uses it), MainMenu before
     /// SteamManager (which reads MainMenu.isDemo), MainMenu before Settings (the locale); Turns before MapGO (whose Awake
-    /// asks Turns.instance for the weather).
+    /// asks Turns.instance for the weather); ReservePanelGO before MapEditorGO (whose Awake places a
+    /// loaded map's units through ReservePanelGO.instance).
     /// </summary>
     public static class Scenes
     {
@@ -37,8 +38,8 @@ namespace Host
 
         public static readonly Type[] MapEditorScene =
         {
-            typeof(StaticClass), typeof(SoundManager), typeof(MapEditorGO), typeof(TileEditorGO),
-            typeof(EventPanelGO), typeof(CameraGO), typeof(StoreGO), typeof(ReservePanelGO),
+            typeof(StaticClass), typeof(SoundManager), typeof(ReservePanelGO), typeof(MapEditorGO), typeof(TileEditorGO),
+            typeof(EventPanelGO), typeof(CameraGO), typeof(StoreGO),
             typeof(Settings), typeof(SceneTranslator),
         };
 
@@ -163,8 +164,9 @@ namespace Host
                 Child("Value", Child("Income", slot, typeof(UnityEngine.UI.Slider)).transform, typeof(TMPro.TextMeshProUGUI));
             }
             // The online menu: its lobbies, account and EULA windows, closed at start (sign-in and their buttons open them);
-            // the host panel's player slot (the same plays-first toggle, AI/human dropdown and income slider), and the
-            // open, continued and archived game slots' texts.
+            // the host panel's player slot (the same plays-first toggle, AI/human dropdown and income slider), the
+            // open, continued and archived game slots' texts, the leaderboard's user slot's texts, and the room's
+            // player slot's country dropdown (a child of the slot).
             foreach (var online in made.OfType<MultiplayerMenu>())
             {
                 foreach (var window in new[] { "lobbies_panel", "deleteAccount_panel", "password_reset_panel", "eula_panel" })
@@ -176,7 +178,19 @@ namespace Host
                 Child("Value", Child("Income", slot, typeof(UnityEngine.UI.Slider)).transform, typeof(TMPro.TextMeshProUGUI));
                 foreach (var (prefab, texts) in new[] { ("openGame_prefab", "Map host|Join country|Creation date"), ("continueGame_prefab", "Map host|Player's turn|Last played date"), ("archivedGame_prefab", "Winner|Loser|Date") })
                     foreach (var text in ("Map name|Map size|Map year|" + texts).Split('|')) Child(text, Prefab(prefab), typeof(TMPro.TextMeshProUGUI));
+                foreach (var text in "Username|Won|Lost|Ratio|Join date|Platform|Last login".Split('|')) Child(text, Prefab("user_prefab"), typeof(TMPro.TextMeshProUGUI));
+                Child("Country dropdown", Prefab("playerSlot_prefab"), typeof(TMPro.TMP_Dropdown));
             }
+            // The workshop manager's tag toggles, one per kind of content a mod holds (the folders a new mod gets),
+            // each named by its tag and handing itself to SetTags as it changes.
+            foreach (var manager in made.OfType<ModManagerGO>())
+                foreach (var tag in new[] { "Maps", "Videos", "Wallpapers", "Musics", "Graphics", "Overlays", "Custom tiles", "Custom units",
+                    "Modified base units", "Modified base tiles", "Custom countries", "Custom heroes", "Sounds" })
+                {
+                    var toggle = Child(tag, manager.createModPanel.transform, typeof(UnityEngine.UI.Toggle)).GetComponent<UnityEngine.UI.Toggle>();
+                    toggle.onValueChanged.AddListener(_ => manager.SetTags(toggle));
+                    manager.tags_toggles.Add(toggle);
+                }
             foreach (var campaign in made.OfType<CampaignGO>())
             {
                 UnityEngine.UI.Toggle[] Toggles(params string[] names) => names.Select(n => Child(n, campaign.transform, typeof(UnityEngine.UI.Toggle)).GetComponent<UnityEngine.UI.Toggle>()).ToArray();
@@ -280,6 +294,8 @@ namespace Host
 
         public static void Register()
         {
+            // The project's settings: the game's version is the one its code names (GAME_VERSION still overrides it).
+            Application.version = Environment.GetEnvironmentVariable("GAME_VERSION") ?? MainMenu.MULTIPLAYER_VERSION;
             Engine.SceneWired = Wire;
             Engine.RegisterScene("MainMenu", 0, MainMenuScene);
             Engine.RegisterScene("Game", 1, GameScene);

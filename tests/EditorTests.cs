@@ -202,6 +202,40 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void MapWithTwoUnitsOpensAgainInTheEditorAfterARestartWithEveryTile()
+        {
+            var s = NewMapWithTwoCities("EditorTwoUnits");
+            SetUpPlayers(s);
+            Run(s,
+                "click Player1/playerSelection_button",
+                "MapEditorGO.ManageMapSettingsMenu()",
+                "MapEditorGO.ManageStoreMenu()",
+                "StoreGO.AddToBasket(StoreGO.unitsToBuy[0])",
+                "StoreGO.AddToBasket(StoreGO.unitsToBuy[0])",
+                "StoreGO.BuyAll()",
+                "StoreGO.CloseStorePanel()",
+                "ReservePanelGO.ManageReserveMenu()",
+                "ReservePanelGO.GetUnit(Turns.currPlayer.ListOfUnits[0])",
+                "MapEditorGO.instance.TableOfAllTiles[2, 3].SpawnUnit()",
+                "ReservePanelGO.GetUnit(Turns.currPlayer.ListOfUnits[1])",
+                "MapEditorGO.instance.TableOfAllTiles[4, 4].SpawnUnit()",
+                "MapEditorGO.SaveTheMap()");
+            var ids = new[] { At(2, 3).GroundUnit.ID.ToString(), At(4, 4).GroundUnit.ID.ToString() };
+            Assert.NotEqual(ids[0], ids[1]);
+
+            s = Play.Restart();
+            Run(s,
+                "MainMenu.OpenMapEditorPanel()",
+                "MapEditorMenu.searchInputfield = \"twounits\"",
+                "MapEditorMenu.RefreshListOfMaps()",
+                "click EditorTwoUnits.sav/button",
+                "MapEditorMenu.ModifyMap()");
+            var tiles = MapEditorGO.instance.TableOfAllTiles;
+            Assert.All(tiles.Cast<TileEditorGO>(), t => Assert.NotNull(t));
+            Assert.Equal(ids, new[] { tiles[2, 3].groundUnitGO.name, tiles[4, 4].groundUnitGO.name });
+        }
+
+        [Fact]
         public void MapEditorPlayersAreAddedSetReorderedAndRemovedButNeverBelowTwo()
         {
             var s = NewMapWithTwoCities("EditorPlayers");

@@ -351,6 +351,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void StatRaisedIsKeptAtTheNextStartAndReachesItsLeaderboard()
+        {
+            var s = Play.Start();
+            Assert.Equal("v " + MainMenu.MULTIPLAYER_VERSION, s.Get<string>("MainMenu.gameVersion_text.text"));
+            SteamManager.instance.GetPlayerStatInt("Most AA kills", out int before);
+            s.Do("SteamManager.instance.AddPlayerStat(\"Most AA kills\", 3)");
+            s = Play.Restart();
+            s.Do("frames 5");
+            SteamManager.instance.GetPlayerStatInt("Most AA kills", out int after);
+            Assert.Equal(before + 3, after);
+            s.Do("MainMenu.OpenLeaderboardPanel()");
+            s.Do("LeaderboardGO.listOfScenarios_Parent.Find(\"Most AA kills\").GetComponent(UnityEngine.UI.Button).onClick.Invoke()");
+            Assert.Equal(after.ToString(), s.Get<string>("LeaderboardGO.leaderboard_parent.GetChild(0).GetComponent(LeaderboardEntryUI)._score_text.text"));
+        }
+
+        [Fact]
         public void AchievementsListWhatWasUnlocked()
         {
             var s = Play.Start();

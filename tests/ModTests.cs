@@ -136,7 +136,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ModPublishedToTheWorkshopIsListedInTheModsPanel()
+        public void ModPublishedWithATagToTheWorkshopIsListedInTheModsPanel()
         {
             var s = Play.Start();
             CreateModFolder(s, "WorkshopMod");
@@ -146,10 +146,18 @@ namespace Game.Tests
             s.Do("ModManagerGO.modName_Inputfield = \"WorkshopMod\"");
             s.Do("ModManagerGO.modDescription_InputField = \"A small test mod\"");
             s.Do("ModManagerGO.changeLog_InputField = \"First version\"");
-            s.Do("ModManagerGO.UploadMod()");
+            // The submit button shows once a tag is ticked; the tag goes with the mod.
+            Assert.False(s.Get<bool>("ModManagerGO.submitMod_Button.activeSelf"));
+            s.Do("ModManagerGO.tags_toggles[0].isOn = true");
+            Assert.True(s.Get<bool>("ModManagerGO.submitMod_Button.activeSelf"));
+            s.Do("ModManagerGO.UploadMod() @submitMod_Button");
             var published = UnityEngine.Object.FindObjectOfType<ModManagerGO>().containerForAllMods;
             var item = Enumerable.Range(0, published.childCount).Select(published.GetChild)
                 .Single(t => t.GetComponentInChildren<TMPro.TextMeshProUGUI>().text == "WorkshopMod");
+            Assert.False(s.Get<bool>("ModManagerGO.tags_toggles[0].isOn"));
+            s.Do("click " + item.name);
+            Assert.True(s.Get<bool>("ModManagerGO.tags_toggles[0].isOn"));
+            Assert.False(s.Get<bool>("ModManagerGO.tags_toggles[1].isOn"));
 
             s.Do("MainMenu.CloseAllPanel()");
             s.Do("MainMenu.OpenModManagerPanel()");

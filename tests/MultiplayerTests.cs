@@ -254,6 +254,13 @@ namespace Game.Tests
             s.Do("MultiplayerMenu.SetFilter(\"archived\")");
             Assert.Equal(host, SlotText(s, id, "Winner"));
             Assert.Equal(guest, SlotText(s, id, "Loser"));
+            // The players' leaderboard: the host's row, with the game won.
+            s.Do("MultiplayerMenu.SetFilter(\"players\")");
+            s.Do("wait 0.5");
+            var rows = s.Get<UnityEngine.Transform>("MultiplayerMenu.parent");
+            string Text(UnityEngine.Transform row, string column) => row.Find(column).GetComponent<TMPro.TextMeshProUGUI>().text;
+            var hostRow = Enumerable.Range(0, rows.childCount).Select(rows.GetChild).Single(r => Text(r, "Username") == host);
+            Assert.Equal(("1", "0"), (Text(hostRow, "Won"), Text(hostRow, "Lost")));
 
             // The guest deletes the account: signing in with it again finds no such user.
             s = Menu();
@@ -461,6 +468,9 @@ namespace Game.Tests
             Assert.Equal(user, room.CustomProperties[MultiplayerMenu.HOST]);
             Assert.StartsWith("Border Skirmish", (string)room.CustomProperties[MultiplayerMenu.MAPNAME]);
             Assert.Equal(2, room.MaxPlayers);
+            // The room's rows: its player, then an empty seat for each other player of the map.
+            var rows = s.Get<UnityEngine.Transform>("MultiplayerMenu.parent");
+            Assert.Equal(new[] { user, "AI" }, Enumerable.Range(0, rows.childCount).Select(i => rows.GetChild(i).name));
 
             ReadyFirstCountryPlaysFirst(s, user);
             var props = Photon.Pun.PhotonNetwork.LocalPlayer.CustomProperties;

@@ -46,12 +46,14 @@ namespace Game.Tests
 
         /// <summary>
         /// The next start of the program: a new process would load the settings and the mods again,
-        /// so the static state that outlives Play.Start in this process is let go first.
+        /// and would hold no behaviour left by an earlier scene (the reserve panel, that the map
+        /// editor's Awake uses), so the static state that outlives Play.Start in this process is let go first.
         /// </summary>
         public static Steps Restart()
         {
             PlayerSettings._playerSettings = null;
             StaticClass.hasLoadedAllMods = false;
+            ReservePanelGO.instance = null;
             return Start();
         }
 
