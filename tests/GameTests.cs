@@ -93,7 +93,7 @@ namespace Game.Tests
             s.Do(T + "[4,4].tileGO.groundUnitGO.SelectUnit(true)");
             Assert.Same(tank, MapGO.selectedUnitGO);
             Assert.Contains(Tile(5, 4), tank.listOfpotentialTiles);
-            Assert.DoesNotContain(Tile(7, 4), tank.listOfpotentialTiles);
+            Assert.Contains(Tile(6, 4), tank.listOfpotentialTiles); // the intact bridge
             int mp = tank.unit.CurrMP, fuel = tank.unit.CurrAutonomy;
             Assert.True(Tile(7, 4).isInFogOfWar);
 
@@ -112,6 +112,15 @@ namespace Game.Tests
             Assert.Equal(mp, tank.unit.CurrMP);
             Assert.Equal(fuel, tank.unit.CurrAutonomy);
             Assert.True(Tile(7, 4).isInFogOfWar);
+        }
+
+        /// <summary>Selects our ground unit on tile (x, y) and moves it to tile (toX, toY).</summary>
+        static void Move(Steps s, int x, int y, int toX, int toY)
+        {
+            s.Do(T + "[" + x + "," + y + "].tileGO.groundUnitGO.SelectUnit(true)");
+            s.Do("MapGO.clickedTile = " + T + "[" + toX + "," + toY + "].tileGO");
+            s.Do("MapGO.selectedUnitGO.MoveUnitToTile()");
+            s.Do("wait 2");
         }
 
         /// <summary>Our fighter flies next to the enemy fighter and attacks it.</summary>
@@ -142,6 +151,17 @@ namespace Game.Tests
             Assert.True(fighter.unit.XP > 0);
             Assert.Equal(ammo - 1, fighter.unit.CurrAmmo);
             Assert.True(fighter.unit.HasAttacked);
+
+            // A warship fires at an enemy ship: our destroyer sails next to the enemy destroyer.
+            var destroyer = Tile(2, 0).groundUnitGO;
+            int shipHp = Tile(9, 0).groundUnitGO.unit.CurrHP;
+            Move(s, 2, 0, 8, 0);
+            s.Do(T + "[8,0].tileGO.groundUnitGO.SelectUnit(true)");
+            Assert.Contains(Tile(9, 0).gameObject, MapGO.listOfTargetedUnit);
+            AttackWithTheSelectedUnit(s, 9, 0, "groundUnitGO");
+            s.Do("wait 1");
+            Assert.True(destroyer.unit.FinalDamage > 0);
+            Assert.Equal(shipHp - destroyer.unit.FinalDamage, Tile(9, 0).groundUnitGO.unit.CurrHP);
         }
 
         [Fact]
@@ -838,7 +858,8 @@ namespace Game.Tests
             var s = NewGame();
             var tank = Tile(4, 4).groundUnitGO;
             var enemy = Tile(7, 4).groundUnitGO;
-            // Test setting: our tank stands on the bridge, facing an enemy tank all but destroyed.
+            // Test setting: our tank reached the bridge in an earlier turn (a tank that drives two
+            // tiles cannot attack in the same turn), facing an enemy tank all but destroyed.
             Place(tank, Tile(6, 4));
             enemy.unit.CurrHP = 1;
             s.Do(T + "[6,4].tileGO.groundUnitGO.SelectUnit(true)");
@@ -888,11 +909,11 @@ namespace Game.Tests
         public void AGroundUnitOutOfAmmunitionRetreatsAwayFromItsAttacker()
         {
             var s = NewGame();
-            var tank = Tile(4, 4).groundUnitGO;
             var enemy = Tile(7, 4).groundUnitGO;
-            // Test setting: our tank stands on the bridge; the enemy tank in front has fired its last shell.
-            Place(tank, Tile(6, 4));
+            // Test setting: the enemy tank beyond the bridge has fired its last shell. Our AT gun
+            // drives onto the bridge.
             enemy.unit.CurrAmmo = 0;
+            Move(s, 4, 3, 6, 4);
             s.Do(T + "[6,4].tileGO.groundUnitGO.SelectUnit(true)");
             AttackWithTheSelectedUnit(s, 7, 4, "groundUnitGO");
             s.Do("wait 2");
@@ -989,13 +1010,14 @@ namespace Game.Tests
             var me = Turns.currPlayer;
             var enemyPlayer = GameData.GetInstance().listOfPlayers[1];
             var enemy = Tile(7, 4).groundUnitGO;
-            // Test setting: the enemy tank, out of shells, is encircled: our tank on the bridge, our
-            // infantry and AT gun on the open tiles around it (the mountain and the river close the rest).
-            Place(Tile(4, 4).groundUnitGO, Tile(6, 4));
+            // Our AT gun drives onto the bridge. Test setting: the enemy tank, out of shells, is
+            // encircled: our infantry and tank on the open tiles around it (the mountain and the
+            // river close the rest).
+            Move(s, 4, 3, 6, 4);
             Place(Tile(7, 3).groundUnitGO, Tile(8, 2));
             Place(Tile(2, 3).groundUnitGO, Tile(7, 3));
             Place(Tile(2, 4).groundUnitGO, Tile(8, 4));
-            Place(Tile(4, 3).groundUnitGO, Tile(8, 3));
+            Place(Tile(4, 4).groundUnitGO, Tile(8, 3));
             enemy.unit.CurrAmmo = 0;
             s.Do(T + "[6,4].tileGO.groundUnitGO.SelectUnit(true)");
             AttackWithTheSelectedUnit(s, 7, 4, "groundUnitGO");

@@ -48,15 +48,17 @@ static class Tiles
             for (int n = 1; n <= 9; n++)
                 list.Add(Rail(T("Railroad" + n, "Road", "FilterRailroad", season, mp: 1, dm: 0)));
 
-            // Rivers and bridges.
+            // Rivers and bridges. A bridge carries its road over the river, so its Type is "Road":
+            // the movement code stops a ground unit at a River tile whatever its Bridge flag, and at
+            // a bridge only once the bridge is destroyed (IsBridgeDestroyed).
             list.Add(T("River", "River", "FilterRiver", season, mp: 4, dm: -10));
             for (int n = 1; n <= 9; n++)
                 list.Add(T("River" + n, "River", "FilterRiver", season, mp: 4, dm: -10));
-            list.Add(Bridge(T("River2Bridge", "River", "FilterRoadBridge", season, mp: 1, dm: 0)));
+            list.Add(Bridge(T("River2Bridge", "Road", "FilterRoadBridge", season, mp: 1, dm: 0)));
             for (int n = 1; n <= 3; n++)
-                list.Add(Bridge(T("Bridge" + n, "River", "FilterRoadBridge", season, mp: 1, dm: 0)));
+                list.Add(Bridge(T("Bridge" + n, "Road", "FilterRoadBridge", season, mp: 1, dm: 0)));
             for (int n = 1; n <= 3; n++)
-                list.Add(Rail(Bridge(T("RailroadBridge" + n, "River", "FilterRailroadBridge", season, mp: 1, dm: 0))));
+                list.Add(Rail(Bridge(T("RailroadBridge" + n, "Road", "FilterRailroadBridge", season, mp: 1, dm: 0))));
 
             // Victory points: towns, industry, airports, harbours (income per turn, manpower).
             // Income is set against the unit prices (Unit.CalculateAndSetUnitPrice: about 150 to

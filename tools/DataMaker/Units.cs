@@ -127,14 +127,17 @@ static class Units
 
         // ---- Ships
         yield return With(U(c, "Patrol boat", "Boat", "FilterBoat", s: 6, h: 6, a: 3, arm: 3, hp: 45, mp: 8, rng: 1, vis: 3, ammo: 6, fuel: 40),
-            u => { u.IsPatrolBoat = true; });
+            u => { u.IsPatrolBoat = true; u.CanAttackShips = true; });
         yield return With(U(c, "Destroyer", "Boat", "FilterBoat", s: 10, h: 14, a: 8, arm: 5, hp: 70, mp: 8, rng: 1, vis: 4, ammo: 8, fuel: 60),
-            u => { u.IsDestroyer = true; u.HasSonar = true; u.CanLayMines = true; });
+            u => { u.IsDestroyer = true; u.HasSonar = true; u.CanLayMines = true; u.CanAttackShips = true; });
         yield return With(U(c, "Submarine", "Boat", "FilterBoat", s: 4, h: 22, a: 0, arm: 3, hp: 55, mp: 6, rng: 1, vis: 3, ammo: 6, fuel: 80),
-            u => { u.IsSubmarine = true; u.HasTorpedo = true; });
-        yield return U(c, "Light cruiser", "Boat", "FilterBoat", s: 14, h: 18, a: 10, arm: 10, hp: 90, mp: 7, rng: 2, vis: 4, ammo: 8, fuel: 70);
-        yield return U(c, "Heavy cruiser", "Boat", "FilterBoat", s: 16, h: 22, a: 10, arm: 15, hp: 110, mp: 7, rng: 2, vis: 4, ammo: 8, fuel: 70);
-        yield return U(c, "Battleship", "Boat", "FilterBoat", s: 24, h: 30, a: 12, arm: 20, hp: 150, mp: 6, rng: 3, vis: 4, ammo: 8, fuel: 80);
+            u => { u.IsSubmarine = true; u.HasTorpedo = true; u.CanAttackShips = true; });
+        yield return With(U(c, "Light cruiser", "Boat", "FilterBoat", s: 14, h: 18, a: 10, arm: 10, hp: 90, mp: 7, rng: 2, vis: 4, ammo: 8, fuel: 70),
+            u => { u.CanAttackShips = true; });
+        yield return With(U(c, "Heavy cruiser", "Boat", "FilterBoat", s: 16, h: 22, a: 10, arm: 15, hp: 110, mp: 7, rng: 2, vis: 4, ammo: 8, fuel: 70),
+            u => { u.CanAttackShips = true; });
+        yield return With(U(c, "Battleship", "Boat", "FilterBoat", s: 24, h: 30, a: 12, arm: 20, hp: 150, mp: 6, rng: 3, vis: 4, ammo: 8, fuel: 80),
+            u => { u.CanAttackShips = true; });
         yield return With(U(c, "Aircraft carrier", "Boat", "FilterBoat", s: 2, h: 2, a: 10, arm: 10, hp: 130, mp: 6, rng: 1, vis: 5, ammo: 6, fuel: 80),
             u => { u.IsCarrier = true; u.CanCatapultPlanes = true; });
         yield return With(U(c, "Supply ship", "Boat", "FilterBoat", s: 0, h: 0, a: 0, arm: 2, hp: 60, mp: 6, rng: 1, vis: 2, ammo: 0, fuel: 80),
