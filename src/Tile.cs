@@ -40,8 +40,8 @@ public class Tile
 	[NonSerialized] public short? landAreaIndex;
 	[NonSerialized] public short? seaAreaIndex;
 	[NonSerialized] public short? riverAreaIndex;
-	public short PosX;
-	public short PosY;
+	[NonSerialized] public short PosX;
+	[NonSerialized] public short PosY;
 	[NonSerialized] public bool isFrozen;
 	[NonSerialized] public bool isBorderHex;
 	[NonSerialized] public List<Tile> neighbours;
