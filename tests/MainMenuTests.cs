@@ -345,38 +345,24 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LeaderboardShowsTheScoreThatTheGameUploadsInTheMainMenu()
-        {
-            var s = Play.Start();
-            s.Do("frames 5");
-            s.Do("SteamManager.instance.AddPlayerStat(\"Most AA kills\", 2)");
-            SteamManager.instance.GetPlayerStatInt("Most AA kills", out int kills);
-            // Back in the main menu, the game uploads each stat to the leaderboard of the same name.
-            s.Do("scene MainMenu");
-            s.Do("frames 5");
-            s.Do("MainMenu.OpenLeaderboardPanel()");
-            Assert.Equal(77, s.Get<int>("LeaderboardGO.listOfScenarios_Parent.childCount"));
-            s.Do("LeaderboardGO.listOfScenarios_Parent.Find(\"Most AA kills\").GetComponent(UnityEngine.UI.Button).onClick.Invoke()");
-            Assert.Equal("Kills", s.Get<string>("LeaderboardGO.columnValues_text.text"));
-            const string Row = "LeaderboardGO.leaderboard_parent.GetChild(0).GetComponent(LeaderboardEntryUI)";
-            Assert.Equal(kills.ToString(), s.Get<string>(Row + "._score_text.text"));
-            Assert.Equal(Steamworks.SteamFriends.GetPersonaName(), s.Get<string>(Row + "._playerName_text.text"));
-        }
-
-        [Fact]
-        public void StatRaisedIsKeptAtTheNextStartAndReachesItsLeaderboard()
+        public void StatRaisedIsKeptAtTheNextStartAndTheGameUploadsItToItsLeaderboard()
         {
             var s = Play.Start();
             Assert.Equal("v " + MainMenu.MULTIPLAYER_VERSION, s.Get<string>("MainMenu.gameVersion_text.text"));
             SteamManager.instance.GetPlayerStatInt("Most AA kills", out int before);
             s.Do("SteamManager.instance.AddPlayerStat(\"Most AA kills\", 3)");
+            // At the next start the stat is still there, and the main menu uploads each stat to the leaderboard of the same name.
             s = Play.Restart();
             s.Do("frames 5");
             SteamManager.instance.GetPlayerStatInt("Most AA kills", out int after);
             Assert.Equal(before + 3, after);
             s.Do("MainMenu.OpenLeaderboardPanel()");
+            Assert.Equal(77, s.Get<int>("LeaderboardGO.listOfScenarios_Parent.childCount"));
             s.Do("LeaderboardGO.listOfScenarios_Parent.Find(\"Most AA kills\").GetComponent(UnityEngine.UI.Button).onClick.Invoke()");
-            Assert.Equal(after.ToString(), s.Get<string>("LeaderboardGO.leaderboard_parent.GetChild(0).GetComponent(LeaderboardEntryUI)._score_text.text"));
+            Assert.Equal("Kills", s.Get<string>("LeaderboardGO.columnValues_text.text"));
+            const string Row = "LeaderboardGO.leaderboard_parent.GetChild(0).GetComponent(LeaderboardEntryUI)";
+            Assert.Equal(after.ToString(), s.Get<string>(Row + "._score_text.text"));
+            Assert.Equal(Steamworks.SteamFriends.GetPersonaName(), s.Get<string>(Row + "._playerName_text.text"));
         }
 
         [Fact]
