@@ -42,8 +42,6 @@ namespace Photon.Chat
 
     public class ChatChannel
     {
-        public ChatChannel(string name) { Name = name; }
-        public string Name { get; }
         public HashSet<string> Subscribers { get; } = new HashSet<string>();
     }
 
@@ -128,7 +126,7 @@ namespace Photon.Chat
             KeyValuePair<string, object>[] history = c.History.Skip(messagesFromHistory < 0 ? 0 : Math.Max(0, c.History.Count - messagesFromHistory)).ToArray();
             events.Enqueue(() =>
             {
-                ChatChannel local = new ChatChannel(channel);
+                ChatChannel local = new ChatChannel();
                 if (c.PublishSubscribers) local.Subscribers.UnionWith(subscribers);
                 PublicChannels[channel] = local;
                 listener.OnSubscribed(new[] { channel }, new[] { true });

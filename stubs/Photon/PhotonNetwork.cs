@@ -238,7 +238,6 @@ namespace Photon.Pun
         // ---- scenes ----
 
         public static void LoadLevel(int levelNumber) { SceneManager.LoadScene(levelNumber); }
-        public static void LoadLevel(string levelName) { SceneManager.LoadScene(levelName); }
     }
 
     /// <summary>Delivers the queued network callbacks from its Update (a DontDestroyOnLoad object, made on first use).</summary>

@@ -87,7 +87,6 @@ namespace Photon.Pun
         public virtual void OnPlayerEnteredRoom(Photon.Realtime.Player newPlayer) { }
         public virtual void OnPlayerLeftRoom(Photon.Realtime.Player otherPlayer) { }
         public virtual void OnMasterClientSwitched(Photon.Realtime.Player newMasterClient) { }
-        public virtual void OnRoomPropertiesUpdate(Hashtable propertiesThatChanged) { }
         public virtual void OnPlayerPropertiesUpdate(Photon.Realtime.Player targetPlayer, Hashtable changedProps) { }
     }
 }

@@ -63,15 +63,6 @@ namespace Photon.Realtime
         public int EmptyRoomTtl { get; set; }
         public override int PlayerCount { get { return Players.Count; } }
 
-        /// <summary>Merges the properties (a null value removes its key); OnRoomPropertiesUpdate follows on a later frame.</summary>
-        public bool SetCustomProperties(Hashtable propertiesToSet)
-        {
-            if (propertiesToSet == null || propertiesToSet.Count == 0) return false;
-            Hashtable changed = Player.Merge(CustomProperties, propertiesToSet);
-            PhotonNetwork.Callback(t => t.OnRoomPropertiesUpdate(changed));
-            return true;
-        }
-
         /// <summary>What a lobby lists of this room: a copy, with only the properties listed for the lobby.</summary>
         internal RoomInfo ToInfo(bool removed)
         {

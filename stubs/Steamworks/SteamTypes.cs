@@ -84,11 +84,7 @@ namespace Steamworks
         public byte m_bLeaderboardFound;
     }
 
-    public struct LeaderboardScoreUploaded_t
-    {
-        public byte m_bSuccess;
-        public SteamLeaderboard_t m_hSteamLeaderboard;
-    }
+    public struct LeaderboardScoreUploaded_t { }
 
     public struct LeaderboardScoresDownloaded_t
     {
@@ -99,7 +95,6 @@ namespace Steamworks
 
     public struct SteamUGCQueryCompleted_t
     {
-        public UGCQueryHandle_t m_handle;
         public EResult m_eResult;
         public uint m_unNumResultsReturned;
         public uint m_unTotalMatchingResults;
@@ -174,12 +169,6 @@ namespace Steamworks
             if (m_hAPICall != 0) SteamCalls.Handlers.Remove(m_hAPICall);
             m_hAPICall = hAPICall.m_SteamAPICall;
             if (m_hAPICall != 0) SteamCalls.Handlers[m_hAPICall] = result => { m_hAPICall = 0; m_Func?.Invoke((T)result, false); };
-        }
-
-        public void Cancel()
-        {
-            if (m_hAPICall != 0) SteamCalls.Handlers.Remove(m_hAPICall);
-            m_hAPICall = 0;
         }
     }
 

@@ -92,7 +92,6 @@ namespace Steamworks
             bool ok = s_queries.TryGetValue(handle.m_UGCQueryHandle, out Query q);
             return SteamCalls.Finished(new SteamUGCQueryCompleted_t
             {
-                m_handle = handle,
                 m_eResult = ok ? EResult.k_EResultOK : EResult.k_EResultFail,
                 m_unNumResultsReturned = ok ? (uint)q.Results.Count : 0,
                 m_unTotalMatchingResults = ok ? q.Total : 0,

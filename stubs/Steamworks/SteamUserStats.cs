@@ -185,11 +185,7 @@ namespace Steamworks
                     entry.Score = nScore;
                 SteamStandIn.WriteJson(BoardsPath(), file);
             }
-            return SteamCalls.Finished(new LeaderboardScoreUploaded_t
-            {
-                m_bSuccess = (byte)(board == null ? 0 : 1),
-                m_hSteamLeaderboard = hSteamLeaderboard,
-            });
+            return SteamCalls.Finished(new LeaderboardScoreUploaded_t());
         }
 
         /// <summary>Downloads ranks nRangeStart..nRangeEnd (global, 1-based) or, around the user, the user's rank plus the offsets.</summary>

@@ -44,18 +44,13 @@ namespace UnityEngine
                 if (File.Exists(Path.Combine(d.FullName, "Game.csproj"))) return d.FullName;
             return null;
         }
-        public static string dataPath => Path.Combine(Path.GetDirectoryName(streamingAssetsPath.TrimEnd('/', '\\')) ?? ".", "Data");
         public static string version { get; set; } = Environment.GetEnvironmentVariable("GAME_VERSION") ?? "1.0";
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isEditor => false;
         public static bool isFocused => true;
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static void Quit() => Engine.Quit();
         public static void OpenURL(string url) => Console.WriteLine("[OpenURL] " + url);
     }
-
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, LinuxPlayer = 13 }
 
     public class UnityException : Exception
     {
@@ -67,20 +62,12 @@ namespace UnityEngine
     {
         static void Write(string kind, object message) => Console.WriteLine("[" + kind + "] " + (message ?? "Null"));
         public static void Log(object message) => Write("Log", message);
-        public static void Log(object message, Object context) => Write("Log", message);
         public static void LogWarning(object message) => Write("Warning", message);
-        public static void LogWarning(object message, Object context) => Write("Warning", message);
         public static void LogError(object message) => Write("Error", message);
         public static void LogError(object message, Object context) => Write("Error", message);
         public static void LogException(Exception exception) => Write("Exception", Trim(exception));
-        public static void LogException(Exception exception, Object context) => LogException(exception);
         // The frames of the stand-in's own reflection calls are left out, as the engine's console does.
         static string Trim(Exception e) => e == null ? null : string.Join("\n", e.ToString().Split('\n').Where(l => !l.Contains(" System.Reflection.") && !l.Contains(" UnityEngine.StandIn.") && !l.Contains(" InvokeStub_")));
-        public static void LogFormat(string format, params object[] args) => Write("Log", string.Format(format, args));
-        public static void Assert(bool condition) { if (!condition) Write("Assert", "Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) Write("Assert", message); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) { }
     }
 
     public enum FullScreenMode { ExclusiveFullScreen = 0, FullScreenWindow = 1, MaximizedWindow = 2, Windowed = 3 }
@@ -101,10 +88,8 @@ namespace UnityEngine
         public static int width { get; private set; } = last[0];
         public static int height { get; private set; } = last[1];
         public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
-        public static bool fullScreen { get => fullScreenMode != FullScreenMode.Windowed; set => fullScreenMode = value ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed; }
         public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
         public static Resolution[] resolutions => new[] { (1280, 720), (1600, 900), (1920, 1080) }.Select(r => new Resolution { width = r.Item1, height = r.Item2, refreshRate = 60 }).ToArray();
-        public static void SetResolution(int w, int h, bool fullscreen) => SetResolution(w, h, fullscreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed);
         public static void SetResolution(int w, int h, FullScreenMode mode) { width = w; height = h; fullScreenMode = mode; File.WriteAllText(Kept, w + "x" + h); }
     }
 

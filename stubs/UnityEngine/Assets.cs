@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.Sprite, Texture, Texture2D, RenderTexture, Material, Shader, Font, AudioClip, TextAsset): assets that keep their values.
+// Stand-in for the Unity engine (UnityEngine.Sprite, Texture, Texture2D, RenderTexture, Material, Shader, AudioClip): assets that keep their values.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -11,28 +11,18 @@ namespace UnityEngine
         internal int w = 2, h = 2;
         public virtual int width { get => w; set => w = value; }
         public virtual int height { get => h; set => h = value; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     public sealed class Texture2D : Texture
     {
         Color[] px;
-        public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
         Texture2D() { }
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) { w = width; h = height; format = textureFormat; }
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) { w = width; h = height; }
         Color[] Pixels => px ??= new Color[w * h];
 
         public Color GetPixel(int x, int y) => Pixels[Math.Clamp(y, 0, h - 1) * w + Math.Clamp(x, 0, w - 1)];
-        public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < w && y < h) Pixels[y * w + x] = c; }
-        public Color[] GetPixels() => (Color[])Pixels.Clone();
-        public Color[] GetPixels(int x, int y, int bw, int bh) { var r = new Color[bw * bh]; for (int j = 0; j < bh; j++) for (int i = 0; i < bw; i++) r[j * bw + i] = GetPixel(x + i, y + j); return r; }
-        public void SetPixels(Color[] colors) { Array.Copy(colors, Pixels, Math.Min(colors.Length, Pixels.Length)); }
-        public void SetPixels(int x, int y, int bw, int bh, Color[] colors) { for (int j = 0; j < bh; j++) for (int i = 0; i < bw; i++) SetPixel(x + i, y + j, colors[j * bw + i]); }
         public void Compress(bool highQuality) { }
-        public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
         public bool Reinitialize(int width, int height) { w = width; h = height; px = null; return true; }
 
         // Reads the size from a PNG (IHDR) or JPEG (SOF) header; the pixels stay blank.
@@ -43,7 +33,6 @@ namespace UnityEngine
             if (data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
             {
                 Reinitialize(BE(data, 16), BE(data, 20));
-                format = TextureFormat.RGBA32;
                 return true;
             }
             if (data[0] == 0xFF && data[1] == 0xD8)
@@ -55,7 +44,6 @@ namespace UnityEngine
                     if (m >= 0xC0 && m <= 0xCF && m != 0xC4 && m != 0xC8 && m != 0xCC)
                     {
                         Reinitialize(data[i + 7] << 8 | data[i + 8], data[i + 5] << 8 | data[i + 6]);
-                        format = TextureFormat.RGB24;
                         return true;
                     }
                     i += 2 + len;
@@ -64,18 +52,6 @@ namespace UnityEngine
             return false;
         }
         static int BE(byte[] d, int o) => d[o] << 24 | d[o + 1] << 16 | d[o + 2] << 8 | d[o + 3];
-
-        public byte[] EncodeToPNG()
-        {
-            var raw = new MemoryStream();
-            var p = Pixels;
-            for (int y = h - 1; y >= 0; y--)
-            {
-                raw.WriteByte(0);
-                for (int x = 0; x < w; x++) { Color32 c = p[y * w + x]; raw.WriteByte(c.r); raw.WriteByte(c.g); raw.WriteByte(c.b); raw.WriteByte(c.a); }
-            }
-            return Png.Encode(w, h, raw.ToArray());
-        }
     }
 
     internal static class Png
@@ -123,15 +99,12 @@ namespace UnityEngine
     public sealed class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; } = 100f;
-        Sprite() { texture = new Texture2D(2, 2); rect = new Rect(0, 0, 2, 2); pivot = new Vector2(1, 1); }
+        Sprite() { texture = new Texture2D(2, 2); }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
             if (texture is null) throw new ArgumentNullException(nameof(texture));
-            return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, name = texture.name };
+            return new Sprite { texture = texture, name = texture.name };
         }
     }
 
@@ -149,37 +122,15 @@ namespace UnityEngine
         public Material(Material source) { shader = source.shader; name = source.name; foreach (var kv in source.props) props[kv.Key] = kv.Value; }
         public Shader shader { get; set; }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
         T Get<T>(string n, T d) => props.TryGetValue(n, out var v) && v is T t ? t : d;
         public void SetColor(string n, Color c) => props[n] = c;
         public Color GetColor(string n) => Get(n, Color.white);
-        public void SetFloat(string n, float v) => props[n] = v;
-        public float GetFloat(string n) => Get(n, 0f);
-        public void SetTexture(string n, Texture t) => props[n] = t;
-        public Texture GetTexture(string n) => Get<Texture>(n, null);
-    }
-
-    public class Font : Object
-    {
-        public Font() { }
     }
 
     public sealed class AudioClip : Object
     {
         AudioClip() { }
-        public float length { get; internal set; }
-        public int samples { get; internal set; }
-        public int channels { get; internal set; } = 2;
-        public int frequency { get; internal set; } = 44100;
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, length = (float)lengthSamples / frequency };
-    }
-
-    public class TextAsset : Object
-    {
-        string t = "";
-        public TextAsset() { }
-        public string text => t;
-        public override string ToString() => text;
+            new AudioClip { name = name };
     }
 }

@@ -1,6 +1,5 @@
-// Stand-in for the Unity engine (Renderer, SpriteRenderer, LineRenderer, Plane, Ray, Camera, AudioSource, Animator, CanvasGroup): components that keep their values and render nothing.
+// Stand-in for the Unity engine (Renderer, SpriteRenderer, LineRenderer, Plane, Ray, Camera, AudioSource, Animator): components that keep their values and render nothing.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -9,14 +8,12 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         Material mat;
         public Material material { get => mat ??= new Material(Shader.Find("Sprites/Default")); set => mat = value; }
-        public int sortingOrder { get; set; }
     }
 
     public sealed class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
         public Vector2 size { get; set; } = Vector2.one;
     }
     public sealed class LineRenderer : Renderer
@@ -28,15 +25,11 @@ namespace UnityEngine
             if (index < 0 || index >= pts.Length) { Debug.LogError("LineRenderer.SetPosition index out of bounds!"); return; }
             pts[index] = p;
         }
-        public Vector3 GetPosition(int index) => pts[index];
         public void SetPositions(Vector3[] positions) { for (int i = 0; i < Math.Min(positions.Length, pts.Length); i++) pts[i] = positions[i]; }
         public int GetPositions(Vector3[] positions) { int n = Math.Min(positions.Length, pts.Length); Array.Copy(pts, positions, n); return n; }
         public Color startColor { get; set; } = Color.white;
         public Color endColor { get; set; } = Color.white;
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
         public float widthMultiplier { get; set; } = 1f;
-        public bool useWorldSpace { get; set; } = true;
         public bool loop { get; set; }
     }
 
@@ -78,7 +71,6 @@ namespace UnityEngine
             }
         }
         public float orthographicSize { get; set; } = 5f;
-        public float fieldOfView { get; set; } = 60f;
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
         public int pixelWidth => Screen.width;
         public int pixelHeight => Screen.height;
@@ -97,7 +89,6 @@ namespace UnityEngine
         public Vector3 ScreenToViewportPoint(Vector3 p) => new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z);
         public Vector3 ViewportToScreenPoint(Vector3 p) => new Vector3(p.x * pixelWidth, p.y * pixelHeight, p.z);
         public Vector3 WorldToViewportPoint(Vector3 w) => ScreenToViewportPoint(WorldToScreenPoint(w));
-        public Vector3 ViewportToWorldPoint(Vector3 p) => ScreenToWorldPoint(ViewportToScreenPoint(p));
         public Ray ScreenPointToRay(Vector3 p) { var w = ScreenToWorldPoint(p); w.z = transform.position.z; return new Ray(w, Vector3.forward); }
         public Ray ViewportPointToRay(Vector3 p) => ScreenPointToRay(ViewportToScreenPoint(p));
     }
@@ -108,36 +99,17 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
-        public float time { get; set; }
         public bool isPlaying => playing && !paused;
-        public void Play() { playing = clip != null; paused = false; time = 0f; }
+        public void Play() { playing = clip != null; paused = false; }
         public void Pause() => paused = true;
         public void UnPause() => paused = false;
-        public void Stop() { playing = false; paused = false; time = 0f; }
+        public void Stop() { playing = false; paused = false; }
         public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 
     public sealed class Animator : Behaviour
     {
-        readonly Dictionary<string, object> pars = new Dictionary<string, object>();
         public bool keepAnimatorStateOnDisable { get; set; }
-        public string lastPlayed { get; private set; }
-        public void Play(string stateName) => lastPlayed = stateName;
-        public void Play(string stateName, int layer) => lastPlayed = stateName;
-        public void Play(string stateName, int layer, float normalizedTime) => lastPlayed = stateName;
-        public void SetTrigger(string name) => pars[name] = true;
-        public void SetBool(string name, bool v) => pars[name] = v;
-        public bool GetBool(string name) => pars.TryGetValue(name, out var v) && v is bool b && b;
-        public void SetInteger(string name, int v) => pars[name] = v;
-        public void SetFloat(string name, float v) => pars[name] = v;
-    }
-
-    public sealed class CanvasGroup : Behaviour
-    {
-        public float alpha { get; set; } = 1f;
-        public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
+        public void Play(string stateName) { }
     }
 }

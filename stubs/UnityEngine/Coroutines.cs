@@ -11,11 +11,10 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator Routine;
-        internal string Method;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done, atEndOfFrame;
         internal int waitFrame = -1;
-        internal float waitTime = -1f, waitRealtime = -1f;
+        internal float waitTime = -1f;
         internal object waitFor;
     }
 
@@ -25,7 +24,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -50,31 +48,16 @@ namespace UnityEngine
             }
         }
     }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => !predicate();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
-    }
 
     public class AsyncOperation : YieldInstruction
     {
         internal bool _done;
-        internal float _progress;
         public bool isDone => _done;
-        public float progress => _done ? 1f : _progress;
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
         public event Action<AsyncOperation> completed;
         internal void Complete()
         {
-            _done = true; _progress = 1f;
+            _done = true;
             try { completed?.Invoke(this); } catch (Exception e) { Debug.LogException(e); }
         }
     }

@@ -87,14 +87,11 @@ namespace UnityEngine.StandIn
             if (d == null) throw new ArgumentException("Scene '" + nameOrIndex + "' couldn't be loaded because it has not been added to the build settings");
             return d;
         }
-        internal static int Count => defs.Count;
-        internal static Def ByIndex(int i) => defs.FirstOrDefault(x => x.index == i);
         // The game's SceneManager.LoadScene loads at the end of the frame, as in Unity; the host's own load is at once.
         internal static AsyncOperation Request(string nameOrIndex, AsyncOperation op, bool now = false)
         {
             var d = Get(nameOrIndex);
             if (op == null && now && !Runtime.inFrame && !loading) { Load(d); return null; }
-            if (op != null) op._progress = 0.9f;
             pending = (d, op, Time.frameCount);
             return op;
         }

@@ -34,7 +34,6 @@ namespace UnityEngine
         public bool activeInHierarchy => !asset && ActiveInTree;
         // Active along the parent chain; a prefab asset is active in its own tree but never in the scene.
         internal bool ActiveInTree => active && (tr._parent == null || tr._parent.go.ActiveInTree);
-        public SceneManagement.Scene scene => SceneManagement.SceneManager.GetActiveScene();
         public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool value)
@@ -55,8 +54,7 @@ namespace UnityEngine
             if (type == typeof(Transform)) return tr;
             if (type == typeof(RectTransform)) return MakeRect();
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var rt in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (rt != null && !rt.IsAbstract && Find(rt) == null) AddComponent(rt);
+                if (rc.m_Type0 != null && !rc.m_Type0.IsAbstract && Find(rc.m_Type0) == null) AddComponent(rc.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
             comps.Add(c);
@@ -94,9 +92,7 @@ namespace UnityEngine
         public T GetComponent<T>() => (T)(object)FindOrAdd(typeof(T));
         public Component GetComponent(Type type) => FindOrAdd(type);
         public bool TryGetComponent<T>(out T component) { component = (T)(object)Find(typeof(T)); return component != null; }
-        public bool TryGetComponent(Type type, out Component component) { component = Find(type); return component != null; }
         public T[] GetComponents<T>() => comps.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
-        public Component[] GetComponents(Type type) => comps.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray();
 
         internal IEnumerable<GameObject> Walk(bool includeInactive)
         {
@@ -115,9 +111,7 @@ namespace UnityEngine
         }
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => Walk(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
-        public Component[] GetComponentsInChildren(Type t, bool includeInactive = false) => Walk(includeInactive).SelectMany(g => g.GetComponents(t)).ToArray();
         public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
-        public T GetComponentInParent<T>(bool includeInactive) => (T)(object)GetComponentInParent(typeof(T));
         public Component GetComponentInParent(Type t)
         {
             for (var x = tr; x != null; x = x.parent) { var c = x.gameObject.Find(t); if (c != null) return c; }
@@ -145,8 +139,6 @@ namespace UnityEngine
             }
             return Runtime.LiveObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
-        public static GameObject FindWithTag(string tag) => Runtime.LiveObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Runtime.LiveObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
     }
 
 }

@@ -17,10 +17,6 @@ namespace UnityEngine
         internal static void Reset() { queued.Clear(); down.Clear(); up.Clear(); mouse = Middle; }
 
         public static Vector3 mousePosition => mouse;
-        public static Vector2 mouseScrollDelta => Vector2.zero;
-        public static bool anyKey { get { return down.Count > 0; } }
-        public static bool anyKeyDown { get { return down.Count > 0; } }
-        public static string inputString => "";
         public static bool GetKey(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key) && !down.Contains(key); }

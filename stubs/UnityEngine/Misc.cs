@@ -36,7 +36,6 @@ namespace UnityEngine
             o.name = name;
             return o;
         }
-        public static T[] LoadAll<T>(string path) where T : Object => new T[0];
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
     }
 
@@ -57,7 +56,6 @@ namespace UnityEngine
 
     public static class ScreenCapture
     {
-        public static void CaptureScreenshot(string filename) => CaptureScreenshot(filename, 1);
         public static void CaptureScreenshot(string filename, int superSize)
         {
             try
@@ -68,7 +66,6 @@ namespace UnityEngine
             }
             catch (Exception e) { Debug.LogException(e); }
         }
-        public static Texture2D CaptureScreenshotAsTexture() => new Texture2D(Screen.width, Screen.height);
     }
 
     public static class RectTransformUtility

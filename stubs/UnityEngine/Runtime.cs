@@ -21,7 +21,6 @@ namespace UnityEngine.StandIn
 
         internal static void Register(GameObject g) => objects.Add(g);
         internal static IEnumerable<GameObject> LiveObjects() { foreach (var g in objects.ToArray()) if (!g.destroyed) yield return g; }
-        internal static int RootIndex(GameObject g) => objects.Where(o => !o.destroyed && o.tr._parent == null).ToList().IndexOf(g);
         internal static void MakeLive(GameObject g)
         {
             foreach (var x in g.Walk(true)) if (x.asset) { x.asset = false; Register(x); }
@@ -147,16 +146,11 @@ namespace UnityEngine.StandIn
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = owner, Routine = routine, Method = MethodName(routine) };
+            var co = new Coroutine { owner = owner, Routine = routine };
             co.stack.Push(routine);
             coroutines.Add(co);
             Step(co);
             return co;
-        }
-        static string MethodName(IEnumerator e)
-        {
-            var n = e.GetType().Name;
-            return n.StartsWith("<") && n.IndexOf('>') > 1 ? n.Substring(1, n.IndexOf('>') - 1) : n;
         }
         internal static void StopCoroutines(MonoBehaviour owner, Func<Coroutine, bool> which)
         {
@@ -218,8 +212,6 @@ namespace UnityEngine.StandIn
             if (rate == 0f) rate = 0.0001f;
             invokes.Add(new Inv { owner = owner, method = method, at = Time.time + time, rate = rate });
         }
-        internal static void CancelInvoke(MonoBehaviour owner, string method) => invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-        internal static bool IsInvoking(MonoBehaviour owner, string method) => invokes.Any(i => i.owner == (object)owner && (method == null || i.method == method));
         static void RunInvokes()
         {
             foreach (var i in invokes.ToArray())

@@ -8,16 +8,9 @@ namespace UnityEngine
         public static float timeScale { get => _timeScale; set => _timeScale = value < 0f ? 0f : value; }
         public static float deltaTime { get; private set; } = Step;
         public static float unscaledDeltaTime => Step;
-        public static float smoothDeltaTime => deltaTime;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float fixedTime => time;
-        public static float timeSinceLevelLoad => time;
         public static float realtimeSinceStartup => unscaledTime;
-        public static double timeAsDouble => time;
         public static int frameCount { get; private set; }
 
         internal static void BeginFrame()

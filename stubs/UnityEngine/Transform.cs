@@ -1,20 +1,16 @@
 // Stand-in for the Unity engine (UnityEngine.Transform, RectTransform): hierarchy, positions, rotations, scales.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-    public enum Space { World = 0, Self = 1 }
-
     public class Transform : Component, IEnumerable
     {
         internal Transform _parent;
         internal readonly List<Transform> children = new List<Transform>();
         internal Vector3 lpos, lscale = Vector3.one;
         internal Quaternion lrot = Quaternion.identity;
-        public bool hasChanged { get; set; }
 
         internal void TakeOver(Transform old)
         {
@@ -63,25 +59,12 @@ namespace UnityEngine
             }
             return cur;
         }
-        public Transform FindChild(string n) => Find(n);
-        public int GetSiblingIndex() => _parent == null ? Runtime.RootIndex(go) : _parent.children.IndexOf(this);
-        public void SetSiblingIndex(int i)
-        {
-            if (_parent == null) return;
-            _parent.children.Remove(this);
-            _parent.children.Insert(Math.Max(0, Math.Min(i, _parent.children.Count)), this);
-        }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null, true); }
         public Transform root { get { var t = this; while (t._parent != null) t = t._parent; return t; } }
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t._parent) if (t == p) return true; return false; }
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
-        public Vector3 localPosition { get => lpos; set { lpos = value; hasChanged = true; } }
-        public Quaternion localRotation { get => lrot; set { lrot = value; hasChanged = true; } }
-        public Vector3 localScale { get => lscale; set { lscale = value; hasChanged = true; } }
-        public Vector3 localEulerAngles { get => lrot.eulerAngles; set => localRotation = Quaternion.Euler(value); }
+        public Vector3 localPosition { get => lpos; set => lpos = value; }
+        public Quaternion localRotation { get => lrot; set => lrot = value; }
+        public Vector3 localScale { get => lscale; set => lscale = value; }
         public Vector3 position
         {
             get => _parent == null ? lpos : _parent.TransformPoint(lpos);
@@ -94,56 +77,23 @@ namespace UnityEngine
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => _parent == null ? lscale : Vector3.Scale(_parent.lossyScale, lscale);
-        public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
-        public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
-        public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
 
         public Vector3 TransformPoint(Vector3 p)
         {
             var v = lrot * Vector3.Scale(lscale, p) + lpos;
             return _parent == null ? v : _parent.TransformPoint(v);
         }
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
         public Vector3 InverseTransformPoint(Vector3 w)
         {
             var v = _parent == null ? w : _parent.InverseTransformPoint(w);
             v = Quaternion.Inverse(lrot) * (v - lpos);
             return new Vector3(Div(v.x, lscale.x), Div(v.y, lscale.y), Div(v.z, lscale.z));
         }
-        public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-        public Vector3 TransformVector(Vector3 v) => rotation * Vector3.Scale(lossyScale, v);
-
-        public void Translate(Vector3 t) => Translate(t, Space.Self);
-        public void Translate(Vector3 t, Space relativeTo) { position += relativeTo == Space.World ? t : TransformDirection(t); }
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
-        public void Translate(float x, float y, float z, Space relativeTo) => Translate(new Vector3(x, y, z), relativeTo);
-        public void Rotate(Vector3 euler) => Rotate(euler, Space.Self);
-        public void Rotate(Vector3 euler, Space relativeTo)
-        {
-            var q = Quaternion.Euler(euler);
-            if (relativeTo == Space.Self) localRotation = lrot * q; else rotation = q * rotation;
-        }
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z), Space.Self);
-        public void Rotate(float x, float y, float z, Space relativeTo) => Rotate(new Vector3(x, y, z), relativeTo);
-        public void Rotate(Vector3 axis, float angle) => localRotation = lrot * Quaternion.AngleAxis(angle, axis);
-        public void Rotate(Vector3 axis, float angle, Space relativeTo) { if (relativeTo == Space.Self) Rotate(axis, angle); else rotation = Quaternion.AngleAxis(angle, axis) * rotation; }
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            var q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
-        public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp) { var d = worldPosition - position; if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, worldUp); }
     }
 
     public sealed class RectTransform : Transform
     {
         public enum Axis { Horizontal = 0, Vertical = 1 }
-        public enum Edge { Left = 0, Right = 1, Top = 2, Bottom = 3 }
         Vector2 _anchorMin = new Vector2(0.5f, 0.5f), _anchorMax = new Vector2(0.5f, 0.5f), _sizeDelta = new Vector2(100f, 100f);
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMin { get => _anchorMin; set => _anchorMin = value; }
@@ -153,11 +103,6 @@ namespace UnityEngine
         {
             get => new Vector2(lpos.x, lpos.y);
             set => localPosition = new Vector3(value.x, value.y, lpos.z);
-        }
-        public Vector3 anchoredPosition3D
-        {
-            get => lpos;
-            set => localPosition = value;
         }
         Vector2 ParentSize => _parent is RectTransform p ? p.rect.size : new Vector2(Screen.width, Screen.height);
         public Rect rect
@@ -186,27 +131,6 @@ namespace UnityEngine
             var sd = _sizeDelta;
             sd[i] = size - ps[i] * (_anchorMax[i] - _anchorMin[i]);
             _sizeDelta = sd;
-        }
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-        {
-            int axis = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
-            bool end = edge == Edge.Top || edge == Edge.Right;
-            float a = end ? 1f : 0f;
-            var mn = _anchorMin; mn[axis] = a; _anchorMin = mn;
-            var mx = _anchorMax; mx[axis] = a; _anchorMax = mx;
-            var sd = _sizeDelta; sd[axis] = size; _sizeDelta = sd;
-            var ap = anchoredPosition; ap[axis] = end ? -inset - size * (1f - pivot[axis]) : inset + size * pivot[axis]; anchoredPosition = ap;
-        }
-        public void GetLocalCorners(Vector3[] corners)
-        {
-            var r = rect;
-            corners[0] = new Vector3(r.xMin, r.yMin); corners[1] = new Vector3(r.xMin, r.yMax);
-            corners[2] = new Vector3(r.xMax, r.yMax); corners[3] = new Vector3(r.xMax, r.yMin);
-        }
-        public void GetWorldCorners(Vector3[] corners)
-        {
-            GetLocalCorners(corners);
-            for (int i = 0; i < 4; i++) corners[i] = TransformPoint(corners[i]);
         }
         public void ForceUpdateRectTransforms() { }
     }

@@ -7,16 +7,11 @@ namespace ChartAndGraph
 {
     public enum AxisFormat { Number, Time, Date }
 
-    public struct MaterialTiling
-    {
-        public bool EnableTiling;
-        public double TileFactor;
-    }
+    public struct MaterialTiling { }
 
     public struct DoubleVector3
     {
-        public double x, y, z;
-        public DoubleVector3(double x, double y, double z) { this.x = x; this.y = y; this.z = z; }
+        public double y;
     }
 
     public class CanvasBarChart : MonoBehaviour
@@ -34,7 +29,6 @@ namespace ChartAndGraph
         public bool AutomaticMaxValue { get; set; }
         public double MinValue { get; set; }
         public int TotalCategories => categories.Count;
-        public int TotalGroups => groups.Count;
 
         public void StartBatch() { }
         public void EndBatch() { }
@@ -48,8 +42,6 @@ namespace ChartAndGraph
             categories.Add(name);
             materials[name] = material;
         }
-        public bool HasCategory(string name) => categories.Contains(name);
-        public string GetCategoryName(int index) => categories[index];
         public void SetValue(string category, string group, double amount) { values[(category, group)] = amount; }
         public double GetValue(string category, string group) => values.TryGetValue((category, group), out double v) ? v : 0;
     }
@@ -65,7 +57,6 @@ namespace ChartAndGraph
     public class GraphData
     {
         readonly Dictionary<string, List<DoubleVector3>> points = new Dictionary<string, List<DoubleVector3>>();
-        public int TotalCategories => points.Count;
 
         public void StartBatch() { }
         public void EndBatch() { }
@@ -76,8 +67,7 @@ namespace ChartAndGraph
             if (points.ContainsKey(category)) throw new ArgumentException("A category named " + category + " already exists");
             points[category] = new List<DoubleVector3>();
         }
-        public bool HasCategory(string category) => points.ContainsKey(category);
-        public void AddPointToCategory(string category, double x, double y, double pointSize = -1) => points[category].Add(new DoubleVector3(x, y, pointSize));
+        public void AddPointToCategory(string category, double x, double y, double pointSize = -1) => points[category].Add(new DoubleVector3 { y = y });
         public void AddPointToCategory(string category, DateTime x, double y, double pointSize = -1) =>
             AddPointToCategory(category, (x - DateTime.UnixEpoch).TotalSeconds, y, pointSize);
         public int GetPointCount(string category) => points[category].Count;

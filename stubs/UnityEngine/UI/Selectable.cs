@@ -11,9 +11,7 @@ namespace UnityEngine.UI
         public Color highlightedColor { get; set; }
         public Color pressedColor { get; set; }
         public Color selectedColor { get; set; }
-        public Color disabledColor { get; set; }
         public float colorMultiplier { get; set; }
-        public float fadeDuration { get; set; }
 
         public static ColorBlock defaultColorBlock => new ColorBlock
         {
@@ -21,9 +19,7 @@ namespace UnityEngine.UI
             highlightedColor = new Color(0.9608f, 0.9608f, 0.9608f, 1f),
             pressedColor = new Color(0.7843f, 0.7843f, 0.7843f, 1f),
             selectedColor = new Color(0.9608f, 0.9608f, 0.9608f, 1f),
-            disabledColor = new Color(0.7843f, 0.7843f, 0.7843f, 0.502f),
-            colorMultiplier = 1f,
-            fadeDuration = 0.1f
+            colorMultiplier = 1f
         };
     }
 
@@ -88,7 +84,6 @@ namespace UnityEngine.UI
         // The range the scene gave each slider is not known here: until the code sets one,
         // a slider keeps whatever value it is given.
         float m_Min = float.NegativeInfinity, m_Max = float.PositiveInfinity, m_Value;
-        public float minValue { get => m_Min; set { m_Min = value; Set(m_Value, true); } }
         public float maxValue { get => m_Max; set { m_Max = value; Set(m_Value, true); } }
         public bool wholeNumbers { get; set; }
         public virtual float value { get => m_Value; set => Set(value, true); }

@@ -4,8 +4,7 @@ namespace UnityEngine.Video
     public sealed class VideoPlayer : Behaviour
     {
         public string url { get; set; }
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
+        public void Play() { }
         public void SetDirectAudioVolume(ushort trackIndex, float volume) { }
         public void SetDirectAudioMute(ushort trackIndex, bool mute) { }
     }
