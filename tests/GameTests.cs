@@ -688,7 +688,7 @@ namespace Game.Tests
             var minimap = (NewMinimap)s.Evaluate("NewMinimap");
             s.Do("click NewMinimap at 25 25");
             s.Do("wait 0.5");
-            var point = minimap.minimapCamera.ViewportToWorldPoint(new UnityEngine.Vector3(0.75f, 0.75f, 0f));
+            var point = minimap.minimapCamera.ViewportPointToRay(new UnityEngine.Vector3(0.75f, 0.75f, 0f)).origin;
             Assert.Equal(point.x, camera.position.x, 1);
             Assert.Equal(point.y, camera.position.y, 1);
         }
