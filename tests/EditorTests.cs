@@ -126,8 +126,8 @@ namespace Game.Tests
                 "click Player1/playerSelection_button",
                 "MapEditorGO.ManageMapSettingsMenu()",
                 "MapEditorGO.ManageStoreMenu()",
-                "StoreGO.AddToBasket(StoreGO._unitsWeAreAllowedToBuy[0])",
-                "StoreGO.AddToBasket(StoreGO._unitsWeAreAllowedToBuy[0])",
+                "StoreGO.AddToBasket(StoreGO.unitsToBuy[0])",
+                "StoreGO.AddToBasket(StoreGO.unitsToBuy[0])",
                 "StoreGO.BuyAll()",
                 "StoreGO.CloseStorePanel()",
                 "ReservePanelGO.ManageReserveMenu()",
@@ -208,17 +208,8 @@ namespace Game.Tests
         {
             var s = NewMapWithTwoCities("EditorTwoUnits");
             SetUpPlayers(s);
+            BuyAndPlaceAUnit(s, 2, 3);
             Run(s,
-                "click Player1/playerSelection_button",
-                "MapEditorGO.ManageMapSettingsMenu()",
-                "MapEditorGO.ManageStoreMenu()",
-                "StoreGO.AddToBasket(StoreGO.unitsToBuy[0])",
-                "StoreGO.AddToBasket(StoreGO.unitsToBuy[0])",
-                "StoreGO.BuyAll()",
-                "StoreGO.CloseStorePanel()",
-                "ReservePanelGO.ManageReserveMenu()",
-                "ReservePanelGO.GetUnit(Turns.currPlayer.ListOfUnits[0])",
-                "MapEditorGO.instance.TableOfAllTiles[2, 3].SpawnUnit()",
                 "ReservePanelGO.GetUnit(Turns.currPlayer.ListOfUnits[1])",
                 "MapEditorGO.instance.TableOfAllTiles[4, 4].SpawnUnit()",
                 "MapEditorGO.SaveTheMap()");

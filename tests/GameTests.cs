@@ -723,9 +723,7 @@ namespace Game.Tests
             var engineers = Tile(3, 2).groundUnitGO;
             s.Do(T + "[3,2].tileGO.groundUnitGO.SelectUnit(true)");
             Assert.Contains(Tile(1, 1), engineers.listOfpotentialTiles);
-            s.Do("MapGO.clickedTile = " + T + "[1,1].tileGO");
-            s.Do("MapGO.selectedUnitGO.MoveUnitToTile()");
-            s.Do("wait 1");
+            Move(s, 3, 2, 1, 1);
             Assert.Same(engineers, Tile(1, 1).groundUnitGO);
             var (type, mp, autonomy) = (engineers.unit.Type, engineers.unit.MaxMP, engineers.unit.MaxAutonomy);
             s.Do(T + "[1,1].tileGO.groundUnitGO.SelectUnit(true)");
@@ -739,9 +737,7 @@ namespace Game.Tests
             EndTurnAndLetTheComputerPlay(s);
             s.Do(T + "[1,1].tileGO.groundUnitGO.SelectUnit(true)");
             Assert.Contains(Tile(0, 0), engineers.listOfpotentialTiles);
-            s.Do("MapGO.clickedTile = " + T + "[0,0].tileGO");
-            s.Do("MapGO.selectedUnitGO.MoveUnitToTile()");
-            s.Do("wait 1");
+            Move(s, 1, 1, 0, 0);
             Assert.Same(engineers, Tile(0, 0).groundUnitGO);
             Assert.True(engineers.unit.CurrMP < 5);
 
@@ -749,9 +745,7 @@ namespace Game.Tests
             EndTurnAndLetTheComputerPlay(s);
             s.Do(T + "[0,0].tileGO.groundUnitGO.SelectUnit(true)");
             Assert.Contains(Tile(0, 1), engineers.listOfpotentialTiles);
-            s.Do("MapGO.clickedTile = " + T + "[0,1].tileGO");
-            s.Do("MapGO.selectedUnitGO.MoveUnitToTile()");
-            s.Do("wait 1");
+            Move(s, 0, 0, 0, 1);
             Assert.Same(engineers, Tile(0, 1).groundUnitGO);
             Assert.False(engineers.unit.IsOnBoat);
             Assert.Equal(type, engineers.unit.Type);

@@ -52,7 +52,7 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) => Runtime.StopCoroutines(this, c => c == routine);
         public void StopAllCoroutines() => Runtime.StopCoroutines(this, c => true);
 
-        public void Invoke(string methodName, float time) => Runtime.AddInvoke(this, methodName, time, -1f);
+        public void Invoke(string methodName, float time) => Runtime.AddInvoke(this, methodName, time);
     }
 
     public class ScriptableObject : Object

@@ -17,7 +17,7 @@ namespace UnityEngine.StandIn
         static readonly List<(Object obj, float at)> timedDestroys = new List<(Object, float)>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         internal static bool inFrame;
-        class Inv { public MonoBehaviour owner; public string method; public float at, rate; }
+        class Inv { public MonoBehaviour owner; public string method; public float at; }
 
         internal static void Register(GameObject g) => objects.Add(g);
         internal static IEnumerable<GameObject> LiveObjects() { foreach (var g in objects.ToArray()) if (!g.destroyed) yield return g; }
@@ -207,18 +207,15 @@ namespace UnityEngine.StandIn
         }
 
         // Invoke
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float rate)
-        {
-            if (rate == 0f) rate = 0.0001f;
-            invokes.Add(new Inv { owner = owner, method = method, at = Time.time + time, rate = rate });
-        }
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time) =>
+            invokes.Add(new Inv { owner = owner, method = method, at = Time.time + time });
         static void RunInvokes()
         {
             foreach (var i in invokes.ToArray())
             {
                 if (!invokes.Contains(i) || Time.time < i.at) continue;
-                if (i.owner.destroyed) { invokes.Remove(i); continue; }
-                if (i.rate > 0f) i.at += i.rate; else invokes.Remove(i);
+                invokes.Remove(i);
+                if (i.owner.destroyed) continue;
                 if (FindMethod(i.owner.GetType(), i.method, 0) == null)
                     Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");
                 else Call(i.owner, i.method);
