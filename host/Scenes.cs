@@ -33,7 +33,7 @@ namespace Host
             typeof(OrderOfBattleGO), typeof(TechTreeGO), typeof(PoliciesGO), typeof(DiplomacyGO),
             typeof(GraphPanelGO), typeof(NotificationManager), typeof(InGameSaveLoadGO), typeof(DrawingManager),
             typeof(MapOverlayManager), typeof(NewMinimap), typeof(CloudManager), typeof(TilesManagerGO),
-            typeof(LastTurnSummaryUI), typeof(MultiplayerChat), typeof(Settings), typeof(SceneTranslator), typeof(WeatherTooltipGO),
+            typeof(LastTurnSummaryUI), typeof(MultiplayerChat), typeof(Settings), typeof(SceneTranslator), typeof(WeatherTooltipGO), typeof(IronmanTooltip),
         };
 
         public static readonly Type[] MapEditorScene =
@@ -91,6 +91,8 @@ namespace Host
                 editor.brusheTypes_sprites = Enum.GetValues(typeof(PaintMode)).Cast<PaintMode>().Select(m => Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.one)).ToArray();
                 editor.tilePrefab.gameObject.AddComponent<CircleCollider2D>().radius = 2.5f;
                 editor.tilePrefab.lineRenderer.positionCount = 6;
+                // The player list's slots: the player whose turn it is stands out.
+                (editor._playerSlot_prefab.selected_color, editor._playerSlot_prefab.unselected_color) = (Color.green, Color.white);
                 // The reserve behaviour stays active (its Update runs) while its panel, the
                 // editor's reserve_Panel, starts closed, as in the game.
                 editor.reserve_Panel = made.OfType<ReservePanelGO>().First().reservePanel;
@@ -225,6 +227,10 @@ namespace Host
             }
         }
 
+        // A field of a behaviour or prefab by name, public or not.
+        static object Get(object owner, string field) => owner.GetType().GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        static void Set(object owner, string field, object value) => owner.GetType().GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(owner, value);
+
         // The game: the tile prefab's border line holds one point per hex corner, and the political
         // map starts hidden (its button shows it); the reserve and order-of-battle behaviours stay
         // active (their Update and coroutines run) while their panels, the UI's reservePanel and
@@ -281,6 +287,48 @@ namespace Host
             // The research speed by how far ahead of the date a unit is (0 = now, 1 = six years):
             // full speed now, none six years ahead.
             foreach (var turns in made.OfType<Turns>()) turns.researchRate = AnimationCurve.Linear(0, 1, 1, 0);
+            // The start zoom by the map's longer side (0 = 1 tile, 1 = 300 tiles), a fraction of 200 times the
+            // camera's starting size (5): the main camera from 20 up, the minimap from 10 up, wide enough
+            // for the whole map (a column is 4.42 wide, a row 5.10 high) until it reaches 200.
+            foreach (var camera in made.OfType<CameraGO>())
+                foreach (var curve in new[] { "_camSize_width", "_camSize_height" }) Set(camera, curve, AnimationCurve.Linear(0, 0.02f, 1, 0.2f));
+            foreach (var minimap in made.OfType<NewMinimap>())
+                foreach (var curve in new[] { "_camSize_width", "_camSize_height" }) Set(minimap, curve, AnimationCurve.Linear(0, 0.01f, 1, 0.8f));
+            // The unit sounds by the camera's size: full volume close in, none at the widest zoom (200).
+            foreach (var sound in made.OfType<SoundManager>()) Set(sound, "_soundVolumeByDistance", AnimationCurve.Linear(5, 1, 200, 0));
+            // The political map's names: hidden close in, shown from size 40 out; their width by the area's
+            // tile count, from 150 for two tiles to 450 for a hundred and more.
+            foreach (var map in made.OfType<MapGO>())
+            {
+                Set(map, "_countryNamesOpacity_curve", AnimationCurve.Linear(10, 0, 40, 1));
+                Set(map, "_politicalNameSize_curve", AnimationCurve.Linear(2, 150, 100, 450));
+                Set(map.baseTilePrefab, "_clearColor", Color.white);
+                Set(map.baseTilePrefab, "_fogOfWarColor", Color.gray);
+            }
+            // A cloud's size and its drift speed, in world units a second; the colours that the
+            // components pick between.
+            foreach (var clouds in made.OfType<CloudManager>())
+            {
+                var cloud = (Cloud)Get(clouds, "_cloudPrefab");
+                (cloud.cloudScale, cloud.cloudSpeedMin, cloud.cloudSpeedMax) = (5, 1, 3);
+            }
+            foreach (var chat in made.OfType<MultiplayerChat>())
+            {
+                Set(chat, "_mention_color", Color.yellow);
+                Set(chat, "_admin_color", Color.red);
+                Set(chat, "_localClient_color", Color.green);
+            }
+            foreach (var policies in made.OfType<PoliciesGO>())
+            {
+                Set(policies.policiesGO_prefab, "_active_color", Color.white);
+                Set(policies.policiesGO_prefab, "_tooExpensive_color", Color.red);
+            }
+            foreach (var ironman in made.OfType<IronmanTooltip>())
+            {
+                Set(ironman, "_valid_color", Color.green);
+                Set(ironman, "_invalid_color", Color.red);
+                closed.Add((GameObject)Get(ironman, "_tooltip"));
+            }
             // The hot-seat end-of-turn window and the statistics window start closed.
             foreach (var turns in made.OfType<Turns>()) closed.Add(turns.endTurn_Panel);
             foreach (var graphs in made.OfType<GraphPanelGO>()) closed.Add(graphs.graphPanel);

@@ -39,7 +39,7 @@ namespace Game.Tests
         }
 
         /// <summary>The index of a country in the dropdowns (mods add theirs to the list).</summary>
-        static string Country(string name) => "MainMenu.listOfAllCountries.IndexOf(\"" + name + "\")";
+        internal static string Country(string name) => "MainMenu.listOfAllCountries.IndexOf(\"" + name + "\")";
 
         static string Slot(string player) => "MapEditorGO.instance.listOfPlayersContainer.Find(\"" + player + "\").GetComponent(PlayerSlotMapEditor)";
 
@@ -364,7 +364,7 @@ namespace Game.Tests
             Assert.Equal(UnityEngine.Color.green, MapEditorGO.instance.error_Description.color);
         }
 
-        static string GeneratorSlot(string player, string control, string type) =>
+        internal static string GeneratorSlot(string player, string control, string type) =>
             "MapGeneratorGO.parent.Find(\"" + player + "\").Find(\"" + control + "\").GetComponent(" + type + ")";
 
         [Fact]

@@ -654,6 +654,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ThePoliticalMapNamesEachCountryAndTheNamesShowAsTheCameraZoomsOut()
+        {
+            var s = NewGame();
+            s.Do("MapGO.instance.TogglePoliticalMap()");
+            var names = s.Get<System.Collections.IList>("MapGO._countryNames").Cast<TMPro.TMP_Text>().ToList();
+            Assert.Equal(GameData.GetInstance().listOfPlayers.Select(p => StaticClass.GetLocalizedCountry(p.Country)).OrderBy(n => n), names.Select(n => n.text).OrderBy(n => n));
+            Assert.All(names, n => Assert.True(n.rectTransform.sizeDelta.x > 0));
+            s.Do("wheel 30");
+            s.Do("wait 2");
+            float close = names[0].color.a;
+            s.Do("wheel -30");
+            s.Do("wait 2");
+            Assert.All(names, n => Assert.True(n.color.a > close));
+        }
+
+        [Fact]
         public void AnOverlayImageChosenInTheFileDialogIsLoadedOnTheMap()
         {
             var s = NewGame();
@@ -668,9 +684,10 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheCameraMovesWithTheKeysZoomsWithTheWheelAndJumpsWhereTheMinimapIsClicked()
+        public void TheCameraStartsByTheMapSizeMovesWithTheKeysZoomsWithTheWheelAndJumpsWhereTheMinimapIsClicked()
         {
             var s = NewGame();
+            var small = StartZoom(s);
             var camera = CameraGO.instance.transform;
             var start = camera.position;
             s.Do("key " + PlayerSettings.GetInstance().MoveCameraRight);
@@ -691,6 +708,41 @@ namespace Game.Tests
             var point = minimap.minimapCamera.ViewportPointToRay(new UnityEngine.Vector3(0.75f, 0.75f, 0f)).origin;
             Assert.Equal(point.x, camera.position.x, 1);
             Assert.Equal(point.y, camera.position.y, 1);
+
+            // A generated 40 x 30 map starts further out, in the camera and in the minimap.
+            s = Play.Start();
+            s.Do("MainMenu.OpenMapGeneratorPanel()");
+            s.Do("MapGeneratorGO._numberOfPlayers_inputfield = \"2\"");
+            s.Do("MapGeneratorGO.ChangeAmountOfPlayers()");
+            foreach (var (p, country) in new[] { ("Player1", "Italy"), ("Player2", "France") })
+                s.Do(EditorTests.GeneratorSlot(p, "Countries dropdown", "TMPro.TMP_Dropdown") + ".value = " + EditorTests.Country(country) + " @" + p + "/Countries dropdown/Dropdown List/Viewport/Content/Item");
+            s.Do(EditorTests.GeneratorSlot("Player1", "Plays first toggle", "UnityEngine.UI.Toggle") + ".isOn = true @Player1/Plays first toggle");
+            foreach (var (field, value) in new[] { ("_sizeX_inputfield", 40), ("_sizeY_inputfield", 30), ("_year_inputfield", 1940), ("_month_nputfield", 5), ("_day_inputfield", 10), ("_daysPerTurn_inputfield", 3) })
+                s.Do("MapGeneratorGO." + field + " = \"" + value + "\"");
+            s.Do("MapGeneratorGO.StartGeneratingTheMap()");
+            s.Do("frames 5");
+            var large = StartZoom(s);
+            Assert.True(large.camera > small.camera);
+            Assert.True(large.minimap > small.minimap);
+        }
+
+        /// <summary>
+        /// The camera's and the minimap's sizes at the start of a game, each within 5..200, the
+        /// minimap's view holding every tile of the map.
+        /// </summary>
+        static (float camera, float minimap) StartZoom(Steps s)
+        {
+            var minimap = ((NewMinimap)s.Evaluate("NewMinimap")).minimapCamera;
+            (float camera, float minimap) size = (CameraGO.instance.cam.orthographicSize, minimap.orthographicSize);
+            Assert.InRange(size.camera, 5, 200);
+            Assert.InRange(size.minimap, 5, 200);
+            foreach (Tile tile in GameData.GetInstance().map.TilesTable)
+            {
+                var point = minimap.WorldToViewportPoint(tile.tileGO.transform.position);
+                Assert.InRange(point.x, 0, 1);
+                Assert.InRange(point.y, 0, 1);
+            }
+            return size;
         }
 
         [Fact]
