@@ -283,7 +283,7 @@ namespace Host
             // The computer's purchase curve (units bought a turn per difficulty level, by map size in
             // tiles): one on a small map, two from a medium one (100 x 100) up.
             foreach (var ai in made.OfType<AI>())
-                typeof(AI).GetField("_purchase_curve", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ai, new AnimationCurve(new Keyframe(0, 1), new Keyframe(10000, 2)));
+                Set(ai, "_purchase_curve", new AnimationCurve(new Keyframe(0, 1), new Keyframe(10000, 2)));
             // The research speed by how far ahead of the date a unit is (0 = now, 1 = six years):
             // full speed now, none six years ahead.
             foreach (var turns in made.OfType<Turns>()) turns.researchRate = AnimationCurve.Linear(0, 1, 1, 0);
@@ -334,10 +334,10 @@ namespace Host
             foreach (var graphs in made.OfType<GraphPanelGO>()) closed.Add(graphs.graphPanel);
             // The weather tooltip starts hidden; pointing at the weather icon shows it.
             foreach (var weather in made.OfType<WeatherTooltipGO>())
-                closed.Add((GameObject)typeof(WeatherTooltipGO).GetField("_tooltip", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(weather));
+                closed.Add((GameObject)Get(weather, "_tooltip"));
             // The save/load window is the panel that holds its behaviour.
             foreach (var saveLoad in made.OfType<InGameSaveLoadGO>())
-                typeof(InGameSaveLoadGO).GetField("saveLoadPanel", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(saveLoad, saveLoad.gameObject);
+                Set(saveLoad, "saveLoadPanel", saveLoad.gameObject);
         }
 
         public static void Register()
