@@ -748,7 +748,7 @@ public partial class AI : MonoBehaviour
 		}
 
 		// disband if we cannot pay the upkeep
-		if (Turns.currPlayer.MoneyAmount < Turns.currPlayer.turnIncome)
+		if (Turns.currPlayer.MoneyAmount + Turns.currPlayer.turnIncome < 0)
 		{
 			return true;
 		}

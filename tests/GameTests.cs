@@ -822,6 +822,21 @@ namespace Game.Tests
             Assert.True(Exceptions.Length == 0, Log.ToString());
         }
 
+        [Fact]
+        public void TheComputerDeploysItsReserveWhenItsIncomeExceedsItsTreasury()
+        {
+            var s = NewGame();
+            var ai = GameData.GetInstance().listOfPlayers[1];
+            var garrison = ai.ListOfUnits.Single(u => u.IsReserve);
+            // Test setting: less money than the turn's income, which already pays the upkeep.
+            ai.MoneyAmount = 100;
+            Assert.True(ai.CalculateTurnIncome() > ai.MoneyAmount);
+            EndTurnAndLetTheComputerPlay(s);
+            Assert.False(garrison.IsDead);
+            Assert.False(garrison.IsReserve);
+            Assert.Same(garrison, garrison.unitGO.unit);
+        }
+
         // ---------------------------------------------------------------- special units
 
         /// <summary>Buys a unit in the store, plays turns until it is built, and deploys it on the first allowed tile that p_where accepts.</summary>
