@@ -311,7 +311,7 @@ _tacticalBombers.Clear ();
 										}
 										moved = true;
 									}
-									if(needsToWaitExtraTime && ! MapGO.selectedUnitGO.tileGO.isInFogOfWar) {
+									if(needsToWaitExtraTime && ValidSelectedUnitGO() && ! MapGO.selectedUnitGO.tileGO.isInFogOfWar) {
 										yield return new WaitForSeconds(0.5f);
 									}
 								}
