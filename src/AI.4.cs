@@ -535,6 +535,11 @@ public partial class AI : MonoBehaviour
                                         }
                                     }
 
+                                    if (item2.tileGO.groundUnitGO.unit.OwnerPlayer.isAtWarWithCurrentPlayer)
+                                    {
+                                        p_unitGO.unit.GetPotentialDamage(p_unitGO, item2.tileGO.groundUnitGO, false, false);
+                                    }
+
                                     if (item2.tileGO.groundUnitGO.unit.CurrHP - p_unitGO.unit.FinalDamage <= 0)
                                     {
                                         var l_player = item2.tileGO.groundUnitGO.unit.OwnerPlayer;
@@ -2698,7 +2703,7 @@ public partial class AI : MonoBehaviour
                             foreach (var item in p_unitGO.listOfpotentialTiles)
                             {
                                 //Only goes to VPs that are not visible
-                                if (item.tile.isVisible || !item.tile.IsVictoryPoint || item.tile.ownerPlayer.isAlliedWithCurrentPlayer)
+                                if (item.tile.isVisible || !item.tile.IsVictoryPoint || (item.tile.ownerPlayer != null && item.tile.ownerPlayer.isAlliedWithCurrentPlayer))
                                 {
                                     //First step is to look for safe places.
                                     if (j == 1 && AreThereEnemiesAround(item, 1, false, false))
