@@ -168,7 +168,6 @@ public partial class AI : MonoBehaviour
                                                     {
                                                         if (!canMoveOnRivers)
                                                         {
-                                                            neighbour.visited = true;
                                                             continue;
                                                         }
                                                     }
@@ -895,7 +894,7 @@ public partial class AI : MonoBehaviour
                 if (MapGO.selectedUnitGO.unit.FilterType != "FilterAA" && AreThereEnemiesAround(pair.Key, 1, false, false))
                     continue;
 
-                if (!(pair.Key.tile.isVisible) && pair.Key.tile.IsVictoryPoint && pair.Key.tile.ownerPlayer.isAtWarWithCurrentPlayer)
+                if (!(pair.Key.tile.isVisible) && pair.Key.tile.IsVictoryPoint && pair.Key.tile.hasOwnerPlayer && pair.Key.tile.ownerPlayer.isAtWarWithCurrentPlayer)
                     continue;
 
                 bool veto = false;
@@ -903,7 +902,7 @@ public partial class AI : MonoBehaviour
                 // Also avoids tiles next to a hidden enemy victory point.
                 foreach (Tile neighbour in pair.Key.tile.neighbours)
                 {
-                    if (!neighbour.isVisible && neighbour.IsVictoryPoint && neighbour.ownerPlayer.isAtWarWithCurrentPlayer)
+                    if (!neighbour.isVisible && neighbour.IsVictoryPoint && neighbour.hasOwnerPlayer && neighbour.ownerPlayer.isAtWarWithCurrentPlayer)
                     {
                         veto = true;
                         break;
