@@ -520,7 +520,10 @@ public partial class AI : MonoBehaviour
 
                 Turns.currPlayer.NumberOfAvailableResearchPoints -= 1;
             }
-            r++;
+            else
+            {
+                r++;
+            }
 
             // Safety catcher, otherwise there might be the risk of going outside the caps of the array of potential research units.
             if (r > 500)
