@@ -1702,7 +1702,7 @@ public partial class AI : MonoBehaviour {
                 if (unitCopy.Type == "Plane" && (Turns.currPlayer.MoneyAmount - unitCopy.Cost + 50) >= 0)
                 {
                     //bomb stuff
-                    if (unitCopy.CanCarryABomb && (Turns.currPlayer.MoneyAmount - unitCopy.Cost + 5000) >= 0 && _currDate > new DateTime(1945, 8, 1))
+                    if (unitCopy.CanCarryABomb && (Turns.currPlayer.MoneyAmount - (unitCopy.Cost + 5000)) >= 0 && _currDate > new DateTime(1945, 8, 1))
                     {
                         unitCopy.Cost += 5000;
                         unitCopy.HasABomb = true;
