@@ -325,7 +325,7 @@ public partial class AI : MonoBehaviour
 													foundPlace = true;
 												}
 											}
-											else if (unit.FilterType == "Tank")
+											else if (unit.Type == "Tank")
 											{
 												if (!IsThereSimilarUnitAround(neighbourTile, 1, unit) && (!IsThereSpecificEnemyUnitAround(neighbourTile, 2, "Tank") || IsThereSpecificEnemyUnitAround(neighbourTile, 2, "Tank", unit.HardDamage)))
 												{
