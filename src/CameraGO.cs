@@ -48,6 +48,7 @@ public class CameraGO : MonoBehaviour {
     [SerializeField] float _maxMapSize = 300;
 
     private bool isCRrunning = false;
+    private Coroutine blinkCoroutine;
 
     [SerializeField] AnimationCurve _camSize_width;
     [SerializeField] AnimationCurve _camSize_height;
@@ -139,9 +140,9 @@ public class CameraGO : MonoBehaviour {
         // Make units blink
         if (!MainMenu.isEditor && Turns.currPlayer != null) {
 
-            // A computer turn stops the blink. The start below then exits at once, because
-            // StartUnitsBlink leaves for computer players.
-            if (Turns.currPlayer.IsComputer) {
+            // A computer turn, or online another player's turn, stops the blink. The start below
+            // then exits at once, because StartUnitsBlink leaves for those players.
+            if (Turns.currPlayer.IsComputer || (PhotonNetwork.InRoom && Turns.currPlayer.Nickname != PlayerSettings.GetInstance().Username)) {
                 StopUnitsBlink();
             }
 
@@ -150,7 +151,7 @@ public class CameraGO : MonoBehaviour {
             if ((cam.orthographicSize < 30) && !PlayerSettings.GetInstance().UnitsAlwaysBlink) {
                 StopUnitsBlink();
             } else if (!isCRrunning) {
-                StartCoroutine(StartUnitsBlink());
+                blinkCoroutine = StartCoroutine(StartUnitsBlink());
             }
 
             // activeSelf is checked so SetActive is not called every frame. Clouds show at size 40
@@ -446,15 +447,14 @@ public class CameraGO : MonoBehaviour {
             return;
         }
 
-        if (isCRrunning) {
-            StopCoroutine(StartUnitsBlink());
+        if (isCRrunning && blinkCoroutine != null) {
+            StopCoroutine(blinkCoroutine);
         }
 
         if (!this.isCRrunning)
             return;
 
-        // Clearing the flag is what ends a running blink loop: the loop leaves at its next
-        // isCRrunning check, which it reaches only on a unit it would fade.
+        // The running blink loop was stopped above; clearing the flag lets Update start a new one.
         this.isCRrunning = false;
 
         // Refresh every unit that has an object once blinking stops, since the loop can end with
