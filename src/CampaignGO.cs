@@ -306,6 +306,7 @@ public class CampaignGO : MonoBehaviour {
         }
 
         // Select map
+        MainMenu.selectedMap = null;
         foreach (System.IO.FileInfo fil in MainMenu.listOfAllCampaigns) {
             if (fil.Name == mapName) {
                 if (fil.FullName.Contains(this.selectedCountry)) {
