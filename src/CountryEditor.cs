@@ -99,6 +99,16 @@ public class CountryEditor : MonoBehaviour
     public void SetCountryName()
     {
         SoundManager.instance.UI_Source.PlayOneShot(StaticClass.GetUISound("Click"));
+        foreach (var mod in MainMenu.activeMods)
+        {
+            int i = mod.customCountries.ListOfCustomCountries.IndexOf(_selectedCountry);
+            if (i >= 0)
+            {
+                mod.customCountries.ListOfCustomCountries[i] = _countryName_Inputfield.text;
+                RefreshCountryList();
+                break;
+            }
+        }
         _selectedCountry = _countryName_Inputfield.text;
     }
 
@@ -106,6 +116,7 @@ public class CountryEditor : MonoBehaviour
     {
         SoundManager.instance.UI_Source.PlayOneShot(StaticClass.GetUISound("Click"));
 
+        _selectedCountry = null;
         string name = LocalizationManager.Translate("text-country default name");
         ShowCountryName(name);
         selectedCountry_Panel.SetActive(true);

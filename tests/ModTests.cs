@@ -223,6 +223,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void CountryEditorRenamesTheSelectedCountryAndAddsANewOneAfterIt()
+        {
+            var s = StartWithNewMod("RenameMod");
+            foreach (var step in new[] {
+                "MainMenu.OpenCountryEditorPanel()",
+                "CountryEditor._mods_Dropdown = " + ModIndex("RenameMod"),
+                "CountryEditor.SelectModToEdit()",
+                "CountryEditor.CreateNewCountry()", "CountryEditor._countryName_Inputfield = \"Ruritania\"", "CountryEditor.AddCountryToList()",
+                "click Ruritania", "CountryEditor._countryName_Inputfield = \"Ruritanian Republic\"", "CountryEditor.SetCountryName()",
+                "CountryEditor.CreateNewCountry()", "CountryEditor._countryName_Inputfield = \"Syldavia\"", "CountryEditor.SetCountryName()", "CountryEditor.AddCountryToList()",
+                "MainMenu.CloseAllPanel()" })
+                s.Do(step);
+            Restart();
+            Assert.Equal(new[] { "Ruritanian Republic", "Syldavia" }, StaticClass.FindModByName("RenameMod").customCountries.ListOfCustomCountries);
+        }
+
+        [Fact]
         public void HeroesEditorCreatesEditsAndRemovesHeroesOfTheSelectedMod()
         {
             var s = StartWithNewMod("HeroMod");
