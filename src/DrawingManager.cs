@@ -356,15 +356,11 @@ public class DrawingManager : MonoBehaviour
 
     private void RemovePreviousLine()
     {
-        if(_spawnedLines.Count == 0)
+        if(Turns.currPlayer.LineDatas.Count == 0)
         {
             return;
         }
 
-        var reference = _spawnedLines.Last();
-
-        _spawnedLines.Remove(reference);
-        Destroy(reference.gameObject);
         Turns.currPlayer.RemoveLineData(Turns.currPlayer.LineDatas.Last(), true);
     }
 

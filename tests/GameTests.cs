@@ -654,6 +654,33 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void UndoAfterTheEraserTookTheOnlyLineDoesNothing()
+        {
+            var s = NewGame();
+            var me = Turns.currPlayer;
+            s.Do("DrawingManager.instance.SetDrawMode()");
+            Engine.MousePosition = new UnityEngine.Vector3(800, 500, 0);
+            Engine.PressKey(UnityEngine.KeyCode.Mouse0);
+            Engine.RunFrames(1);
+            Engine.MousePosition = new UnityEngine.Vector3(1100, 600, 0);
+            Engine.RunFrames(2);
+            Assert.Single(me.LineDatas);
+            // The eraser, held with the right button, is drawn across the line.
+            s.Do("DrawingManager.instance.SetEraseMode()");
+            foreach (var y in new[] { 800, 550, 300 })
+            {
+                Engine.MousePosition = new UnityEngine.Vector3(950, y, 0);
+                Engine.PressKey(UnityEngine.KeyCode.Mouse1);
+                Engine.RunFrames(1);
+            }
+            Assert.Empty(me.LineDatas);
+            Engine.PressKey(UnityEngine.KeyCode.LeftControl);
+            Engine.PressKey(UnityEngine.KeyCode.Z);
+            Engine.RunFrames(1);
+            Assert.Empty(Exceptions);
+        }
+
+        [Fact]
         public void ThePoliticalMapNamesEachCountryAndTheNamesShowAsTheCameraZoomsOut()
         {
             var s = NewGame();
