@@ -284,7 +284,7 @@ public class EventActionSlotGO : MonoBehaviour
         //Country
         if (!string.IsNullOrEmpty(_eventAction.TargetCountryName))
         {
-            allCountries_dropdown.SetValueWithoutNotify(StaticClass.GetIndexByName(allCountries_dropdown, _eventAction.TargetCountryName));
+            allCountries_dropdown.SetValueWithoutNotify(StaticClass.GetIndexByLocalizedName(_eventAction.TargetCountryName, MainMenu.listOfAllCountries));
         }
 
         textMessage_inputfield.SetTextWithoutNotify(_eventAction.MessageText);
@@ -386,11 +386,11 @@ public class EventActionSlotGO : MonoBehaviour
     {
         SoundManager.instance.UI_Source.PlayOneShot(StaticClass.GetUISound("Click"));
 
-        // Index 0 stores the first raw season name. Any other index stores the shown option text.
+        // Each index stores the raw season name at the same position in listOfAllSeasons.
         if (season_dropdown.value == 0)
             _eventAction.TileSeason = MainMenu.listOfAllSeasons[0];
         else
-            _eventAction.TileSeason = season_dropdown.options[season_dropdown.value].text;
+            _eventAction.TileSeason = MainMenu.listOfAllSeasons[season_dropdown.value];
 
         // The tile options depend on the season, so they are rebuilt here.
         RefreshDropdownsOptions();
@@ -518,11 +518,16 @@ public class EventActionSlotGO : MonoBehaviour
     {
         SoundManager.instance.UI_Source.PlayOneShot(StaticClass.GetUISound("Click"));
 
-        // A level must be 1 to 5. Out-of-range input only rewrites the field without notify, so
-        // typing 7 shows 5 while UnitLevel keeps its previous value.
-        if (int.Parse(unitLevel_inputfield.text) < 1 || int.Parse(unitLevel_inputfield.text) > 5)
+        // A level must be 1 to 5. Out-of-range input is clamped, so typing 7 shows and stores 5.
+        // Text that does not parse restores the previous level.
+        if (!int.TryParse(unitLevel_inputfield.text, out int level))
         {
-            unitLevel_inputfield.SetTextWithoutNotify(Mathf.Clamp(int.Parse(unitLevel_inputfield.text), 1, 5).ToString());
+            unitLevel_inputfield.SetTextWithoutNotify(_eventAction.UnitLevel.ToString());
+        }
+        else if (level < 1 || level > 5)
+        {
+            _eventAction.UnitLevel = (byte)Mathf.Clamp(level, 1, 5);
+            unitLevel_inputfield.SetTextWithoutNotify(_eventAction.UnitLevel.ToString());
         }
         else
         {
@@ -535,12 +540,17 @@ public class EventActionSlotGO : MonoBehaviour
         SoundManager.instance.UI_Source.PlayOneShot(StaticClass.GetUISound("Click"));
 
         // Valid X runs from 0 to SizeX - 1. With SizeX 40, typing 40 shows the message and the
-        // field becomes 39, and PosX is not updated.
-        if (int.Parse(posX_inputfield.text) >= GameData.GetInstance().map.SizeX || int.Parse(posX_inputfield.text) < 0)
+        // field and PosX become 39.
+        if (!int.TryParse(posX_inputfield.text, out int x))
+        {
+            posX_inputfield.SetTextWithoutNotify(_eventAction.PosX.ToString());
+        }
+        else if (x >= GameData.GetInstance().map.SizeX || x < 0)
         {
             UIManager.ShowMessage(LocalizationManager.Translate("error-tile does not exist"), 2f);
 
-            posX_inputfield.SetTextWithoutNotify(Mathf.Clamp(int.Parse(posX_inputfield.text), 0, GameData.GetInstance().map.SizeX - 1).ToString());
+            _eventAction.PosX = Mathf.Clamp(x, 0, GameData.GetInstance().map.SizeX - 1);
+            posX_inputfield.SetTextWithoutNotify(_eventAction.PosX.ToString());
         }
         else
         {
@@ -553,11 +563,16 @@ public class EventActionSlotGO : MonoBehaviour
         SoundManager.instance.UI_Source.PlayOneShot(StaticClass.GetUISound("Click"));
 
         // The same rule applies on the Y axis, against SizeY.
-        if (int.Parse(posY_inputfield.text) >= GameData.GetInstance().map.SizeY || int.Parse(posY_inputfield.text) < 0)
+        if (!int.TryParse(posY_inputfield.text, out int y))
+        {
+            posY_inputfield.SetTextWithoutNotify(_eventAction.PosY.ToString());
+        }
+        else if (y >= GameData.GetInstance().map.SizeY || y < 0)
         {
             UIManager.ShowMessage(LocalizationManager.Translate("error-tile does not exist"), 2f);
 
-            posY_inputfield.SetTextWithoutNotify(Mathf.Clamp(int.Parse(posY_inputfield.text), 0, GameData.GetInstance().map.SizeY - 1).ToString());
+            _eventAction.PosY = Mathf.Clamp(y, 0, GameData.GetInstance().map.SizeY - 1);
+            posY_inputfield.SetTextWithoutNotify(_eventAction.PosY.ToString());
         }
         else
         {

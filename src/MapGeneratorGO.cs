@@ -3065,7 +3065,7 @@ public class MapGeneratorGO : MonoBehaviour
                     {
                         for (int i = 0; i < go.gameObject.GetComponent<TMP_Dropdown>().options.Count; i++) //Set the dropdown value to the country value
                         {
-                            if (go.gameObject.GetComponent<TMP_Dropdown>().options[i].text == player.Country)
+                            if (MainMenu.listOfAllCountries[i] == player.Country)
                             {
                                 // Setting value here raises onValueChanged before the listener is
                                 // attached, so the player is not written back.
