@@ -296,9 +296,8 @@ public class EventPanelGO : MonoBehaviour
         masterPlayer_dropdown.SetValueWithoutNotify(StaticClass.GetIndexByLocalizedName(_selectedEvent.MasterPlayer, _availableScenariosCountries));
         masterPlayer_dropdown.RefreshShownValue();
 
-        // Options here are a placeholder plus one entry per player, with no deduplication. The
-        // index set below comes from _availableScenariosCountries, which also starts with a
-        // placeholder at 0, so positions line up when every player has a different country.
+        // Options here are a placeholder plus one entry per player, with no deduplication, so
+        // player i of listOfPlayers sits at index i + 1.
         player1check_dropdown.options = new List<TMP_Dropdown.OptionData>
         {
             new TMP_Dropdown.OptionData(LocalizationManager.Translate("txt-no player selected"))
@@ -310,7 +309,7 @@ public class EventPanelGO : MonoBehaviour
         Player p;
         if (GameData.GetInstance().FindPlayerByName(_selectedEvent.Player1Check, out p))
         {
-            player1check_dropdown.SetValueWithoutNotify(StaticClass.GetIndexByLocalizedName(p.Country, _availableScenariosCountries));
+            player1check_dropdown.SetValueWithoutNotify(GameData.GetInstance().listOfPlayers.IndexOf(p) + 1);
         }
         else
         {
@@ -328,7 +327,7 @@ public class EventPanelGO : MonoBehaviour
         }
         if (GameData.GetInstance().FindPlayerByName(_selectedEvent.Player2Check, out p))
         {
-            player2check_dropdown.SetValueWithoutNotify(StaticClass.GetIndexByLocalizedName(p.Country, _availableScenariosCountries));
+            player2check_dropdown.SetValueWithoutNotify(GameData.GetInstance().listOfPlayers.IndexOf(p) + 1);
         }
         else
         {
@@ -585,12 +584,13 @@ public class EventPanelGO : MonoBehaviour
     {
         SoundManager.instance.UI_Source.PlayOneShot(StaticClass.GetUISound("Click"));
 
-        // The dropdown index is looked up in _availableScenariosCountries, not in listOfPlayers.
-        // If no player matches, Player1Check keeps its previous value.
-        if (!GameData.GetInstance().FindPlayerByCountry(_availableScenariosCountries[player1check_dropdown.value], out Player p))
+        // The dropdown index is looked up in listOfPlayers, after the placeholder at index 0.
+        // If no player is chosen, Player1Check keeps its previous value.
+        if (player1check_dropdown.value < 1)
         {
             return;
         }
+        Player p = GameData.GetInstance().listOfPlayers.ElementAt(player1check_dropdown.value - 1);
 
         _selectedEvent.Player1Check = p.Name;
     }
@@ -598,10 +598,11 @@ public class EventPanelGO : MonoBehaviour
     {
         SoundManager.instance.UI_Source.PlayOneShot(StaticClass.GetUISound("Click"));
 
-        if (!GameData.GetInstance().FindPlayerByCountry(_availableScenariosCountries[player2check_dropdown.value], out Player p))
+        if (player2check_dropdown.value < 1)
         {
             return;
         }
+        Player p = GameData.GetInstance().listOfPlayers.ElementAt(player2check_dropdown.value - 1);
 
         _selectedEvent.Player2Check = p.Name;
     }

@@ -260,6 +260,31 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EventPlayerChecksKeepTheChosenPlayersWhenTwoShareACountry()
+        {
+            var s = NewMapWithTwoCities("EditorSharedCountry");
+            SetUpPlayers(s);
+            Run(s,
+                "MapEditorGO.AddNewPlayer()",
+                Slot("Player3") + ".country_dropdown = " + Country("Great Britain"),
+                "MapEditorGO.ManageMapSettingsMenu()",
+                "MapEditorGO.ManageEventsPanel_Button()",
+                "EventPanelGO.AddEvent_Button()",
+                "click _eventListSlot_prefab(Clone)/select_button",
+                "EventPanelGO.checkType_dropdown = 6", "EventPanelGO.SetEventCheckType()",
+                "EventPanelGO.player1check_dropdown = 3", "EventPanelGO.SetEventPlayer1ActionCheck()",
+                "EventPanelGO.player2check_dropdown = 1", "EventPanelGO.SetEventPlayer2ActionCheck()");
+            var e = Assert.Single(GameData.GetInstance().map.Events);
+            Assert.Equal(("Player3", "Player1"), (e.Player1Check, e.Player2Check));
+            Run(s,
+                "EventPanelGO.player1check_dropdown = 2", "EventPanelGO.SetEventPlayer1ActionCheck()",
+                "EventPanelGO.player2check_dropdown = 3", "EventPanelGO.SetEventPlayer2ActionCheck()",
+                "click _eventListSlot_prefab(Clone)/select_button");
+            Assert.Equal(("Player2", "Player3"), (e.Player1Check, e.Player2Check));
+            Assert.Equal((2, 3), (s.Get<int>("EventPanelGO.player1check_dropdown.value"), s.Get<int>("EventPanelGO.player2check_dropdown.value")));
+        }
+
+        [Fact]
         public void ScenarioSettingsEventsAndResizeAreSavedAsANewMapThatAQuickGameStartsOn()
         {
             var s = NewMapWithTwoCities("EditorScenario");
