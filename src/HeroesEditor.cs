@@ -262,9 +262,9 @@ public class HeroesEditor : MonoBehaviour
         {
             for (int i = 0; i < item.moddedHeroes.heroes.Count; i++)
             {
-                // Matches by name across all active mods and removes only the first hit. If
-                // nothing matches, the selection stays and the list is not refreshed.
-                if (_selectedHero.Name == item.moddedHeroes.heroes[i].Name)
+                // Matches the selected hero object itself across all active mods and removes only
+                // that entry. If nothing matches, the selection stays and the list is not refreshed.
+                if (ReferenceEquals(_selectedHero, item.moddedHeroes.heroes[i]))
                 {
                     item.moddedHeroes.heroes.RemoveAt(i);
                     _selectedHero = null;

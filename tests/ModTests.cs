@@ -268,6 +268,33 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void HeroesEditorRemovesTheSelectedHeroAndNotItsNamesakeOfAnotherMod()
+        {
+            StartWithNewMod("FirstHeroMod");
+            var s = StartWithNewMod("SecondHeroMod");
+            s.Do("MainMenu.OpenHeroesEditorPanel()");
+            foreach (var (mod, country) in new[] { ("FirstHeroMod", "Canada"), ("SecondHeroMod", "France") })
+                foreach (var step in new[] {
+                    "HeroesEditor.mods_Dropdown = " + ModIndex(mod), "HeroesEditor.SelectModToEdit()",
+                    "HeroesEditor.CreateHero()",
+                    "HeroesEditor.heroName_inputfield = \"Colonel Hex\"", "HeroesEditor.SetHeroName()",
+                    "HeroesEditor.heroType_Dropdown = 1", "HeroesEditor.SetHeroType()",
+                    "HeroesEditor.heroCountry_Dropdown = MainMenu.listOfAllCountries.IndexOf(\"" + country + "\")", "HeroesEditor.SetHeroCountry()",
+                    "HeroesEditor.heroYearStart_inputfield = \"1939\"", "HeroesEditor.SetHeroStartYear()",
+                    "HeroesEditor.heroYearStop_inputfield = \"1945\"", "HeroesEditor.SetHeroStopYear()",
+                    "HeroesEditor.AddNewHero()" })
+                    s.Do(step);
+            foreach (var step in new[] {
+                "HeroesEditor.filterCountry_Dropdown = MainMenu.listOfAllCountries.IndexOf(\"France\")", "HeroesEditor.RefreshHeroesList()",
+                "click Colonel Hex", "HeroesEditor.RemoveHero()",
+                "MainMenu.CloseAllPanel()" })
+                s.Do(step);
+            Restart();
+            Assert.Equal("Canada", Assert.Single(StaticClass.FindModByName("FirstHeroMod").moddedHeroes.heroes).Country);
+            Assert.Empty(StaticClass.FindModByName("SecondHeroMod").moddedHeroes.heroes);
+        }
+
+        [Fact]
         public void EditorsAddNothingWithoutASelectedModOrWithBadValues()
         {
             var s = StartWithNewMod("RulesMod");
