@@ -66,7 +66,7 @@ public class InGameSaveLoadGO : MonoBehaviour
             inputField.text = "";
         }
 
-        if (Input.GetKeyDown(KeyCode.Delete) && _selectedFileInfo != null)
+        if (Input.GetKeyDown(KeyCode.Delete) && _selectedFileInfo != null && !inputField.isFocused)
         {
             DeleteSave();
         }
@@ -311,6 +311,7 @@ public class InGameSaveLoadGO : MonoBehaviour
         var newPath = dir.FullName + "/" + inputField.text + ".sav";
 
         File.Move(_selectedFileInfo.FullName, newPath);
+        _selectedFileInfo = new FileInfo(newPath);
         RefreshSaveList();
         inputField.gameObject.SetActive(true);
     }

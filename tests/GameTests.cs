@@ -295,6 +295,25 @@ namespace Game.Tests
             Assert.True(Exceptions.Length == 0, Log.ToString());
         }
 
+        [Fact]
+        public void DeleteWhileTypingANewNameKeepsTheSaveAndTheRenamedSaveLoads()
+        {
+            var s = NewGame();
+            s.Do("UIManager.instance.QuickSave()");
+            var file = new DirectoryInfo(Path.Combine(Play.DataPath, "Saves")).GetFiles("*.sav").OrderByDescending(f => f.LastWriteTime).First();
+            s.Do("InGameSaveLoadGO.OpenSaveLoadMenu()");
+            var menu = (InGameSaveLoadGO)s.Evaluate("InGameSaveLoadGO");
+            menu.SetSaveChoice(file);
+            s.Do("InGameSaveLoadGO.inputField.text = \"Renamed\" @InGameSaveLoadGO/inputField");
+            s.Do("key Delete");
+            Assert.True(File.Exists(file.FullName));
+            s.Do("InGameSaveLoadGO.RenameSave()");
+            s.Do("InGameSaveLoadGO.Load()");
+            s.Do("wait 1");
+            Assert.NotSame(menu, s.Evaluate("InGameSaveLoadGO"));
+            Assert.Equal("Renamed.sav", MainMenu.selectedMap.Name);
+        }
+
         static void EndHumanTurn(Steps s)
         {
             s.Do("Turns.ButtonNextTurn()");

@@ -1,5 +1,6 @@
-// Stand-in for TextMeshPro's input field (TMPro.TMP_InputField): text kept, onValueChanged fired on change.
+// Stand-in for TextMeshPro's input field (TMPro.TMP_InputField): text kept, onValueChanged fired on change, focused while selected.
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace TMPro
@@ -15,6 +16,8 @@ namespace TMPro
         public OnValidateInput onValidateInput { get; set; }
         public ContentType contentType { get; set; }
         public int characterLimit { get; set; }
+        // The field being edited is the selected one.
+        public bool isFocused => EventSystem.current != null && EventSystem.current.currentSelectedGameObject == gameObject;
 
         string m_Text = "";
         public string text { get => m_Text; set => SetText(value, true); }
