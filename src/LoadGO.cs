@@ -57,7 +57,7 @@ public class LoadGO : MonoBehaviour
             inputField.gameObject.SetActive(false);
         }
 
-        if (Input.GetKeyDown(KeyCode.Delete) && _selectedFileInfo != null)
+        if (Input.GetKeyDown(KeyCode.Delete) && _selectedFileInfo != null && !inputField.isFocused)
         {
             DeleteSave();
         }
@@ -231,6 +231,8 @@ public class LoadGO : MonoBehaviour
         // exists.
         string newPath = new DirectoryInfo(_selectedFileInfo.Directory.FullName).FullName + "/" + inputField.text + ".sav";
         File.Move(_selectedFileInfo.FullName, newPath);
+        _selectedFileInfo = new FileInfo(newPath);
+        MainMenu.selectedMap = _selectedFileInfo;
         RefreshSaveList();
         // Clears the field without raising its change events.
         inputField.SetTextWithoutNotify(string.Empty); 

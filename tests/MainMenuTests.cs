@@ -129,6 +129,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void DeleteWhileTypingANewNameKeepsTheSaveAndTheRenamedSaveLoads()
+        {
+            MakeSaves("Kept");
+            var s = Play.Start();
+            s.Do("LoadGO.OpenLoadMenu()");
+            ClickSlot(s, 0);
+            s.Do("LoadGO.inputField.text = \"Renamed\" @LoadGO/inputField");
+            s.Do("key Delete");
+            Assert.True(File.Exists(Path.Combine(Saves, "Kept.sav")));
+            s.Do("LoadGO.RenameSave()");
+            s.Do("LoadGO.Load()");
+            Assert.Equal("Game", ActiveScene);
+            Assert.Equal("Renamed.sav", MainMenu.selectedMap.Name);
+        }
+
+        [Fact]
         public void CloudSavesAreListedRenamedAndDeletedOnTheCloudToo()
         {
             MakeSaves();
