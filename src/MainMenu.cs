@@ -551,6 +551,7 @@ public class MainMenu : MonoBehaviour
 
         }
 
+        listOfAllNATOtypes.Clear();
         listOfAllNATOtypes.Add("AA");
         listOfAllNATOtypes.Add("Armoured AA");
         listOfAllNATOtypes.Add("Armoured AT");
