@@ -2315,7 +2315,7 @@ public class MapGO : MonoBehaviour
                 }
 
                 // If the VP was captured, update this tile owner to current player and remove isOccupied
-                if (tmpTile.ownerPlayer != null)
+                if (tmpTile.IsVictoryPoint && tmpTile.ownerPlayer != null)
                 {
                     // A VP passes on its current owner, and any other tile passes on what it
                     // received. Occupation status therefore spreads outward unchanged from the VP.
@@ -3263,11 +3263,11 @@ public class MapGO : MonoBehaviour
                             // On circular maps, don't join tiles across the map edge
                             if(circularMap)
                             {
-                                if (tileOfInterest.PosX == mapSizeX - 1 && tile.PosX == 0)
+                                if (queue.First().PosX == mapSizeX - 1 && tile.PosX == 0)
                                 {
                                     continue;
                                 }
-                                if (tileOfInterest.PosX == 0 && tile.PosX == mapSizeX - 1)
+                                if (queue.First().PosX == 0 && tile.PosX == mapSizeX - 1)
                                 {
                                     continue;
                                 }
