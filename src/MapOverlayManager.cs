@@ -206,6 +206,7 @@ public class MapOverlayManager : MonoBehaviour
                                     if (GameData.GetInstance().map.OverlayPath.Contains(fileInfo.Name))
                                     {
                                         GameData.GetInstance().map.OverlayPath = fileInfo.FullName;
+                                        filePath[0] = fileInfo.FullName;
                                     }
                                 }
                             }
@@ -232,8 +233,8 @@ public class MapOverlayManager : MonoBehaviour
             // Vector2() puts the pivot at the bottom-left corner, so the position marks that
             // corner.
             spriteRenderer.sprite = Sprite.Create(DownloadHandlerTexture.GetContent(request), new Rect(0, 0, DownloadHandlerTexture.GetContent(request).width, DownloadHandlerTexture.GetContent(request).height), new Vector2());
-            // The stored position is applied only when both x and y differ from the current ones.
-            if (GameData.GetInstance().map.OverlayPosX != gameObject.transform.position.x && GameData.GetInstance().map.OverlayPosY != gameObject.transform.position.y)
+            // The stored position is applied when either x or y differs from the current ones.
+            if (GameData.GetInstance().map.OverlayPosX != gameObject.transform.position.x || GameData.GetInstance().map.OverlayPosY != gameObject.transform.position.y)
             {
                 gameObject.transform.position = new(GameData.GetInstance().map.OverlayPosX, GameData.GetInstance().map.OverlayPosY, gameObject.transform.position.z);
             }
