@@ -221,12 +221,12 @@ public class ModManagerGO : MonoBehaviour
                     foreach (Toggle onetoggle in tags_toggles)
                     {
                         string Tagsvariable = "";
-                        // A toggle is checked when its name contains the item's whole tag text.
+                        // A toggle is checked when its name equals one of the item's comma-separated tags.
                         foreach (var tagCharacter in details.m_rgchTags)
                         {
                             Tagsvariable += tagCharacter;
                         }
-                        if (onetoggle.name.Contains(Tagsvariable))
+                        if (System.Array.IndexOf(Tagsvariable.Split(','), onetoggle.name) >= 0)
                         {
                             onetoggle.isOn = true;
                         }
