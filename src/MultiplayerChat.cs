@@ -609,6 +609,8 @@ public class MultiplayerChat : MonoBehaviour, IChatClientListener
             yield return new WaitForSeconds(1);
             ConnectChat();
         }
+
+        _isReconnectCRRunning = false;
     }
 
     public void DebugReturn(DebugLevel level, string message)
