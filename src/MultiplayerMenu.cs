@@ -617,7 +617,10 @@ public class MultiplayerMenu : MonoBehaviourPunCallbacks
             Debug.Log(search_response);
 
             if (result == "No open lobbies")
+            {
+                games.Clear();
                 return;
+            }
 
             if ((int)search_response.StatusCode == 500)
             {
@@ -1514,7 +1517,8 @@ public class MultiplayerMenu : MonoBehaviourPunCallbacks
         MultiplayerChat.instance.LeaveChannel(PhotonNetwork.CurrentRoom.Name);
         PhotonNetwork.LeaveRoom(false);
         RefreshRoomsSlots();
-        SetFilter("realtime");
+        if (gameFilter == "realtime")
+            SetFilter("realtime");
     }
 
     public void StartGame_Button()

@@ -365,6 +365,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheOpenGamesTabChosenFromARealtimeRoomLeavesTheRoomAndListsTheOpenGames()
+        {
+            string host = Unique("host");
+            var s = Menu();
+            SignUp(s, host);
+            SignIn(s, host, "pw-" + host);
+            string id = HostGame(s);
+            s.Do("MultiplayerMenu.SetFilter(\"host\")");
+            s.Do("MultiplayerMenu.MapChoice(MainMenu.listOfAllMapsQuickGame[0].FullName)");
+            s.Do("MultiplayerMenu.CreateRoom()");
+            s.Do("wait 0.5");
+            Assert.True(Photon.Pun.PhotonNetwork.InRoom);
+
+            s.Do("MultiplayerMenu.SetFilter(\"open\")");
+            s.Do("wait 0.5");
+            Assert.False(Photon.Pun.PhotonNetwork.InRoom);
+            Assert.Equal(host, SlotText(s, id, "Map host"));
+        }
+
+        [Fact]
         public void JoiningAGameAnotherUserJoinedFirstShowsAnErrorAndStaysInTheMenu()
         {
             string host = Unique("host"), guest = Unique("guest"), late = Unique("late");
