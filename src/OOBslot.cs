@@ -68,6 +68,10 @@ public class OOBSlot : MonoBehaviour
         {
             heroName_text.text = unit.Hero.Name;
         }
+        else
+        {
+            heroName_text.text = string.Empty;
+        }
         representation.sprite = unit.unitGO.unitSprite.sprite;
         backgroundUnit.sprite = unit.unitGO.backgroundSprite.sprite;
         if (unit.AutoSupplies)
