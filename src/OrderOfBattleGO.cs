@@ -239,6 +239,8 @@ public class OrderOfBattleGO : MonoBehaviour
         
         foreach (var slot in _OOBslots)
         {
+            if (!slot.gameObject.activeSelf) continue;
+
             // If the slot is enabled increase the number of slots
             if (slot.gameObject.activeSelf) nrOfSlots++;
             
