@@ -454,7 +454,7 @@ public class PlayerSettings {
 
             GetInstance().CensoredGermany = l_loadDataFile.CensoredGermany;
 
-            if (GetInstance().Resolution == null)
+            if (l_loadDataFile.Resolution == null)
             {
                 GetInstance().Resolution = new int[2, 2];
                 GetInstance().Resolution[0, 0] = UnityEngine.Screen.width;
@@ -462,6 +462,7 @@ public class PlayerSettings {
             }
             else
             {
+                GetInstance().Resolution = new int[2, 2];
                 GetInstance().Resolution[0, 0] = l_loadDataFile.Resolution[0, 0];
                 GetInstance().Resolution[1, 0] = l_loadDataFile.Resolution[1, 0];
             }
