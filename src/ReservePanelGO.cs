@@ -98,7 +98,7 @@ public class ReservePanelGO : MonoBehaviour
     public void SelectNextUnitToDeploy()
     {
         // Children are returned in hierarchy order, so index 0 is the first slot created.
-        DeploySlotGO[] components = parent.transform.GetComponentsInChildren<DeploySlotGO>(includeInactive: true);
+        DeploySlotGO[] components = parent.transform.GetComponentsInChildren<DeploySlotGO>(includeInactive: true).Where(c => c.gameObject.activeSelf).ToArray();
 
         // With an empty reserve, nothing is selected.
         if (components.Length == 0) { return; }
@@ -916,7 +916,7 @@ public class ReservePanelGO : MonoBehaviour
                                             MapGO.listOfSpawnableTiles.Add(neighbour.tileGO); // Raw tiles can be built on top of a city, which might destroy it
                                         }
                                     }
-                                    else if (!neighbour.IsVictoryPoint || !neighbour.ownerPlayer.isAtWarWithCurrentPlayer)
+                                    else if (!neighbour.IsVictoryPoint || neighbour.ownerPlayer == null || !neighbour.ownerPlayer.isAtWarWithCurrentPlayer)
                                     {
                                         if (neighbour.terrainOwner == null || neighbour.terrainOwner.isAlliedWithGivenPlayer || neighbour.terrainOwner.isAtWarWithGivenPlayer)
                                         {
