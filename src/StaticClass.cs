@@ -1252,7 +1252,7 @@ public class StaticClass : MonoBehaviour
         }
         else if (PlayerSettings.GetInstance().Language == GameLanguages.SE)
         {
-            dateTimeFormatInfo = new CultureInfo("se-SE");
+            dateTimeFormatInfo = new CultureInfo("sv-SE");
         }
         else if (PlayerSettings.GetInstance().Language == GameLanguages.TR)
         {
