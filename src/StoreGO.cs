@@ -1803,7 +1803,7 @@ public class StoreGO : MonoBehaviour
 				{
 					Notification notification = new Notification(NotificationTypes.UNIT_PURCHASE, player.Name, 0f, 0f, this._unitToUpgrade.Name, true);
 					notification.SenderName = Turns.currPlayer.Name;
-					player.AddMoney((int)((float)this._unitToUpgrade.Cost * 0.35f), true);
+					player.AddMoney((int)((float)Mathf.Max(num, 0) * 0.35f), true);
 					if (this._unitToUpgrade.Country != Turns.currPlayer.Country)
 					{
 						SteamManager.UnlockAchievement("Parasite");
@@ -2246,6 +2246,10 @@ public class StoreGO : MonoBehaviour
 		if (p_unit.HasDropTank)
 		{
 			p_unit.Cost += 50;
+		}
+		if (p_unit.HasABomb)
+		{
+			p_unit.Cost += 5000;
 		}
 		if (p_unit.IsHorsed)
 		{

@@ -534,6 +534,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void RefittingAnAllysUnitForNothingPaysTheAllyNothing()
+        {
+            var s = NewGame(map: 1);
+            var me = Turns.currPlayer;
+            var ally = GameData.GetInstance().listOfPlayers[2];
+            // A unit of the ally's country, bought in the store: it goes to the reserve.
+            s.Do("UIManager.instance.OpenStorePanel()");
+            s.Do("StoreGO.instance.filterCountry_Dropdown.value = 1");
+            StoreGO.instance.AddToBasket(StoreGO.instance.GetComponentsInChildren<UnitStoreSlotGO>().First(x => x.unit?.Name == "Light infantry" && x.unit.Country == ally.Country).unit);
+            s.Do("StoreGO.instance.BuyAll()");
+            s.Do("StoreGO.instance.CloseStorePanel()");
+            s.Do("wait 1");
+            var unit = me.ListOfUnits.Single(u => u.IsReserve && u.Country == ally.Country);
+            int money = me.MoneyAmount, allyMoney = ally.MoneyAmount;
+            // Refitted into the same unit, at no price.
+            ReserveSlot(s, unit).upgrade_button.onClick.Invoke();
+            StoreGO.instance.GetComponentsInChildren<UnitStoreSlotGO>().First(x => x.unit?.Name == unit.Name && x.unit.Country == unit.Country && x != StoreGO.instance.upgradeIntoUnit && x != StoreGO.instance.upgradeFromUnit).slot_button.onClick.Invoke();
+            s.Do("StoreGO.instance.buy_button.onClick.Invoke()");
+            Assert.Equal(money, me.MoneyAmount);
+            Assert.Equal(allyMoney, ally.MoneyAmount);
+        }
+
+        [Fact]
         public void DisbandingAnUnusedReserveUnitGivesItsWholePriceBack()
         {
             var s = NewGame();
