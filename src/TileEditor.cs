@@ -271,9 +271,9 @@ public class TileEditor : MonoBehaviour
         .SetTextWithoutNotify(this._selectedTile.OccupiedMoneyProductionPerTurn.ToString());
     this.captureMoneyReward_InputField.SetTextWithoutNotify(this._selectedTile.MoneyReward
                                                                 .ToString());
-    // The field shows the magnitude only. SetTileDamageModifier stores the text as typed, sign
+    // The field shows the signed value. SetTileDamageModifier stores the text as typed, sign
     // included.
-    this.damageModifier_InputField.SetTextWithoutNotify(Mathf.Abs(this._selectedTile.DamageModificator)
+    this.damageModifier_InputField.SetTextWithoutNotify(this._selectedTile.DamageModificator
                                                              .ToString());
     this.movementPointCost_InputField.SetTextWithoutNotify(this._selectedTile.MPCost.ToString());
     this.manpower_InputField.SetTextWithoutNotify(this._selectedTile.Manpower.ToString());

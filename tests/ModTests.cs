@@ -204,6 +204,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LeavingTheDamageFieldOfATileKeepsItsNegativeModifier()
+        {
+            var s = StartWithNewMod("MarshMod");
+            foreach (var step in new[] {
+                "MainMenu.OpenTileEditorPanel()",
+                "TileEditor.mods_Dropdown = " + ModIndex("MarshMod"),
+                "TileEditor.SelectModToEdit()",
+                "click Marsh", "TileEditor.SetTileDamageModifier()",
+                "MainMenu.CloseAllPanel()" })
+                s.Do(step);
+            Assert.Equal(-10, StaticClass.GetAllTiles().Single(t => t.Name == "Marsh" && t.Season == "Summer").DamageModificator);
+        }
+
+        [Fact]
         public void CountryEditorAddsAndRemovesCountriesOfTheSelectedMod()
         {
             var s = StartWithNewMod("CountryMod");
