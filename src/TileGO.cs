@@ -852,7 +852,7 @@ public class TileGO : MonoBehaviour
                 Turns.instance.Execute_RPC("RPC_SyncTile", "O", new object[] { tile, tile.PosX, tile.PosY });
 
                 // In realtime multiplayer only the tile owner's own client unlocks achievements.
-                if (StaticClass.IsRealtimeMultiplayer() && ((StaticClass.IsRealtimeMultiplayer() && PhotonNetwork.LocalPlayer.NickName == tile.ownerPlayer.Nickname) == false)) { break; }
+                if (StaticClass.IsRealtimeMultiplayer() && ((StaticClass.IsRealtimeMultiplayer() && PhotonNetwork.LocalPlayer.NickName == playerOwningThistile.Nickname) == false)) { break; }
                 if (p_unit.Name == "Factory") { SteamManager.UnlockAchievement("Build Factory"); }
                 else if (p_unit.Name == "Airport") { SteamManager.UnlockAchievement("Build Airfield"); }
                 else if (p_unit.Name == "Refinery") { SteamManager.UnlockAchievement("Build Refinery"); }
