@@ -952,7 +952,7 @@ public class Turns : MonoBehaviourPunCallbacks
             {
                 if (GameData.GetInstance().FindPlayerByName(eventAction.TargetPlayerName1, out Player player))
                 {
-                    player.FixedIncome *= (int)(eventAction.MoneyAmount / 100f);
+                    player.FixedIncome = (int)(player.FixedIncome * (eventAction.MoneyAmount / 100f));
                     eventAction.Process();
                 }
             }
@@ -1166,7 +1166,7 @@ public class Turns : MonoBehaviourPunCallbacks
                         if (skipWarRestriction)
                         {
                             eventAction.Process();
-                            return;
+                            goto NextAction;
                         }
                     }
 
@@ -3481,7 +3481,7 @@ public class Turns : MonoBehaviourPunCallbacks
 
         try
         {
-            GameData data = (GameData)StaticClass.ConvertByteArrayToObject((byte[])fullData[0]);
+            GameData data = (GameData)fullData[0];
             GameData.GetInstance().map = data.map;
             GameData.GetInstance().listOfPlayers = data.listOfPlayers;
             GameData.GetInstance().gameSettings = data.gameSettings;

@@ -1122,6 +1122,40 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnEventGoesOnPastAFactionChangeTheWarHoldsBackAndScalesTheFixedIncomeByItsPercentage()
+        {
+            var s = Play.Start();
+            s.Do("PlayerSettings.GetInstance().Upkeep = true");
+            s.Do("MainMenu.OpenQuickGamePanel()");
+            s.Do("wait 0.5");
+            s.Do("TwoPlayers.MapChoice(MainMenu.listOfAllMapsQuickGame[0])");
+            s.Do("wait 0.5");
+            s.Do("GameData.GetInstance().listOfPlayers[0].IsComputer = false");
+            s.Do("GameData.GetInstance().listOfPlayers[0].IsPlayingFirst = true");
+            // On turn 2: Player1's fixed income set to 300, the enemy (at war with him) leaves for neutrality, which
+            // the war holds back, then Player1's fixed income set to 50 %.
+            var map = GameData.GetInstance().map;
+            var evt = new Event(map.GetNewEventID()) { Name = "Half income" };
+            evt.SetCheckType(CheckTypes.TURN_COUNT);
+            evt.CheckTurnCount = 2;
+            evt.EventActions.Add(new EventAction { Type = ActionTypes.SET_FIXED_INCOME, TargetPlayerName1 = "Player1", MoneyAmount = 300 });
+            evt.EventActions.Add(new EventAction { Type = ActionTypes.FACTION_CHANGE, TargetPlayerName1 = "Player2", TargetFactionName = "Neutral" });
+            evt.EventActions.Add(new EventAction { Type = ActionTypes.SET_FIXED_INCOME_PERCENT, TargetPlayerName1 = "Player1", MoneyAmount = 50 });
+            Assert.True(evt.IsEventReady(true));
+            map.Events.Add(evt);
+            s.Do("TwoPlayers.Start2PlayersGame(true)");
+            s.Do("wait 1");
+            s.Do("MapGO.instance.StartScenario()");
+            var enemy = GameData.GetInstance().listOfPlayers[1];
+            Assert.True(Turns.currPlayer.IsAtWarWith(enemy));
+
+            EndTurnAndLetTheComputerPlay(s);
+            Assert.Equal("Allies", enemy.Faction);
+            Assert.Equal(150, Turns.currPlayer.FixedIncome);
+            Assert.True(Exceptions.Length == 0, Log.ToString());
+        }
+
+        [Fact]
         public void BadWeatherAtTheTurnsStartGroundsPlanesAndShowsInTheWeatherTooltip()
         {
             var s = NewGame();

@@ -608,6 +608,32 @@ namespace Game.Tests
             Assert.DoesNotContain(_shown, t => t.StartsWith(LocalizationManager.Translate("error-RPC processing")));
         }
 
+        [Fact]
+        public void APlayerEnteringTheRoomDuringTheGameGetsTheHostsMap()
+        {
+            string user = MultiplayerTests.Unique("rt");
+            var s = Room(user);
+            ReadyFirstCountryPlaysFirst(s, user);
+            s.Do("MultiplayerMenu.StartGame_Button()");
+            s.Do("wait 3");
+            s.Do("MapGO.instance.StartScenario()");
+            var hostMap = GameData.GetInstance().map;
+
+            // A player enters the room (the one client there is here stands for him): the host sends him its map.
+            s.Do("Turns.instance.OnPlayerEnteredRoom(Photon.Pun.PhotonNetwork.LocalPlayer)");
+            var map = Sent("RPC_SyncMap").Single();
+            ClearLog();
+
+            // His client: its handler gets those bytes and loads the game from them.
+            Turns.instance.RPC_SyncMap(map);
+            s.Do("wait 1");
+            Assert.Equal("Game", Scene);
+            Assert.NotSame(hostMap, GameData.GetInstance().map);
+            Assert.Equal(hostMap.ID, GameData.GetInstance().map.ID);
+            Assert.Equal(hostMap.SizeX * hostMap.SizeY, MapGO.instance.GetComponentsInChildren<TileGO>(true).Length);
+            Assert.Empty(Problems);
+        }
+
         static string[] ChatTexts(Steps s) =>
             s.Get<UnityEngine.Transform>("MultiplayerChat.messages_parent").GetComponentsInChildren<TMPro.TextMeshProUGUI>().Select(t => t.text).ToArray();
 
