@@ -419,6 +419,7 @@ public class TwoPlayers : MonoBehaviour
         catch
         {
             UIManager.ShowMessage(LocalizationManager.Translate("error-loading map"), 2f);
+            loadingScenarioPanel.SetActive(false);
             yield break;
         }
 
