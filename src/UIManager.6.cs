@@ -211,7 +211,7 @@ public partial class UIManager : MonoBehaviour {
     }
 
     public async void ResignMultiplayerGame() {
-        if (PlayerSettings.GetInstance().Username == "" || PlayerSettings.GetInstance().Password == "") {
+        if (GameData.GetInstance().map.IsOnlineGame && (PlayerSettings.GetInstance().Username == "" || PlayerSettings.GetInstance().Password == "")) {
             return;
         }
         
