@@ -406,13 +406,13 @@ public partial class UnitGO : MonoBehaviour
                             computedHardDamage += (int)Math.Round(computedHardDamage * 0.15f);
                         }
 
-                        MapGO.selectedUnitGO.unit.CurrHP -= computedHardDamage;
+                        unit.CurrHP -= computedHardDamage;
                         pathTileGO.groundUnitGO.unit.FinalDamage = computedHardDamage;
                     }
                     else if (this.unit.Type == "Infantry" || this.unit.Type == "AA" || this.unit.Type == "Artillery" || this.unit.IsEngineers)
                     {
                         int computedSoftDamage = UnityEngine.Random.Range(10, pathTileGO.groundUnitGO.unit.SoftDamage);
-                        MapGO.selectedUnitGO.unit.CurrHP -= computedSoftDamage;
+                        unit.CurrHP -= computedSoftDamage;
                         pathTileGO.groundUnitGO.unit.FinalDamage = computedSoftDamage;
                     }
 
@@ -451,7 +451,10 @@ public partial class UnitGO : MonoBehaviour
                 if (unit.CurrHP <= 0)
                 {
                     unit.CurrHP = 0;
+                    isMoving = false;
+                    canUndo = false;
                     KillUnit(true, true);
+                    yield break;
                 }
 
                 canUndo = false;
@@ -508,7 +511,7 @@ public partial class UnitGO : MonoBehaviour
             {
                 shouldRevealObstruction = true;
             }
-            else if (Turns.humanPlayer.IsAlliedWith(this.unit.OwnerPlayer))
+            else if ((Turns.humanPlayer != null ? Turns.humanPlayer : Turns.currPlayer).IsAlliedWith(this.unit.OwnerPlayer))
             {
                 shouldRevealObstruction = true;
             }
