@@ -170,7 +170,7 @@ public partial class UnitGO : MonoBehaviour
             }
 
             // In AI-only games the fog follows the current player's alliances, otherwise the human
-            // player's, so humanPlayer must be set here.
+            // player's (the current player's while no human player is set).
             if (MapGO.IsAIOnly)
             {
                 if (Turns.currPlayer.IsAlliedWith(unit.OwnerPlayer))
@@ -181,7 +181,7 @@ public partial class UnitGO : MonoBehaviour
             else
             {
                 // Making sure the fog of wars is updated.
-                if (Turns.humanPlayer.IsAlliedWith(unit.OwnerPlayer))
+                if ((Turns.humanPlayer != null ? Turns.humanPlayer : Turns.currPlayer).IsAlliedWith(unit.OwnerPlayer))
                 {
                     t.tileGO.RemoveFogOfWar();
                 }
@@ -552,7 +552,7 @@ public partial class UnitGO : MonoBehaviour
                     int val = (int)(((float)unit.FinalDamage / (float)save_CurrHP) * 100);
                     if (val < 5)
                         val = 5;
-                    targetedUnitGO.unit.AddMorale(val);
+                    targetedUnitGO.unit.AddMorale(-val);
                 }
 
                 DisplayDamage(this, targetedUnitGO);

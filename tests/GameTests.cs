@@ -165,6 +165,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AUnitHitInCombatLosesMorale()
+        {
+            var s = NewGame();
+            var enemy = Tile(7, 4).groundUnitGO;
+            // Test setting: our tank reached the bridge in an earlier turn, facing the enemy tank.
+            Place(Tile(4, 4).groundUnitGO, Tile(6, 4));
+            int morale = enemy.unit.Morale;
+            s.Do(T + "[6,4].tileGO.groundUnitGO.SelectUnit(true)");
+            AttackWithTheSelectedUnit(s, 7, 4, "groundUnitGO");
+            s.Do("wait 1");
+            Assert.False(enemy.unit.IsDead);
+            Assert.True(enemy.unit.Morale < morale, enemy.unit.Morale + " after " + morale);
+        }
+
+        [Fact]
         public void ResupplyRestoresHitPointsAmmunitionAndFuelForMoney()
         {
             var s = NewGame();
@@ -353,6 +368,30 @@ namespace Game.Tests
             s.Do("Turns.CloseEndTurnPanel()");
             Assert.False(Turns.instance.endTurn_Panel.activeSelf);
             Assert.Equal(2, GameData.GetInstance().map.turnCount);
+        }
+
+        [Fact]
+        public void TheComputerPlaysOnAfterAHotSeatPlayerHandsHisSeatToIt()
+        {
+            var s = NewGame(map: 1, bothHuman: true);
+            var (first, second) = (GameData.GetInstance().listOfPlayers[0], GameData.GetInstance().listOfPlayers[1]);
+            EndHumanTurn(s);
+            Assert.Same(second, Turns.currPlayer);
+            s.Do("Turns.password_inputfield = \"beta\"");
+            s.Do("Turns.CloseEndTurnPanel()");
+            // The second human hands his seat to the computer and ends the turn: the computer's Player3 plays next.
+            s.Do("UIManager.instance.ManageDiplomacyPanel()");
+            DiplomacySlot("Player2").swapPlayerConfiguration_button.onClick.Invoke();
+            Assert.True(second.IsComputer);
+            Assert.False(MapGO.IsAIOnly);
+            s.Do("UIManager.instance.ManageDiplomacyPanel()");
+            s.Do("Turns.ButtonNextTurn()");
+            if (StaticClass.activeConfirmationWindow != null)
+                Yes(s);
+            for (int i = 0; i < 120 && (Turns.currPlayer != first || AI.isPlaying); i++) s.Do("wait 0.5");
+            Assert.Same(first, Turns.currPlayer);
+            Assert.Equal(2, GameData.GetInstance().map.turnCount);
+            Assert.True(Exceptions.Length == 0, Log.ToString());
         }
 
         /// <summary>Test setting: puts a ground unit on another tile, as a battle that went that way would have left it.</summary>
