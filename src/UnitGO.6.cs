@@ -30,7 +30,7 @@ public partial class UnitGO : MonoBehaviour
 
             // Non-recon enemy air units add to the threat point only when the selected unit is a
             // commander. Ground enemies always count.
-            if (MapGO.selectedUnitGO.unit.IsCommander)
+            if (MapGO.selectedUnitGO != null && MapGO.selectedUnitGO.unit.IsCommander)
             {
                 if (neighbour.tileGO.airUnitGO != null && neighbour.tileGO.airUnitGO.unit.OwnerPlayer != null)
                 {
@@ -589,11 +589,11 @@ public partial class UnitGO : MonoBehaviour
 
                                 if (MapGO.selectedUnitGO.unit.Type == "Plane")
                                 {
-                                    MapGO.selectedUnitGO.targetedUnitGO = MapGO.selectedUnitGO.tileGO.groundUnitGO;
+                                    MapGO.selectedUnitGO.targetedUnitGO = tileGO.groundUnitGO;
                                 }
                                 else
                                 {
-                                    MapGO.selectedUnitGO.targetedUnitGO = MapGO.selectedUnitGO.tileGO.airUnitGO;
+                                    MapGO.selectedUnitGO.targetedUnitGO = tileGO.airUnitGO;
                                 }
 
                                 MapGO.selectedUnitGO.AttackUnit(true, true, false);
