@@ -670,10 +670,15 @@ public class Turns : MonoBehaviourPunCallbacks
                 {
                     if (currPlayer.ListOfUnits[i].unitGO)
                     {
-                        currPlayer.ListOfUnits[i].unitGO.MoveToWayPoint();
+                        UnitGO unitGO = currPlayer.ListOfUnits[i].unitGO;
+                        unitGO.MoveToWayPoint();
 
-                        while (currPlayer.ListOfUnits[i].unitGO.isMoving == true)
+                        while (unitGO.isMoving == true)
                             yield return null;
+
+                        // A unit killed on its way (a minefield, winter damage) has left the list.
+                        if (!currPlayer.ListOfUnits.Contains(unitGO.unit))
+                            i--;
                     }
                 }
         }

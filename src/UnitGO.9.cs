@@ -710,7 +710,7 @@ public partial class UnitGO : MonoBehaviour
 
 		currentPath = reducedPath;
 
-		// Tiles holding a unit on the same layer are taken out of the path.
+		// Tiles holding a unit on the same layer are taken off the end of the path.
 		for (int i = (currentPath.Count - 1); i >= 0; i--)
 		{
 			if (unit.Type == "Plane")
@@ -718,6 +718,7 @@ public partial class UnitGO : MonoBehaviour
 				if (currentPath[i].tile.AirUnit != null)
 				{
 					currentPath.RemoveAt(i);
+					continue;
 				}
 			}
 			else
@@ -725,8 +726,10 @@ public partial class UnitGO : MonoBehaviour
 				if (currentPath[i].tile.GroundUnit != null)
 				{
 					currentPath.RemoveAt(i);
+					continue;
 				}
 			}
+			break;
 		}
 
 		if (currentPath.Count == 0)

@@ -1264,6 +1264,49 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AUnitKilledOnAnEnemyMinefieldOnItsWaypointRouteLeavesTheTileEmptyAndTheTurnGoesOn()
+        {
+            var s = Play.Start();
+            s.Do("PlayerSettings.GetInstance().Upkeep = true");
+            s.Do("MainMenu.OpenQuickGamePanel()");
+            s.Do("wait 0.5");
+            s.Do("TwoPlayers.MapChoice(MainMenu.listOfAllMapsQuickGame[0])");
+            s.Do("wait 0.5");
+            s.Do("GameData.GetInstance().listOfPlayers[0].IsComputer = false");
+            s.Do("GameData.GetInstance().listOfPlayers[0].IsPlayingFirst = true");
+            // The loaded map holds an event as the map editor stores it: on turn 2, Player2 gets a minefield between our lines.
+            var map = GameData.GetInstance().map;
+            var evt = new Event(map.GetNewEventID()) { Name = "Minefield" };
+            evt.SetCheckType(CheckTypes.TURN_COUNT);
+            evt.CheckTurnCount = 2;
+            evt.EventActions.Add(new EventAction { Type = ActionTypes.SPAWN_UNIT, TargetPlayerName1 = "Player2", UnitName = "Minefield", UnitCountry = "France", PosX = 3, PosY = 4 });
+            map.Events.Add(evt);
+            s.Do("TwoPlayers.Start2PlayersGame(true)");
+            s.Do("wait 1");
+            s.Do("MapGO.instance.StartScenario()");
+            EndTurnAndLetTheComputerPlay(s);
+            var mine = Tile(3, 4).groundUnitGO;
+            Assert.True(mine.unit.IsMine);
+
+            // Our AT gun makes room; the infantry's waypoint route crosses the minefield. Test setting: the
+            // infantry is all but destroyed, and it is the last unit of the list, as one bought last would be.
+            Move(s, 4, 3, 5, 3);
+            var infantry = Tile(2, 4).groundUnitGO;
+            infantry.unit.CurrHP = 1;
+            Turns.currPlayer.ListOfUnits.Remove(infantry.unit);
+            Turns.currPlayer.ListOfUnits.Add(infantry.unit);
+            s.Do(T + "[2,4].tileGO.groundUnitGO.SelectUnit(true)");
+            s.Do(T + "[4,3].tileGO.ManageWaypoints()");
+            EndTurnAndLetTheComputerPlay(s);
+            Assert.True(mine.unit.IsDead);
+            Assert.True(infantry.unit.IsDead);
+            Assert.DoesNotContain(infantry.unit, Turns.currPlayer.ListOfUnits);
+            Assert.NotSame(infantry.unit, Tile(3, 4).tile.GroundUnit);
+            Assert.NotSame(infantry.unit, Tile(4, 3).tile.GroundUnit);
+            Assert.True(Exceptions.Length == 0, Log.ToString());
+        }
+
+        [Fact]
         public void AVeteranThatReachesTheTopLevelInCombatGetsAHero()
         {
             var s = NewGame();
