@@ -615,12 +615,12 @@ public partial class UnitGO : MonoBehaviour
         }
 
         // Shown only when an air and a ground unit share the tile, and the ground unit is either
-        // not IsMine or allied with the human player. Outside AI-only games this needs
-        // Turns.humanPlayer to be set.
+        // not IsMine or allied with the viewer (Turns.humanPlayer when one exists, otherwise
+        // Turns.currPlayer) outside AI-only games.
         if (tileGO.airUnitGO != null && tileGO.groundUnitGO != null)
         {
             if (!tileGO.groundUnitGO.unit.IsMine ||
-                (!MapGO.IsAIOnly && Turns.humanPlayer.IsAlliedWith(tileGO.groundUnitGO.unit.OwnerPlayer)))
+                (!MapGO.IsAIOnly && (Turns.humanPlayer != null ? Turns.humanPlayer : Turns.currPlayer).IsAlliedWith(tileGO.groundUnitGO.unit.OwnerPlayer)))
             {
                 _twoUnitsIndicatorShown = true;
                 Player player = Turns.humanPlayer != null ? Turns.humanPlayer : Turns.currPlayer;
