@@ -2751,12 +2751,12 @@ public partial class AI : MonoBehaviour
                     {
                         if (item.Key.tile.enumType != TileTypes.SEA)//SEA TILES CANT BE ATTACKED
                         {
-                            for (byte gh = 0; gh <= 2; gh++)
+                            for (byte ring = 0; ring <= 2; ring++)
                             {
                                 // Candidates are collected per ring, and the nearest one to the
                                 // unit is returned.
                                 l_items.Clear();
-                                foreach (var item2 in StaticClass.GetAllTilesInRadiusAround(item.Key.tile, gh).OrderBy(x => x.enumType != TileTypes.SEA).ToList())
+                                foreach (var item2 in StaticClass.GetAllTilesInRadiusAround(item.Key.tile, ring).OrderBy(x => x.enumType != TileTypes.SEA).ToList())
                                 {
                                     //Check that the VP can be visited
                                     if (item2.unreachable)
@@ -3167,9 +3167,9 @@ public partial class AI : MonoBehaviour
                 {
                     // Rings 0 to 2 are tried in turn, so the VP tile itself is preferred over
                     // tiles around it.
-                    for (byte gh = 0; gh <= 2; gh++)
+                    for (byte ring = 0; ring <= 2; ring++)
                     {
-                        foreach (var item2 in StaticClass.GetAllTilesInRadiusAround(item.Key.tile, gh).OrderBy(neighborTile => Vector2.Distance(MapGO.selectedUnitGO.tileGO.transform.position, neighborTile.tileGO.transform.position)))
+                        foreach (var item2 in StaticClass.GetAllTilesInRadiusAround(item.Key.tile, ring).OrderBy(neighborTile => Vector2.Distance(MapGO.selectedUnitGO.tileGO.transform.position, neighborTile.tileGO.transform.position)))
                         {
                             //Check that the VP can be visited
                             if (item2.unreachable)

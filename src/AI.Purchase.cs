@@ -1084,7 +1084,7 @@ public partial class AI : MonoBehaviour {
         // Up to 50 passes over the store. Each pass redraws every candidate, so low-weight units
         // get more chances. There is no early exit here; once a unit is picked, the check at 998
         // makes the remaining passes skip everything.
-        for (short loop5times = 0; loop5times < 50; loop5times++)
+        for (short pass = 0; pass < 50; pass++)
         {
             foreach (Unit unit in _unitsToChooseFromStore)
             {
