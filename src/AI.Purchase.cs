@@ -480,7 +480,7 @@ public partial class AI : MonoBehaviour {
                         {
                             // Foreign units cost 35% more unless ImportFocus is active. The same
                             // 35% rate of the final price is paid to the lending country at 1707.
-                            unit.Cost += (int)((float)unit.Cost * 0.35f);
+                            unit.Cost += (int)((float)unit.Cost * Player.UNIT_LEND_LEASE_COST_MODIFIER);
                             unit.Cost = StaticClass.RoundUp(unit.Cost);
                         }
                     }
@@ -1878,7 +1878,7 @@ public partial class AI : MonoBehaviour {
                     notification.SenderName = Turns.currPlayer.Name;
                     // The lending country receives 35% of the final price. Example: final cost 400
                     // pays 140.
-                    player.AddMoney((int)((float)unitCopy.Cost * 0.35f), true);
+                    player.AddMoney((int)((float)unitCopy.Cost * Player.UNIT_LEND_LEASE_COST_MODIFIER), true);
                     break;
                 }
             }

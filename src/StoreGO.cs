@@ -736,7 +736,7 @@ public class StoreGO : MonoBehaviour
 		// active. It is never applied in upgrade mode.
 		if (!Turns.currPlayer.HasActivePolicy(Policies.Type.ImportFocus) && p_unit.Country != Turns.currPlayer.Country && !this.upgradeMode)
 		{
-			p_unit.Cost += (int)Math.Round((double)((float)num * 0.35f), MidpointRounding.ToEven);
+			p_unit.Cost += (int)Math.Round((double)((float)num * Player.UNIT_LEND_LEASE_COST_MODIFIER), MidpointRounding.ToEven);
 		}
 		if (!MainMenu.isEditor)
 		{
@@ -1051,7 +1051,7 @@ public class StoreGO : MonoBehaviour
 								notification.SenderName = Turns.currPlayer.Name;
 								// The producing country's player receives 35% of the price,
 								// truncated. For example, a cost of 1350 pays 472.
-								player.AddMoney((int)((float)unit2.Cost * 0.35f), true);
+								player.AddMoney((int)((float)unit2.Cost * Player.UNIT_LEND_LEASE_COST_MODIFIER), true);
 								if (!Turns.currPlayer.IsComputer && unit2.Country != Turns.currPlayer.Country)
 								{
 									SteamManager.UnlockAchievement("Parasite");
@@ -1803,7 +1803,7 @@ public class StoreGO : MonoBehaviour
 				{
 					Notification notification = new Notification(NotificationTypes.UNIT_PURCHASE, player.Name, 0f, 0f, this._unitToUpgrade.Name, true);
 					notification.SenderName = Turns.currPlayer.Name;
-					player.AddMoney((int)((float)Mathf.Max(num, 0) * 0.35f), true);
+					player.AddMoney((int)(Mathf.Max(num, 0) * Player.UNIT_LEND_LEASE_COST_MODIFIER), true);
 					if (this._unitToUpgrade.Country != Turns.currPlayer.Country)
 					{
 						SteamManager.UnlockAchievement("Parasite");
