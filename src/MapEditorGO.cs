@@ -3171,7 +3171,7 @@ public class MapEditorGO : MonoBehaviour
         {
             // Adds XP one point at a time until the level changes, then refills HP. The level is
             // capped at 5, and units already at 5 are skipped.
-            if (s.tile.AirUnit != null && s.tile.AirUnit.Lvl < 5)
+            if (s.tile.AirUnit != null && s.tile.AirUnit.Lvl < Unit.MAX_LEVEL)
             {
                 int lvl = s.tile.AirUnit.Lvl;
                 while (s.tile.AirUnit.Lvl == lvl)
@@ -3179,15 +3179,15 @@ public class MapEditorGO : MonoBehaviour
                     s.tile.AirUnit.AddXP(1);
                 }
                 s.tile.AirUnit.CurrHP = s.tile.AirUnit.MaxHP;
-                if (s.tile.AirUnit.Lvl >= 5)
+                if (s.tile.AirUnit.Lvl >= Unit.MAX_LEVEL)
                 {
-                    s.tile.AirUnit.Lvl = 5;
+                    s.tile.AirUnit.Lvl = Unit.MAX_LEVEL;
                 }
 
                 UIManager.ShowMessage(LocalizationManager.Translate("info-unit's level") + s.tile.AirUnit.Lvl, 1f);
             }
 
-            if (s.tile.GroundUnit != null && s.tile.GroundUnit.Lvl < 5)
+            if (s.tile.GroundUnit != null && s.tile.GroundUnit.Lvl < Unit.MAX_LEVEL)
             {
                 int lvl = s.tile.GroundUnit.Lvl;
                 while (s.tile.GroundUnit.Lvl == lvl)
@@ -3196,9 +3196,9 @@ public class MapEditorGO : MonoBehaviour
 
                 }
                 s.tile.GroundUnit.CurrHP = s.tile.GroundUnit.MaxHP;
-                if (s.tile.GroundUnit.Lvl >= 5)
+                if (s.tile.GroundUnit.Lvl >= Unit.MAX_LEVEL)
                 {
-                    s.tile.GroundUnit.Lvl = 5;
+                    s.tile.GroundUnit.Lvl = Unit.MAX_LEVEL;
                 }
 
                 UIManager.ShowMessage(LocalizationManager.Translate("info-unit's level") + s.tile.GroundUnit.Lvl, 1f);
