@@ -480,40 +480,40 @@ public partial class AI : MonoBehaviour {
                         {
                             // Foreign units cost 35% more unless ImportFocus is active. The same
                             // 35% rate of the final price is paid to the lending country at 1707.
-                            unit.Cost += (int)((float)unit.Cost * Player.UNIT_LEND_LEASE_COST_MODIFIER);
+                            unit.Cost += (int)(unit.Cost * Player.UNIT_LEND_LEASE_COST_MODIFIER);
                             unit.Cost = StaticClass.RoundUp(unit.Cost);
                         }
                     }
                     if (Turns.currPlayer.HasActivePolicy(Policies.Type.Infantry_focus))
                     {
                         if (unit.FilterType == "FilterInfantry")
-                            unit.Cost -= (int)((float)unit.Cost * 0.25f);
+                            unit.Cost -= (int)(unit.Cost * 0.25f);
                     }
                     if (Turns.currPlayer.HasActivePolicy(Policies.Type.Armoured_focus))
                     {
                         if (unit.Type == "Tank")
-                            unit.Cost -= (int)((float)unit.Cost * 0.25f);
+                            unit.Cost -= (int)(unit.Cost * 0.25f);
                     }
                     if (Turns.currPlayer.HasActivePolicy(Policies.Type.Air_focus))
                     {
                         if (unit.Type == "Plane")
-                            unit.Cost -= (int)((float)unit.Cost * 0.25f);
+                            unit.Cost -= (int)(unit.Cost * 0.25f);
                     }
                     if (Turns.currPlayer.HasActivePolicy(Policies.Type.Guns_focus))
                     {
                         if (unit.Type == "Artillery" || unit.Type == "AA")
-                            unit.Cost -= (int)((float)unit.Cost * 0.25f);
+                            unit.Cost -= (int)(unit.Cost * 0.25f);
                     }
                     if (Turns.currPlayer.HasActivePolicy(Policies.Type.Naval_focus))
                     {
                         if (unit.Type == "Boat")
-                            unit.Cost -= (int)((float)unit.Cost * 0.25f);
+                            unit.Cost -= (int)(unit.Cost * 0.25f);
                     }
 
                     if (Turns.currPlayer.HasActivePolicy(Policies.Type.Armoured_skirts))
                     {
                         if (unit.Type == "Tank")
-                            unit.Cost += (int)((float)unit.Cost * 0.05f);
+                            unit.Cost += (int)(unit.Cost * 0.05f);
                     }
 
                     _unitsToChooseFromStore.Add(unit);
@@ -1497,7 +1497,7 @@ public partial class AI : MonoBehaviour {
         if (unitCopy.FilterType == "FilterBuilding")
         {
             if (Turns.currPlayer.HasActivePolicy(Policies.Type.Construction_engineering))
-                unitCopy.Cost += (int)((float)unitCopy.Cost * 0.05f);
+                unitCopy.Cost += (int)(unitCopy.Cost * 0.05f);
         }
         else
         {
@@ -1797,13 +1797,13 @@ public partial class AI : MonoBehaviour {
 
             //BONUS UNITS POLICIES
             if (Turns.currPlayer.HasActivePolicy(Policies.Type.Camouflage))
-                unitCopy.Cost += (int)((float)unitCopy.Cost * 0.05f);
+                unitCopy.Cost += (int)(unitCopy.Cost * 0.05f);
 
             // Lvl was set to 1 at 1336. Training adds 10% and feeds XP one point at a time until
             // the level rises by one.
             if (unitCopy.Lvl == 1 && Turns.currPlayer.HasActivePolicy(Policies.Type.Army_training))
             {
-                unitCopy.Cost += (int)((float)unitCopy.Cost * 0.1f);
+                unitCopy.Cost += (int)(unitCopy.Cost * 0.1f);
 
                 System.Byte tampLvl = unitCopy.Lvl;
                 while (unitCopy.Lvl < (tampLvl + 1))
@@ -1878,7 +1878,7 @@ public partial class AI : MonoBehaviour {
                     notification.SenderName = Turns.currPlayer.Name;
                     // The lending country receives 35% of the final price. Example: final cost 400
                     // pays 140.
-                    player.AddMoney((int)((float)unitCopy.Cost * Player.UNIT_LEND_LEASE_COST_MODIFIER), true);
+                    player.AddMoney((int)(unitCopy.Cost * Player.UNIT_LEND_LEASE_COST_MODIFIER), true);
                     break;
                 }
             }

@@ -341,7 +341,7 @@ public class StoreGO : MonoBehaviour
 		int num = this.selectedUnit.Cost - this._unitToUpgrade.Cost;
 		if (Turns.currPlayer.HasActivePolicy(Policies.Type.Efficient_modernization) && num > 0)
 		{
-			num = Mathf.Clamp((int)((float)num * 0.75f), 0, num);
+			num = Mathf.Clamp((int)(num * 0.75f), 0, num);
 		}
 		this.basketTotalPrice_Text.text = ((num < 0) ? ("+" + (num * -1).ToString()) : (num * -1).ToString());
 		if (num > Turns.currPlayer.MoneyAmount)
@@ -736,49 +736,49 @@ public class StoreGO : MonoBehaviour
 		// active. It is never applied in upgrade mode.
 		if (!Turns.currPlayer.HasActivePolicy(Policies.Type.ImportFocus) && p_unit.Country != Turns.currPlayer.Country && !this.upgradeMode)
 		{
-			p_unit.Cost += (int)Math.Round((double)((float)num * Player.UNIT_LEND_LEASE_COST_MODIFIER), MidpointRounding.ToEven);
+			p_unit.Cost += (int)Math.Round(num * Player.UNIT_LEND_LEASE_COST_MODIFIER, MidpointRounding.ToEven);
 		}
 		if (!MainMenu.isEditor)
 		{
 			if (Turns.currPlayer.HasActivePolicy(Policies.Type.Armoured_skirts) && p_unit.Type == "Tank")
 			{
-				p_unit.Cost += (int)Math.Round((double)((float)num * 0.05f), MidpointRounding.ToEven);
+				p_unit.Cost += (int)Math.Round(num * 0.05f, MidpointRounding.ToEven);
 			}
 			if (Turns.currPlayer.HasActivePolicy(Policies.Type.Construction_engineering) && p_unit.FilterType == "FilterBuilding")
 			{
-				p_unit.Cost += (int)Math.Round((double)((float)num * 0.05f), MidpointRounding.ToEven);
+				p_unit.Cost += (int)Math.Round(num * 0.05f, MidpointRounding.ToEven);
 			}
 			if (Turns.currPlayer.HasActivePolicy(Policies.Type.Army_training))
 			{
-				p_unit.Cost += (int)Math.Round((double)((float)num * 0.1f), MidpointRounding.ToEven);
+				p_unit.Cost += (int)Math.Round(num * 0.1f, MidpointRounding.ToEven);
 			}
 			if (Turns.currPlayer.HasActivePolicy(Policies.Type.Camouflage) && p_unit.Type != "Boat" && p_unit.Type != "Plane" && p_unit.FilterType != "FilterBuilding")
 			{
-				p_unit.Cost += (int)Math.Round((double)((float)num * 0.05f), MidpointRounding.ToEven);
+				p_unit.Cost += (int)Math.Round(num * 0.05f, MidpointRounding.ToEven);
 			}
 			if (Turns.currPlayer.HasActivePolicy(Policies.Type.Winter_trained) && p_unit.Type != "Boat" && p_unit.Type != "Plane" && p_unit.FilterType != "FilterBuilding" && !p_unit.IsCommander)
 			{
-				p_unit.Cost += (int)Math.Round((double)((float)num * 0.05f), MidpointRounding.ToEven);
+				p_unit.Cost += (int)Math.Round(num * 0.05f, MidpointRounding.ToEven);
 			}
 			if (Turns.currPlayer.HasActivePolicy(Policies.Type.Infantry_focus) && p_unit.FilterType == "FilterInfantry")
 			{
-				p_unit.Cost -= (int)Math.Round((double)((float)num * 0.25f), MidpointRounding.ToEven);
+				p_unit.Cost -= (int)Math.Round(num * 0.25f, MidpointRounding.ToEven);
 			}
 			if (Turns.currPlayer.HasActivePolicy(Policies.Type.Armoured_focus) && p_unit.Type == "Tank")
 			{
-				p_unit.Cost -= (int)Math.Round((double)((float)num * 0.25f), MidpointRounding.ToEven);
+				p_unit.Cost -= (int)Math.Round(num * 0.25f, MidpointRounding.ToEven);
 			}
 			if (Turns.currPlayer.HasActivePolicy(Policies.Type.Air_focus) && p_unit.Type == "Plane")
 			{
-				p_unit.Cost -= (int)Math.Round((double)((float)num * 0.25f), MidpointRounding.ToEven);
+				p_unit.Cost -= (int)Math.Round(num * 0.25f, MidpointRounding.ToEven);
 			}
 			if (Turns.currPlayer.HasActivePolicy(Policies.Type.Guns_focus) && (p_unit.Type == "Artillery" || p_unit.Type == "AA"))
 			{
-				p_unit.Cost -= (int)Math.Round((double)((float)num * 0.25f), MidpointRounding.ToEven);
+				p_unit.Cost -= (int)Math.Round(num * 0.25f, MidpointRounding.ToEven);
 			}
 			if (Turns.currPlayer.HasActivePolicy(Policies.Type.Naval_focus) && p_unit.Type == "Boat")
 			{
-				p_unit.Cost -= (int)Math.Round((double)((float)num * 0.25f), MidpointRounding.ToEven);
+				p_unit.Cost -= (int)Math.Round(num * 0.25f, MidpointRounding.ToEven);
 			}
 		}
 		// Each copy with the same name already in the basket adds ProgressiveCost. For example,
@@ -1051,7 +1051,7 @@ public class StoreGO : MonoBehaviour
 								notification.SenderName = Turns.currPlayer.Name;
 								// The producing country's player receives 35% of the price,
 								// truncated. For example, a cost of 1350 pays 472.
-								player.AddMoney((int)((float)unit2.Cost * Player.UNIT_LEND_LEASE_COST_MODIFIER), true);
+								player.AddMoney((int)(unit2.Cost * Player.UNIT_LEND_LEASE_COST_MODIFIER), true);
 								if (!Turns.currPlayer.IsComputer && unit2.Country != Turns.currPlayer.Country)
 								{
 									SteamManager.UnlockAchievement("Parasite");
@@ -1327,7 +1327,7 @@ public class StoreGO : MonoBehaviour
 				p_unitStoreSlotGO.unit.Cost -= 50;
 				// Removing the option gives back the same truncated amount it took, so a round
 				// trip restores MaxAutonomy. For example, a base of 10 moves it by 2.
-				p_unitStoreSlotGO.unit.MaxAutonomy += (short)((float)p_unitStoreSlotGO.unit.BaseMaxAutonomy * 0.25f);
+				p_unitStoreSlotGO.unit.MaxAutonomy += (short)(p_unitStoreSlotGO.unit.BaseMaxAutonomy * 0.25f);
 				p_unitStoreSlotGO.unit.MaxMP++;
 				p_unitStoreSlotGO.torpedo_button.GetComponent<Image>().sprite = this.unselectedTorpedo_Sprite;
 			}
@@ -1342,7 +1342,7 @@ public class StoreGO : MonoBehaviour
 				p_unitStoreSlotGO.unit.Cost += 50;
 				// Torpedoes and bombs each cost a quarter of the base fuel and 1 movement point.
 				// For example, a base of 120 loses 30.
-				p_unitStoreSlotGO.unit.MaxAutonomy -= (short)((float)p_unitStoreSlotGO.unit.BaseMaxAutonomy * 0.25f);
+				p_unitStoreSlotGO.unit.MaxAutonomy -= (short)(p_unitStoreSlotGO.unit.BaseMaxAutonomy * 0.25f);
 				p_unitStoreSlotGO.unit.MaxMP -= 1;
 				p_unitStoreSlotGO.torpedo_button.GetComponent<Image>().sprite = this.selectedTorpedo_Sprite;
 			}
@@ -1373,14 +1373,14 @@ public class StoreGO : MonoBehaviour
 			if (p_unitStoreSlotGO.unit.HasBombs)
 			{
 				p_unitStoreSlotGO.unit.Cost -= 50;
-				p_unitStoreSlotGO.unit.MaxAutonomy += (short)((float)p_unitStoreSlotGO.unit.BaseMaxAutonomy * 0.25f);
+				p_unitStoreSlotGO.unit.MaxAutonomy += (short)(p_unitStoreSlotGO.unit.BaseMaxAutonomy * 0.25f);
 				p_unitStoreSlotGO.unit.MaxMP++;
 				p_unitStoreSlotGO.unit.HardDamage -= 10;
 				p_unitStoreSlotGO.unit.SoftDamage -= 10;
 				// Bombs also cost fighters a quarter of their base air damage.
 				if (p_unitStoreSlotGO.unit.FilterType == "FilterFighter")
 				{
-					p_unitStoreSlotGO.unit.AirDamage += (short)((float)p_unitStoreSlotGO.unit.BaseAirDamage * 0.25f);
+					p_unitStoreSlotGO.unit.AirDamage += (short)(p_unitStoreSlotGO.unit.BaseAirDamage * 0.25f);
 				}
 				p_unitStoreSlotGO.bomb_button.GetComponent<Image>().sprite = this.unselectedBomb_Sprite;
 			}
@@ -1391,13 +1391,13 @@ public class StoreGO : MonoBehaviour
 					return;
 				}
 				p_unitStoreSlotGO.unit.Cost += 50;
-				p_unitStoreSlotGO.unit.MaxAutonomy -= (short)((float)p_unitStoreSlotGO.unit.BaseMaxAutonomy * 0.25f);
+				p_unitStoreSlotGO.unit.MaxAutonomy -= (short)(p_unitStoreSlotGO.unit.BaseMaxAutonomy * 0.25f);
 				p_unitStoreSlotGO.unit.MaxMP -= 1;
 				p_unitStoreSlotGO.unit.HardDamage += 10;
 				p_unitStoreSlotGO.unit.SoftDamage += 10;
 				if (p_unitStoreSlotGO.unit.FilterType == "FilterFighter")
 				{
-					p_unitStoreSlotGO.unit.AirDamage -= (short)((float)p_unitStoreSlotGO.unit.BaseAirDamage * 0.25f);
+					p_unitStoreSlotGO.unit.AirDamage -= (short)(p_unitStoreSlotGO.unit.BaseAirDamage * 0.25f);
 				}
 				p_unitStoreSlotGO.bomb_button.GetComponent<Image>().sprite = this.selectedBomb_Sprite;
 			}
@@ -1516,7 +1516,7 @@ public class StoreGO : MonoBehaviour
 		// 300 becomes 225. Downgrades refund the full difference.
 		if (Turns.currPlayer.HasActivePolicy(Policies.Type.Efficient_modernization) && num > 0)
 		{
-			num = Mathf.Clamp((int)((float)num * 0.75f), 0, num);
+			num = Mathf.Clamp((int)(num * 0.75f), 0, num);
 		}
 		if (num > Turns.currPlayer.MoneyAmount)
 		{
@@ -2274,43 +2274,43 @@ public class StoreGO : MonoBehaviour
 		int num = p_unit.Cost;
 		if (Turns.currPlayer.HasActivePolicy(Policies.Type.Armoured_skirts) && p_unit.Type == "Tank")
 		{
-			p_unit.Cost += (int)Math.Round((double)((float)num * 0.05f), MidpointRounding.ToEven);
+			p_unit.Cost += (int)Math.Round(num * 0.05f, MidpointRounding.ToEven);
 		}
 		if (Turns.currPlayer.HasActivePolicy(Policies.Type.Construction_engineering) && p_unit.FilterType == "FilterBuilding")
 		{
-			p_unit.Cost += (int)Math.Round((double)((float)num * 0.05f), MidpointRounding.ToEven);
+			p_unit.Cost += (int)Math.Round(num * 0.05f, MidpointRounding.ToEven);
 		}
 		if (Turns.currPlayer.HasActivePolicy(Policies.Type.Army_training))
 		{
-			p_unit.Cost += (int)Math.Round((double)((float)num * 0.1f), MidpointRounding.ToEven);
+			p_unit.Cost += (int)Math.Round(num * 0.1f, MidpointRounding.ToEven);
 		}
 		if (Turns.currPlayer.HasActivePolicy(Policies.Type.Camouflage) && p_unit.Type != "Boat" && p_unit.Type != "Plane" && p_unit.FilterType != "FilterBuilding")
 		{
-			p_unit.Cost += (int)Math.Round((double)((float)num * 0.05f), MidpointRounding.ToEven);
+			p_unit.Cost += (int)Math.Round(num * 0.05f, MidpointRounding.ToEven);
 		}
 		if (Turns.currPlayer.HasActivePolicy(Policies.Type.Winter_trained) && p_unit.Type != "Boat" && p_unit.Type != "Plane" && p_unit.FilterType != "FilterBuilding" && !p_unit.IsCommander)
 		{
-			p_unit.Cost += (int)Math.Round((double)((float)num * 0.05f), MidpointRounding.ToEven);
+			p_unit.Cost += (int)Math.Round(num * 0.05f, MidpointRounding.ToEven);
 		}
 		if (Turns.currPlayer.HasActivePolicy(Policies.Type.Infantry_focus) && p_unit.FilterType == "FilterInfantry")
 		{
-			p_unit.Cost -= (int)Math.Round((double)((float)num * 0.25f), MidpointRounding.ToEven);
+			p_unit.Cost -= (int)Math.Round(num * 0.25f, MidpointRounding.ToEven);
 		}
 		if (Turns.currPlayer.HasActivePolicy(Policies.Type.Armoured_focus) && p_unit.Type == "Tank")
 		{
-			p_unit.Cost -= (int)Math.Round((double)((float)num * 0.25f), MidpointRounding.ToEven);
+			p_unit.Cost -= (int)Math.Round(num * 0.25f, MidpointRounding.ToEven);
 		}
 		if (Turns.currPlayer.HasActivePolicy(Policies.Type.Air_focus) && p_unit.Type == "Plane")
 		{
-			p_unit.Cost -= (int)Math.Round((double)((float)num * 0.25f), MidpointRounding.ToEven);
+			p_unit.Cost -= (int)Math.Round(num * 0.25f, MidpointRounding.ToEven);
 		}
 		if (Turns.currPlayer.HasActivePolicy(Policies.Type.Guns_focus) && (p_unit.Type == "Artillery" || p_unit.Type == "AA"))
 		{
-			p_unit.Cost -= (int)Math.Round((double)((float)num * 0.25f), MidpointRounding.ToEven);
+			p_unit.Cost -= (int)Math.Round(num * 0.25f, MidpointRounding.ToEven);
 		}
 		if (Turns.currPlayer.HasActivePolicy(Policies.Type.Naval_focus) && p_unit.Type == "Boat")
 		{
-			p_unit.Cost -= (int)Math.Round((double)((float)num * 0.25f), MidpointRounding.ToEven);
+			p_unit.Cost -= (int)Math.Round(num * 0.25f, MidpointRounding.ToEven);
 		}
 	}
 
