@@ -319,14 +319,14 @@ namespace Game.Tests
             s.Do("InGameSaveLoadGO.OpenSaveLoadMenu()");
             var menu = (InGameSaveLoadGO)s.Evaluate("InGameSaveLoadGO");
             menu.SetSaveChoice(file);
-            s.Do("InGameSaveLoadGO.inputField.text = \"Renamed\" @InGameSaveLoadGO/inputField");
+            s.Do("InGameSaveLoadGO.inputField.text = \"Renamed in game\" @InGameSaveLoadGO/inputField");
             s.Do("key Delete");
             Assert.True(File.Exists(file.FullName));
             s.Do("InGameSaveLoadGO.RenameSave()");
             s.Do("InGameSaveLoadGO.Load()");
             s.Do("wait 1");
             Assert.NotSame(menu, s.Evaluate("InGameSaveLoadGO"));
-            Assert.Equal("Renamed.sav", MainMenu.selectedMap.Name);
+            Assert.Equal("Renamed in game.sav", MainMenu.selectedMap.Name);
         }
 
         static void EndHumanTurn(Steps s)
