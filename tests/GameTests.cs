@@ -24,8 +24,11 @@ namespace Game.Tests
         public void Dispose() => Console.SetOut(_console);
         static string[] Exceptions => Log.ToString().Split('\n').Where(l => l.StartsWith("[Exception]")).ToArray();
 
-        /// <summary>The quick game panel, the first shipped map, Player1 human and first, Start.</summary>
-        public static Steps NewGame(int map = 0, bool bothHuman = false)
+        /// <summary>
+        /// The quick game panel, the first shipped map, Player1 human and first, Start. Given actions, the loaded map
+        /// holds an event with them as the map editor stores it, that fires on turn 2.
+        /// </summary>
+        public static Steps NewGame(int map = 0, bool bothHuman = false, params EventAction[] turnTwoEvent)
         {
             var s = Play.Start();
             // The default settings' upkeep, whatever an earlier test left in the settings.
@@ -37,6 +40,15 @@ namespace Game.Tests
             s.Do("GameData.GetInstance().listOfPlayers[0].IsComputer = false");
             if (bothHuman) s.Do("GameData.GetInstance().listOfPlayers[1].IsComputer = false");
             s.Do("GameData.GetInstance().listOfPlayers[0].IsPlayingFirst = true");
+            if (turnTwoEvent.Length > 0)
+            {
+                var evt = new Event(GameData.GetInstance().map.GetNewEventID()) { Name = "Turn 2" };
+                evt.SetCheckType(CheckTypes.TURN_COUNT);
+                evt.CheckTurnCount = 2;
+                evt.EventActions.AddRange(turnTwoEvent);
+                Assert.True(evt.IsEventReady(true));
+                GameData.GetInstance().map.Events.Add(evt);
+            }
             s.Do("TwoPlayers.Start2PlayersGame(true)");
             s.Do("wait 1");
             s.Do("MapGO.instance.StartScenario()");
@@ -1127,26 +1139,10 @@ namespace Game.Tests
         [Fact]
         public void AMapEventFiresAtItsTurnGivingMoneyAndSpawningAUnit()
         {
-            var s = Play.Start();
-            s.Do("PlayerSettings.GetInstance().Upkeep = true");
-            s.Do("MainMenu.OpenQuickGamePanel()");
-            s.Do("wait 0.5");
-            s.Do("TwoPlayers.MapChoice(MainMenu.listOfAllMapsQuickGame[0])");
-            s.Do("wait 0.5");
-            s.Do("GameData.GetInstance().listOfPlayers[0].IsComputer = false");
-            s.Do("GameData.GetInstance().listOfPlayers[0].IsPlayingFirst = true");
-            // The loaded map holds an event as the map editor stores it: on turn 2, Player1 gets 500 and a light infantry on the road by his city.
-            var map = GameData.GetInstance().map;
-            var evt = new Event(map.GetNewEventID()) { Name = "Reinforcements" };
-            evt.SetCheckType(CheckTypes.TURN_COUNT);
-            evt.CheckTurnCount = 2;
-            evt.EventActions.Add(new EventAction { Type = ActionTypes.ADD_MONEY, TargetPlayerName1 = "Player1", MoneyAmount = 500 });
-            evt.EventActions.Add(new EventAction { Type = ActionTypes.SPAWN_UNIT, TargetPlayerName1 = "Player1", UnitName = "Light infantry", UnitCountry = "Nazi Germany", PosX = 1, PosY = 4 });
-            Assert.True(evt.IsEventReady(true));
-            map.Events.Add(evt);
-            s.Do("TwoPlayers.Start2PlayersGame(true)");
-            s.Do("wait 1");
-            s.Do("MapGO.instance.StartScenario()");
+            // On turn 2, Player1 gets 500 and a light infantry on the road by his city.
+            var s = NewGame(0, false,
+                new EventAction { Type = ActionTypes.ADD_MONEY, TargetPlayerName1 = "Player1", MoneyAmount = 500 },
+                new EventAction { Type = ActionTypes.SPAWN_UNIT, TargetPlayerName1 = "Player1", UnitName = "Light infantry", UnitCountry = "Nazi Germany", PosX = 1, PosY = 4 });
             var me = Turns.currPlayer;
             int money = me.MoneyAmount;
             Assert.Null(Tile(1, 4).groundUnitGO);
@@ -1163,28 +1159,12 @@ namespace Game.Tests
         [Fact]
         public void AnEventGoesOnPastAFactionChangeTheWarHoldsBackAndScalesTheFixedIncomeByItsPercentage()
         {
-            var s = Play.Start();
-            s.Do("PlayerSettings.GetInstance().Upkeep = true");
-            s.Do("MainMenu.OpenQuickGamePanel()");
-            s.Do("wait 0.5");
-            s.Do("TwoPlayers.MapChoice(MainMenu.listOfAllMapsQuickGame[0])");
-            s.Do("wait 0.5");
-            s.Do("GameData.GetInstance().listOfPlayers[0].IsComputer = false");
-            s.Do("GameData.GetInstance().listOfPlayers[0].IsPlayingFirst = true");
             // On turn 2: Player1's fixed income set to 300, the enemy (at war with him) leaves for neutrality, which
             // the war holds back, then Player1's fixed income set to 50 %.
-            var map = GameData.GetInstance().map;
-            var evt = new Event(map.GetNewEventID()) { Name = "Half income" };
-            evt.SetCheckType(CheckTypes.TURN_COUNT);
-            evt.CheckTurnCount = 2;
-            evt.EventActions.Add(new EventAction { Type = ActionTypes.SET_FIXED_INCOME, TargetPlayerName1 = "Player1", MoneyAmount = 300 });
-            evt.EventActions.Add(new EventAction { Type = ActionTypes.FACTION_CHANGE, TargetPlayerName1 = "Player2", TargetFactionName = "Neutral" });
-            evt.EventActions.Add(new EventAction { Type = ActionTypes.SET_FIXED_INCOME_PERCENT, TargetPlayerName1 = "Player1", MoneyAmount = 50 });
-            Assert.True(evt.IsEventReady(true));
-            map.Events.Add(evt);
-            s.Do("TwoPlayers.Start2PlayersGame(true)");
-            s.Do("wait 1");
-            s.Do("MapGO.instance.StartScenario()");
+            var s = NewGame(0, false,
+                new EventAction { Type = ActionTypes.SET_FIXED_INCOME, TargetPlayerName1 = "Player1", MoneyAmount = 300 },
+                new EventAction { Type = ActionTypes.FACTION_CHANGE, TargetPlayerName1 = "Player2", TargetFactionName = "Neutral" },
+                new EventAction { Type = ActionTypes.SET_FIXED_INCOME_PERCENT, TargetPlayerName1 = "Player1", MoneyAmount = 50 });
             var enemy = GameData.GetInstance().listOfPlayers[1];
             Assert.True(Turns.currPlayer.IsAtWarWith(enemy));
 
@@ -1266,24 +1246,9 @@ namespace Game.Tests
         [Fact]
         public void AUnitKilledOnAnEnemyMinefieldOnItsWaypointRouteLeavesTheTileEmptyAndTheTurnGoesOn()
         {
-            var s = Play.Start();
-            s.Do("PlayerSettings.GetInstance().Upkeep = true");
-            s.Do("MainMenu.OpenQuickGamePanel()");
-            s.Do("wait 0.5");
-            s.Do("TwoPlayers.MapChoice(MainMenu.listOfAllMapsQuickGame[0])");
-            s.Do("wait 0.5");
-            s.Do("GameData.GetInstance().listOfPlayers[0].IsComputer = false");
-            s.Do("GameData.GetInstance().listOfPlayers[0].IsPlayingFirst = true");
-            // The loaded map holds an event as the map editor stores it: on turn 2, Player2 gets a minefield between our lines.
-            var map = GameData.GetInstance().map;
-            var evt = new Event(map.GetNewEventID()) { Name = "Minefield" };
-            evt.SetCheckType(CheckTypes.TURN_COUNT);
-            evt.CheckTurnCount = 2;
-            evt.EventActions.Add(new EventAction { Type = ActionTypes.SPAWN_UNIT, TargetPlayerName1 = "Player2", UnitName = "Minefield", UnitCountry = "France", PosX = 3, PosY = 4 });
-            map.Events.Add(evt);
-            s.Do("TwoPlayers.Start2PlayersGame(true)");
-            s.Do("wait 1");
-            s.Do("MapGO.instance.StartScenario()");
+            // On turn 2, Player2 gets a minefield between our lines.
+            var s = NewGame(0, false,
+                new EventAction { Type = ActionTypes.SPAWN_UNIT, TargetPlayerName1 = "Player2", UnitName = "Minefield", UnitCountry = "France", PosX = 3, PosY = 4 });
             EndTurnAndLetTheComputerPlay(s);
             var mine = Tile(3, 4).groundUnitGO;
             Assert.True(mine.unit.IsMine);
