@@ -727,6 +727,16 @@ namespace Game.Tests
 
         // ---------------------------------------------------------------- the map's tools
 
+        /// <summary>Presses the left button at one point of the screen, drags to another, releases.</summary>
+        static void DragALine()
+        {
+            Engine.MousePosition = new UnityEngine.Vector3(800, 500, 0);
+            Engine.PressKey(UnityEngine.KeyCode.Mouse0);
+            Engine.RunFrames(1);
+            Engine.MousePosition = new UnityEngine.Vector3(1100, 600, 0);
+            Engine.RunFrames(2);
+        }
+
         [Fact]
         public void ALineDrawnOnTheMapTakesThePickersColourAndIsKeptForThePlayer()
         {
@@ -734,12 +744,7 @@ namespace Game.Tests
             var me = Turns.currPlayer;
             s.Do("DrawingManager.instance.SetDrawMode()");
             s.Do("FlexibleColorPicker.SetColor(UnityEngine.Color.blue)");
-            // Press the left button at one point of the screen, drag to another, release.
-            Engine.MousePosition = new UnityEngine.Vector3(800, 500, 0);
-            Engine.PressKey(UnityEngine.KeyCode.Mouse0);
-            Engine.RunFrames(1);
-            Engine.MousePosition = new UnityEngine.Vector3(1100, 600, 0);
-            Engine.RunFrames(2);
+            DragALine();
             var line = Assert.Single(me.LineDatas);
             Assert.Equal(new byte[] { 0, 0, 255 }, line.Color);
             Assert.True(line.Points.Length >= 2);
@@ -752,11 +757,7 @@ namespace Game.Tests
             var s = NewGame();
             var me = Turns.currPlayer;
             s.Do("DrawingManager.instance.SetDrawMode()");
-            Engine.MousePosition = new UnityEngine.Vector3(800, 500, 0);
-            Engine.PressKey(UnityEngine.KeyCode.Mouse0);
-            Engine.RunFrames(1);
-            Engine.MousePosition = new UnityEngine.Vector3(1100, 600, 0);
-            Engine.RunFrames(2);
+            DragALine();
             Assert.Single(me.LineDatas);
             // The eraser, held with the right button, is drawn across the line.
             s.Do("DrawingManager.instance.SetEraseMode()");

@@ -534,8 +534,8 @@ namespace Game.Tests
 
         static TileGO Tile(int x, int y) => GameData.GetInstance().map.TilesTable[x, y].tileGO;
 
-        [Fact]
-        public void MoveBuyAndEndTurnAreSentToTheOthersAndTheirHandlersApplyThem()
+        /// <summary>A room of a new user, the first country ready and playing first, the game started.</summary>
+        static Steps StartedGame()
         {
             string user = MultiplayerTests.Unique("rt");
             var s = Room(user);
@@ -543,6 +543,13 @@ namespace Game.Tests
             s.Do("MultiplayerMenu.StartGame_Button()");
             s.Do("wait 3");
             s.Do("MapGO.instance.StartScenario()");
+            return s;
+        }
+
+        [Fact]
+        public void MoveBuyAndEndTurnAreSentToTheOthersAndTheirHandlersApplyThem()
+        {
+            var s = StartedGame();
             ClearLog();
             var map = Sent("RPC_SendAll");
             var me = Turns.currPlayer;
@@ -611,12 +618,7 @@ namespace Game.Tests
         [Fact]
         public void APlayerEnteringTheRoomDuringTheGameGetsTheHostsMap()
         {
-            string user = MultiplayerTests.Unique("rt");
-            var s = Room(user);
-            ReadyFirstCountryPlaysFirst(s, user);
-            s.Do("MultiplayerMenu.StartGame_Button()");
-            s.Do("wait 3");
-            s.Do("MapGO.instance.StartScenario()");
+            var s = StartedGame();
             var hostMap = GameData.GetInstance().map;
 
             // A player enters the room (the one client there is here stands for him): the host sends him its map.
