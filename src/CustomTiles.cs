@@ -54,6 +54,7 @@ public class CustomTiles
         
         var file = File.Open(fileLocation, FileMode.Open);
         var bf = new BinaryFormatter();
+        bf.Binder = new GameTypesBinder();
         var data = (CustomTiles)bf.Deserialize(file);
 
         ListOfCustomTiles = data.ListOfCustomTiles;

@@ -505,6 +505,7 @@ public class GameData
     {
         FileStream fileStream = File.Open(filePath, FileMode.Open);
         BinaryFormatter formatter = new BinaryFormatter();
+        formatter.Binder = new GameTypesBinder();
         GameData data = (GameData)formatter.Deserialize(fileStream);
 
         GameData.GetInstance().map = data.map;

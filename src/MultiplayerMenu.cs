@@ -1280,7 +1280,7 @@ public class MultiplayerMenu : MonoBehaviourPunCallbacks
     {
         using (MemoryStream stream = new MemoryStream(param))
         {
-            return (T)new BinaryFormatter().Deserialize(stream);
+            return (T)new BinaryFormatter { Binder = new GameTypesBinder() }.Deserialize(stream);
         }
     }
 

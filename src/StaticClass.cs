@@ -1069,6 +1069,7 @@ public class StaticClass : MonoBehaviour
         using (var memStream = new MemoryStream())
         {
             var binForm = new BinaryFormatter();
+            binForm.Binder = new GameTypesBinder();
             memStream.Write(p_byteArray, 0, p_byteArray.Length);
             memStream.Seek(0, SeekOrigin.Begin);
             var obj = binForm.Deserialize(memStream);
@@ -3090,6 +3091,7 @@ public class StaticClass : MonoBehaviour
         Vector2 centerPivot = new Vector2(0.5f, 0.5f);
 
         BinaryFormatter binaryFormatter = new BinaryFormatter();
+        binaryFormatter.Binder = new GameTypesBinder();
 
         foreach (KeyValuePair<string, string> files in modsAvailableForLoading)
         {
