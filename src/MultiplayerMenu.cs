@@ -8,6 +8,7 @@ using System.Net.Mail;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Photon.Pun;
@@ -954,8 +955,13 @@ public class MultiplayerMenu : MonoBehaviourPunCallbacks
             UIManager.ShowMessage(LocalizationManager.Translate("error-empty password"), 2f);
             return;
         }
+        // The settings keep the password's hash, which the server checks, and never the password;
+        // Start puts that hash back in the field, and an older settings file's password is hashed.
+        string password = signin_password_inputfield.text;
+        if (password != PlayerSettings.GetInstance().Password || !Regex.IsMatch(password, "^[0-9a-f]{64}$"))
+            password = sha256(password);
         PlayerSettings.GetInstance().Username = signin_username_inputfield.text;
-        PlayerSettings.GetInstance().Password = signin_password_inputfield.text;
+        PlayerSettings.GetInstance().Password = password;
 
         ConnectToMultiplayer();
         if (!PhotonNetwork.IsConnected)
@@ -967,7 +973,7 @@ public class MultiplayerMenu : MonoBehaviourPunCallbacks
         Dictionary<string, string> values = new Dictionary<string, string>
         {
             { "username", signin_username_inputfield.text },
-            { "password", sha256(signin_password_inputfield.text) },
+            { "password", password },
             { "platform", platform }
         };
         FormUrlEncodedContent content = new FormUrlEncodedContent(values);
@@ -1054,7 +1060,7 @@ public class MultiplayerMenu : MonoBehaviourPunCallbacks
         signin_panel.SetActive(true);
         signup_panel.SetActive(false);
         PlayerSettings.GetInstance().Username = signup_username_inputfield.text;
-        PlayerSettings.GetInstance().Password = signup_password_inputfield.text;
+        PlayerSettings.GetInstance().Password = sha256(signup_password_inputfield.text);
         Refresh();
     }
 
