@@ -1307,8 +1307,9 @@ public class MapEditorGO : MonoBehaviour
     }
 
     /// <summary>
-    /// Empty input is ignored. Values outside 1..12 are clamped and written back to the field. Year
-    /// and day stay unchanged.
+    /// Empty input is ignored. Values outside 1..12 are clamped and written back to the field. The
+    /// year stays unchanged, and the day too unless the new month is shorter: then it becomes the
+    /// month's last day, written back to its field.
     /// </summary>
     public void SetMonthForMap()
     {
@@ -1331,13 +1332,14 @@ public class MapEditorGO : MonoBehaviour
             monthMap_InputField.text = "1";
             month = 1;
         }
-        System.DateTime newDate = new System.DateTime(GameData.GetInstance().map.Date.Year, month, GameData.GetInstance().map.Date.Day);
+        System.DateTime newDate = new System.DateTime(GameData.GetInstance().map.Date.Year, month, System.Math.Min(GameData.GetInstance().map.Date.Day, System.DateTime.DaysInMonth(GameData.GetInstance().map.Date.Year, month)));
         GameData.GetInstance().map.Date = newDate;
+        dayMap_InputField.SetTextWithoutNotify(newDate.Day.ToString());
     }
 
     /// <summary>
-    /// Empty input is ignored. Values above 31 or below 1 both become 1 and are written back to the
-    /// field. Month and year stay unchanged.
+    /// Empty input is ignored. Values above the month's days or below 1 both become 1 and are written
+    /// back to the field. Month and year stay unchanged.
     /// </summary>
     public void SetDayForMap()
     {
@@ -1349,7 +1351,7 @@ public class MapEditorGO : MonoBehaviour
         }
         int day = int.Parse(dayMap_InputField.text);
 
-        if (day > 31)
+        if (day > System.DateTime.DaysInMonth(GameData.GetInstance().map.Date.Year, GameData.GetInstance().map.Date.Month))
         {
             dayMap_InputField.text = "1";
             day = 1;
@@ -2934,7 +2936,8 @@ public class MapEditorGO : MonoBehaviour
     }
 
     /// <summary>
-    /// Empty input and negative years are ignored. Month and day stay unchanged.
+    /// Empty input and negative years are ignored. The month stays unchanged, and the day too unless
+    /// it is 29 February in a year without it: then it becomes the 28th, written back to its field.
     /// </summary>
     public void SetMapYear()
     {
@@ -2948,8 +2951,9 @@ public class MapEditorGO : MonoBehaviour
 
         if (year >= 0)
         {
-            System.DateTime newDate = new System.DateTime(year, GameData.GetInstance().map.Date.Month, GameData.GetInstance().map.Date.Day);
+            System.DateTime newDate = new System.DateTime(year, GameData.GetInstance().map.Date.Month, System.Math.Min(GameData.GetInstance().map.Date.Day, System.DateTime.DaysInMonth(year, GameData.GetInstance().map.Date.Month)));
             GameData.GetInstance().map.Date = newDate;
+            dayMap_InputField.SetTextWithoutNotify(newDate.Day.ToString());
         }
     }
 
