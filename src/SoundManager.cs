@@ -85,8 +85,8 @@ public class SoundManager : MonoBehaviour
     void Update()
     {
         // hasBeenPaused separates a finished track from a paused one. Only a finished track
-        // advances the playlist.
-        if (!music_Source.isPlaying && !hasBeenPaused) PlayNextMusic();
+        // advances the playlist, and only a playlist with tracks.
+        if (!music_Source.isPlaying && !hasBeenPaused && listOfAllMusics.Count > 0) PlayNextMusic();
 
         // This overrides the slider volume every frame in scene 1. The stored setting is the base,
         // and it is scaled by the curve at the camera's orthographic size.
