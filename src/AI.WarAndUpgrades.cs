@@ -563,8 +563,8 @@ public partial class AI : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns false when the tile has no air unit or when a non-recon fighter allied with it is
-    /// adjacent. Otherwise it returns true.
+    /// Returns true when a non-recon fighter allied with the tile's air unit is adjacent. It
+    /// returns false when the tile has no air unit or no such fighter is adjacent.
     /// </summary>
     private bool IsPlaneEscorted(Tile p_tile)
     {
@@ -572,9 +572,9 @@ public partial class AI : MonoBehaviour
         foreach (Tile t in p_tile.neighbours)
         {
             if (t.AirUnit != null && t.AirUnit.FilterType == "FilterFighter" && !t.AirUnit.IsRecon && p_tile.AirUnit.OwnerPlayer.IsAlliedWith(t.AirUnit.OwnerPlayer))
-                return false;
+                return true;
         }
-        return true;
+        return false;
     }
 
     /// <summary>
