@@ -406,13 +406,23 @@ namespace Game.Tests
             Assert.True(Exceptions.Length == 0, Log.ToString());
         }
 
-        /// <summary>Test setting: puts a ground unit on another tile, as a battle that went that way would have left it.</summary>
+        /// <summary>Test setting: puts a unit on another tile (a plane in its air slot), as a battle that went that way would have left it.</summary>
         static void Place(UnitGO unit, TileGO to)
         {
-            unit.tileGO.groundUnitGO = null;
-            unit.tileGO.tile.GroundUnit = null;
-            to.groundUnitGO = unit;
-            to.tile.GroundUnit = unit.unit;
+            if (unit.unit.Type == "Plane")
+            {
+                unit.tileGO.airUnitGO = null;
+                unit.tileGO.tile.AirUnit = null;
+                to.airUnitGO = unit;
+                to.tile.AirUnit = unit.unit;
+            }
+            else
+            {
+                unit.tileGO.groundUnitGO = null;
+                unit.tileGO.tile.GroundUnit = null;
+                to.groundUnitGO = unit;
+                to.tile.GroundUnit = unit.unit;
+            }
             unit.tileGO = to;
             unit.transform.position = new UnityEngine.Vector3(to.transform.position.x, to.transform.position.y, -1);
             unit.RemoveFogOfWarAroundUnit();
@@ -956,6 +966,41 @@ namespace Game.Tests
             Assert.False(garrison.IsDead);
             Assert.False(garrison.IsReserve);
             Assert.Same(garrison, garrison.unitGO.unit);
+        }
+
+        [Fact]
+        public void TheComputersFighterGoesForTheUnescortedBomberRatherThanTheEscortedOne()
+        {
+            var s = NewGame();
+            var me = Turns.currPlayer;
+            // Test setting: clear skies all year, so that planes fly.
+            GameData.GetInstance().map.WeatherChanceTable = new byte[12];
+            s.Do("UIManager.instance.OpenStorePanel()");
+            s.Do("StoreGO.instance.SelectFilter(\"FilterBomber\")");
+            var slot = StoreGO.instance.GetComponentsInChildren<UnitStoreSlotGO>().First(x => x.unit?.Name == "Medium bomber");
+            slot.buy_button.onClick.Invoke();
+            slot.buy_button.onClick.Invoke();
+            s.Do("StoreGO.instance.buy_button.onClick.Invoke()");
+            var bombers = me.ListOfUnits.Where(u => u.Name == "Medium bomber").ToList();
+            foreach (var (bomber, spot) in bombers.Zip(new[] { Tile(0, 6), Tile(1, 7) }))
+            {
+                bomber.TurnToProduce = 0; // Test setting: the bombers were built in earlier turns
+                ReserveSlot(s, bomber).slot_button.onClick.Invoke();
+                MapGO.clickedTile = spot;
+                spot.SpawnUnit(true, true, true);
+            }
+            s.Do("ReservePanelGO.instance.ManageReserveMenu()");
+            // Test setting: the bombers fly back from a raid in the computer's sight, bombs spent (bombs would send
+            // its fighter to guard its richest town), one escorted by our fighter, the other alone.
+            var (escorted, lone) = (bombers[0].unitGO, bombers[1].unitGO);
+            Place(escorted, Tile(5, 2));
+            Place(Tile(0, 7).airUnitGO, Tile(6, 2));
+            Place(lone, Tile(5, 5));
+            foreach (var bomber in bombers) bomber.CurrAmmo = 0;
+            var fighter = Tile(11, 7).airUnitGO;
+            EndTurnAndLetTheComputerPlay(s);
+            Assert.True(lone.unit.CurrHP < lone.unit.MaxHP, "the computer's fighter flew to " + fighter.tileGO.name + ": the lone bomber has " + lone.unit.CurrHP + " HP, the escorted one " + escorted.unit.CurrHP);
+            Assert.Equal(escorted.unit.MaxHP, escorted.unit.CurrHP);
         }
 
         // ---------------------------------------------------------------- special units
