@@ -292,8 +292,21 @@ namespace Game.Tests
             BuyAndPlaceAUnit(s, 2, 3);
             Run(s,
                 // date, days per turn, win conditions, weather
-                "MapEditorGO.yearMap_InputField = \"1941\"", "MapEditorGO.SetMapYear()",
-                "MapEditorGO.monthMap_InputField = \"6\"", "MapEditorGO.SetMonthForMap()",
+                "MapEditorGO.yearMap_InputField = \"1940\"", "MapEditorGO.SetMapYear()",
+                "MapEditorGO.monthMap_InputField = \"2\"", "MapEditorGO.SetMonthForMap()",
+                "MapEditorGO.dayMap_InputField = \"29\"", "MapEditorGO.SetDayForMap()",
+                "MapEditorGO.yearMap_InputField = \"1941\"", "MapEditorGO.SetMapYear()");
+            // 29 February 1940 becomes 28 February 1941, 31 August becomes 30 June, and a 31st typed in
+            // June becomes the 1st, as above 31 does.
+            Assert.Equal((new System.DateTime(1941, 2, 28), "28"), (GameData.GetInstance().map.Date, s.Get<string>("MapEditorGO.dayMap_InputField.text")));
+            Run(s,
+                "MapEditorGO.monthMap_InputField = \"8\"", "MapEditorGO.SetMonthForMap()",
+                "MapEditorGO.dayMap_InputField = \"31\"", "MapEditorGO.SetDayForMap()",
+                "MapEditorGO.monthMap_InputField = \"6\"", "MapEditorGO.SetMonthForMap()");
+            Assert.Equal((new System.DateTime(1941, 6, 30), "30"), (GameData.GetInstance().map.Date, s.Get<string>("MapEditorGO.dayMap_InputField.text")));
+            Run(s, "MapEditorGO.dayMap_InputField = \"31\"", "MapEditorGO.SetDayForMap()");
+            Assert.Equal((new System.DateTime(1941, 6, 1), "1"), (GameData.GetInstance().map.Date, s.Get<string>("MapEditorGO.dayMap_InputField.text")));
+            Run(s,
                 "MapEditorGO.dayMap_InputField = \"22\"", "MapEditorGO.SetDayForMap()",
                 "MapEditorGO.inputDaysThatGoByPerTurn_InputField = \"7\"", "MapEditorGO.SetNumberOfDaysThatGoByPerTurn()",
                 "MapEditorGO.numberOfTurnsToWin_InputField = \"15\"", "MapEditorGO.SetNumberOfTurnsToWin()",

@@ -183,6 +183,9 @@ namespace Game.Tests
                     Assert.Equal(language == GameLanguages.CNT ? GameLanguages.EN : language, LocalizationManager.activeLocale.language);
                     Assert.Equal(language.ToString(), MainMenu.instance.language_dropdown.options[MainMenu.instance.language_dropdown.value].text);
                 }
+                // Turkish has the later policies and keybinds under the keys that the game asks for.
+                s.Do("MainMenu.SelectLanguage_Button(\"TR\")");
+                Assert.Equal(("Var olan filo (Fleet in being)", "Arayüzü göster/gizle"), (LocalizationManager.Translate("polname-Fleet in being"), LocalizationManager.Translate("kbd-toggle UI")));
                 s.Do("MainMenu.SelectLanguage_Button(\"FR\")");
                 Assert.StartsWith("Traducteur", s.Get<string>("MainMenu.instance.translator_text.text"));
                 Assert.Equal("Quitter", s.Get<string>("GameObject.Find(\"Quit text\").GetComponent(TMPro.TextMeshProUGUI).text"));

@@ -199,6 +199,13 @@ namespace Game.Tests
             SignUp(s, host);
             SignIn(s, host, "pw-" + host);
             Assert.True(s.Get<bool>("MultiplayerMenu.lobbies_panel.activeSelf"));
+            // The settings file keeps no password, and the next start signs in with what it keeps.
+            Assert.DoesNotContain("pw-" + host, File.ReadAllText(Path.Combine(Play.DataPath, "playerSettings.sav")));
+            s = Play.Restart();
+            s.Do("MainMenu.OpenMultiplayerPanel()");
+            s.Do("MultiplayerMenu.SignIn()");
+            s.Do("wait 0.5");
+            Assert.True(s.Get<bool>("MultiplayerMenu.lobbies_panel.activeSelf"));
             string id = HostGame(s);
             Assert.Contains(Tr("info-game hosted"), _shown);
             Assert.Equal(host, SlotText(s, id, "Map host"));
