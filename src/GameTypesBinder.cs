@@ -23,7 +23,7 @@ public class GameTypesBinder : SerializationBinder
             return IsAllowed(type.GetElementType());
         if (type.Assembly == typeof(GameTypesBinder).Assembly || type.IsEnum || type.IsPrimitive || type == typeof(string) || type == typeof(decimal) || type == typeof(DateTime))
             return true;
-        // List, Dictionary and their comparers live beside object, HashSet beside it or apart.
+        // List, Dictionary and their comparers live in object's assembly; HashSet there too, or in its own.
         return (type.Assembly == typeof(object).Assembly || type.Assembly == typeof(HashSet<>).Assembly)
             && type.Namespace == "System.Collections.Generic" && Array.TrueForAll(type.GetGenericArguments(), IsAllowed);
     }
